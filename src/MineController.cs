@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// A mine with no behaviour beyond TrapController.
+/// </summary>
+public class MineController : TrapController{
+}
