@@ -410,7 +410,7 @@ public partial class BattleSceneController :  SceneController{
 			// else. Without goggles, plain night colours return only if no star shell is lit, so
 			// the flare tint stays.
 			if(Global.currentStageInfo.stageType == Global.StageTypes.NightBattle){
-				if(Global.haveAssistances[(int)Global.AssistanceTypes.Nvg]){
+				if(Global.haveAssistances[(int)Global.AssistanceTypes.NightVision]){
 					ChangeMaterialColorType(Global.MaterialColorTypes.NightVision);
 				}else{
 					if(!Global.isStarShellExist){

@@ -220,7 +220,7 @@ public partial class BattleSceneController : SceneController {
 			starShellCoolTimeGauge.gameObject.SetActiveRecursively( false );
 			
 		}
-		else if ( Global.currentStageInfo.stageType == Global.StageTypes.NormalBattle ) {
+		else if ( Global.currentStageInfo.stageType == Global.StageTypes.Battle ) {
 			heroController.transform.position = heroBattlePointTransforms[Global.currentStageIdxs[Global.currentSlotIdx] % 2].position;
 			heroController.transform.rotation = heroBattlePointTransforms[Global.currentStageIdxs[Global.currentSlotIdx] % 2].rotation;
 			heroController.transform.LookAt( defaultLookAtPointTransform );
@@ -272,12 +272,12 @@ public partial class BattleSceneController : SceneController {
 			int[] totalUnitCounts = new int[( int )Global.UnitTypes.Count]; // 유닛별 전체 개수
 			for ( int idx = 0; idx < Global.currentStageInfo.waveInfoList.Count; ++idx ) {
 				WaveInfo waveInfo = Global.currentStageInfo.waveInfoList[idx];
-				// AirCarrier and Wizard waves also need Bat and Ghoul prefabs, so those are marked
+				// AirCarrier and Wizard waves also need Spider and Ghoul prefabs, so those are marked
 				// even when no wave lists them directly. Their totalUnitCounts stay 0, so they get
 				// a prefab but no pooled instances.
 				haveToPreloadUnits[( int )waveInfo.unitType] = true;
 				if ( waveInfo.unitType == Global.UnitTypes.AirCarrier ) {
-					haveToPreloadUnits[( int )Global.UnitTypes.Bat] = true;
+					haveToPreloadUnits[( int )Global.UnitTypes.Spider] = true;
 				}
 				if ( waveInfo.unitType == Global.UnitTypes.Wizard ) {
 					haveToPreloadUnits[( int )Global.UnitTypes.Ghoul] = true;
@@ -322,10 +322,10 @@ public partial class BattleSceneController : SceneController {
 					}
 					
 					// 전체 유닛을 미리 로드
-					// 튜토리얼 스테이지는 제외
-					if ( Global.currentSlotIdx == ( int )Global.SlotIndices.TutorialSlot ) {
+					// 서바이벌 모드는 제외
+					if ( Global.currentSlotIdx == ( int )Global.SlotTypes.Survival ) {
 						// This continue skips only the pooling loop below, after the prefab has
-						// already been loaded, so tutorial stages still have every needed prefab
+						// already been loaded, so survival stages still have every needed prefab
 						// but start with empty pools.
 						continue;
 					}
@@ -404,8 +404,8 @@ public partial class BattleSceneController : SceneController {
 		RefreshWeaponAmmoCounts();
 		RefreshWeaponIconsAndButtons( Global.currentWeaponType );
 		
-		// The record labels are shown only in the tutorial slot.
-		if ( Global.currentSlotIdx == ( int )Global.SlotIndices.TutorialSlot ) {
+		// The record labels are shown only in the survival slot.
+		if ( Global.currentSlotIdx == ( int )Global.SlotTypes.Survival ) {
 			currentRecordLabel.Hide( false );
 			bestRecordLabel.Hide( false );
 		}
@@ -436,10 +436,10 @@ public partial class BattleSceneController : SceneController {
 		tipText.gameObject.SetActiveRecursively( false );
 		
 		States toState = States.Battle;
-		// The first stage of the first chapter, outside the tutorial slot, always goes to Ready
+		// The first stage of the first chapter, outside the survival slot, always goes to Ready
 		// with titles, whatever its stage type. This check therefore comes before the stage-type
 		// branches, and such a stage skips the booby-trap setup even if it is a normal battle.
-		if ( Global.currentSlotIdx != ( int )Global.SlotIndices.TutorialSlot && Global.currentChapterIdxs[Global.currentSlotIdx] == 0 && Global.currentStageIdxs[Global.currentSlotIdx] == 0 ) {
+		if ( Global.currentSlotIdx != ( int )Global.SlotTypes.Survival && Global.currentChapterIdxs[Global.currentSlotIdx] == 0 && Global.currentStageIdxs[Global.currentSlotIdx] == 0 ) {
 			toState = States.Ready;
 			// 챕터 및 스테이지 이름 정보 갱신
 			ChapterInfo chapterInfo = Global.chapterInfoList[Global.currentChapterIdxs[Global.currentSlotIdx]];
@@ -516,7 +516,7 @@ public partial class BattleSceneController : SceneController {
 			iTween.PunchScale( starShellButton.gameObject, iTween.Hash( "x", 1.1f, "y", 1.1f, "looptype", iTween.LoopType.loop, "delay", 2.5f, "time", 0.7f ) );
 		}
 		else {
-			// Only a NormalBattle that is not the first stage of the game lands here. It goes to
+			// Only a Battle stage that is not the first stage of the game lands here. It goes to
 			// trap placement, so the trap panel is opened and reset instead of being hidden.
 			toState = States.BoobyTrap;
 			trapNameTexts[0].Text = Localize.textBattleMine;
@@ -530,9 +530,9 @@ public partial class BattleSceneController : SceneController {
 			
 			chapterNameLabel.Hide( true );
 			stageNameLabel.Hide( true );
-			// Tutorial normal battles skip the chapter and stage titles entirely and go straight
+			// Survival battles skip the chapter and stage titles entirely and go straight
 			// to trap placement.
-			if ( Global.currentSlotIdx != ( int )Global.SlotIndices.TutorialSlot ) {
+			if ( Global.currentSlotIdx != ( int )Global.SlotTypes.Survival ) {
 				if ( Global.currentStageIdxs[Global.currentSlotIdx] == 0 ) {
 					chapterNameLabel.Hide( false );
 					iTween.FadeFrom( chapterNameLabel.gameObject, iTween.Hash( "alpha", 1, "amount", 0, "time", 0.7f ) );

@@ -304,7 +304,7 @@ public partial class BattleSceneController : SceneController {
 					} else {
 						bool isElite = false;
 						switch(unitTypeInCurrentWave) {
-							case Global.UnitTypes.Soldier:
+							case Global.UnitTypes.Ghoul:
 							case Global.UnitTypes.Warrior:
 							case Global.UnitTypes.Bomberman:
 							case Global.UnitTypes.Tron:
@@ -372,7 +372,7 @@ public partial class BattleSceneController : SceneController {
 								),
 								unitSpawnForwardPointTransform.rotation
 							);
-						} else if(unitTypeInCurrentWave == Global.UnitTypes.Soldier ||
+						} else if(unitTypeInCurrentWave == Global.UnitTypes.Ghoul ||
 								  unitTypeInCurrentWave == Global.UnitTypes.Warrior) {
 							float randomPositionValue = Random.Range(
 								unitAppearStartPositionZ, unitAppearEndPositionZ
@@ -382,7 +382,7 @@ public partial class BattleSceneController : SceneController {
 								unitTypeInCurrentWave, unitLevelInCurrentWave,
 								Global.CampTypes.Enemy, isElite,
 								new Vector3(
-									unitTypeInCurrentWave == Global.UnitTypes.Soldier ?
+									unitTypeInCurrentWave == Global.UnitTypes.Ghoul ?
 									Random.Range(zPosition, zPosition + 60) :
 									zPosition,
 									0,
@@ -496,6 +496,10 @@ public partial class BattleSceneController : SceneController {
 		// Reward is added to the slot's total before the panel shows it, so it is counted even if
 		// the panel is never seen.
 		Global.totalMoneys[Global.currentSlotIdx] += Global.gameOverRewardMoney;
+		PlayerPrefs.SetInt(
+			"total_money_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx),
+			Global.totalMoneys[Global.currentSlotIdx]
+		);
 		#endregion
 		
 		#region 랭킹 가능 여부에 따른 관련 버튼의 최신화.

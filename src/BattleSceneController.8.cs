@@ -6,9 +6,8 @@ using System.Collections.Generic;
 /// Battle-scene controller; ScoreState tallies and saves stage results, then plays the staggered
 /// result animation before enabling the continue button.
 /// </summary>
-public class BattleSceneController : SceneController
+public partial class BattleSceneController : SceneController
 {
-	private const int MaxTouchInputCount = 20;
 	
 	public enum States
 	{
@@ -31,42 +30,6 @@ public class BattleSceneController : SceneController
 		Count,
 	}
 	
-	public HeroController heroController;
-	public UIButton survivalRetryButton;
-	public UIButton continueButton;
-	public SpriteText[] scoreTexts;
-	public SpriteText[] scoreLabels;
-	public GameObject scorePanel;
-	public UIButton achievementsButton;
-	public UIButton leaderboardButton;
-	public UIButton panelFilter;
-	public GameObject loadingText;
-	public SpriteText resultContinueText;
-	public SpriteText resultSurvivalRetryText;
-	public GameObject lockFilterButton;
-	public SpriteText snsNoticeText;
-	
-	public GameObject facebookPageLinkPanel;
-	public SpriteText facebookPageLinkVisitText;
-	public SpriteText facebookPageLinkCancelText;
-	public SpriteText facebookPageLinkDescriptionText;
-	private bool facebookPangeLinkClicked;
-	
-	protected bool isFirstDefenseLineBroken;
-	protected bool isSecondDefenseLineBroken;
-	protected int criticalHitCountInCurrentStage;
-	protected int maxComboCountInCurrentStage;
-	protected int totalKillsCountInCurrentStage;
-	protected int gainedCoinCountInCurrentStage;
-	protected int normalTargetHitCount;
-	protected int bonusTargetHitCount;
-	protected int dangerTargetHitCount;
-
-	protected int[ , ] killsCountsInCurrentStage;
-	protected bool isChapterCleared;
-	
-	public UISlider swipeRateSensitivitySlider;
-	
 	/// <summary>
 	/// Runs when a stage ends. Every PlayerPrefs write comes before the first yield, so progress is
 	/// already stored even if the scene is left during the animation.
@@ -80,6 +43,9 @@ public class BattleSceneController : SceneController
 
 		PlayerPrefs.SetInt("total_kills_count", Global.totalKillsCount);
 		PlayerPrefs.SetInt("total_head_shot_count", Global.totalHeadShotCount);
+		
+		Global.totalPlayTimes[Global.currentSlotIdx] += currentPlayTime;
+		PlayerPrefs.SetFloat("total_play_time_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.totalPlayTimes[Global.currentSlotIdx]);
 		
 		// The stage index is read before the campaign branch increments it, so 0 here means the
 		// stage just cleared was the first one.
@@ -228,8 +194,8 @@ public class BattleSceneController : SceneController
 		{
 			// 보상 황금바
 			int gainedGoldBarCount = 0;
-			gainedGoldBarCount += normalTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.BonusTypes.Normal];
-			gainedGoldBarCount += bonusTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.BonusTypes.Bonus];
+			gainedGoldBarCount += normalTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.FlyingTargetTypes.Normal];
+			gainedGoldBarCount += bonusTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.FlyingTargetTypes.Bonus];
 			// Clamping to 0..itself turns a negative sum into 0 and leaves a positive sum
 			// unchanged. For example, -5 becomes 0 and 12 stays 12.
 			gainedGoldBarCount = Mathf.Clamp(gainedGoldBarCount, 0, gainedGoldBarCount);
@@ -265,8 +231,8 @@ public class BattleSceneController : SceneController
 
 			// This repeats the gold-bar sum already granted above and is used only for display.
 			int rewardGoldBarCount = 0;
-			rewardGoldBarCount += normalTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.BonusTypes.Normal];
-			rewardGoldBarCount += bonusTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.BonusTypes.Bonus];
+			rewardGoldBarCount += normalTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.FlyingTargetTypes.Normal];
+			rewardGoldBarCount += bonusTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.FlyingTargetTypes.Bonus];
 			rewardGoldBarCount = Mathf.Clamp(rewardGoldBarCount, 0, rewardGoldBarCount);
 
 			scoreLabels[3].Text = rewardGoldBarCount.ToString();
@@ -279,9 +245,9 @@ public class BattleSceneController : SceneController
 		else if (Global.currentStageInfo.stageType == Global.StageTypes.ShootingRange)
 		{
 			int rewardMoney = 0;
-			rewardMoney += normalTargetHitCount * Global.targetBoardRewardMoneys[(int)Global.ShootingTargetTypes.Normal];
-			rewardMoney += bonusTargetHitCount * Global.targetBoardRewardMoneys[(int)Global.ShootingTargetTypes.Bonus];
-			rewardMoney += dangerTargetHitCount * Global.targetBoardRewardMoneys[(int)Global.ShootingTargetTypes.Danger];
+			rewardMoney += normalTargetHitCount * Global.targetBoardRewardMoneys[(int)Global.TargetBoardTypes.Normal];
+			rewardMoney += bonusTargetHitCount * Global.targetBoardRewardMoneys[(int)Global.TargetBoardTypes.Bonus];
+			rewardMoney += dangerTargetHitCount * Global.targetBoardRewardMoneys[(int)Global.TargetBoardTypes.Danger];
 			// The money is added to the slot total once, before any label animates.
 			rewardMoney = Mathf.Clamp(rewardMoney, 0, rewardMoney);
 			Global.totalMoneys[Global.currentSlotIdx] += rewardMoney;

@@ -59,7 +59,7 @@ public class BillboardEffect : EffectController
 
 	/** Nominate to alloc4pChain and work out */
 	void WorkOut(){
-		if(effectType != Global.EffectTypes.EFF_NONE){
+		if(effectType != Global.EffectTypes.StaticEffect){
 			Global.nomineeEffectControllerList.Add(this);
 		}
 		thisGameObject.SetActiveRecursively(false);

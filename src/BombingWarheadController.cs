@@ -30,7 +30,7 @@ public class BombingWarheadController : WarheadController
 
         switch (campType)
         {
-            case Global.CampTypes.Enemy:
+            case Global.CampTypes.Player:
                 // Break after the first overlapping collider so a unit with several colliders is
                 // hit once per bomb.
                 foreach (UnitController ec in Global.enemyUnitControllerList)

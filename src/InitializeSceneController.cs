@@ -13,6 +13,7 @@ public class InitializeSceneController : SceneController
 		// Fixed 800x480 fullscreen, applied before any other scene loads.
 		Screen.SetResolution(800, 480, true);
 		IABAndroid.init ("YOUR_GOOGLE_PLAY_LICENSE_PUBLIC_KEY");
+		Global.InAppBillingSupported = true;
 		
 		AndroidManager.Instance.Activity.Call("ShowToast",Global.ScreenAdjustmentText);
 	}

@@ -216,6 +216,7 @@ public class LoadingSceneController : SceneController {
             ArrayList stageDataList = (chapterDataList[chapterIdx] as Hashtable)["stages"] as ArrayList;
 
             ChapterInfo chapterInfo = new ChapterInfo();
+            chapterInfo.title = (chapterDataList[chapterIdx] as Hashtable)["title"].ToString();
             List<StageInfo> stageInfoList = new List<StageInfo>();
 
             for (int stageIdx = 0; stageIdx < stageDataList.Count; stageIdx++) {

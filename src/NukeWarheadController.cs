@@ -35,7 +35,7 @@ public class NukeWarheadController : WarheadController
 
         switch (campType)
         {
-            case Global.CampTypes.Enemy:
+            case Global.CampTypes.Player:
                 foreach (UnitController ec in Global.enemyUnitControllerList)
                 {
                     // No overlap test: every enemy in the list takes the full warhead damage.

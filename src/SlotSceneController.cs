@@ -150,9 +150,9 @@ public class SlotSceneController : SceneController
 				achievementProgressSpriteTextes[i]						= achievementProgressLabel;
 			}
 			
-			// The UnlockSurvival achievement shows no gold reward icon or amount. Every other row
-			// shows "+ " followed by its reward.
-			if(i != (int)Global.AchievementTypes.UnlockSurvival)
+			// The CompleteAllMissions achievement, which unlocks survival, shows no gold reward icon or
+			// amount. Every other row shows "+ " followed by its reward.
+			if(i != (int)Global.AchievementTypes.CompleteAllMissions)
 			{
 				PackedSprite				achievementGoldIcon			= ((GameObject)Instantiate(achievementGoldIconPrefab, Vector3.zero, Quaternion.identity)).GetComponent<PackedSprite>();
 				achievementGoldIcon.renderCamera					= uiCamera;
@@ -312,8 +312,8 @@ public class SlotSceneController : SceneController
 				stageNumberLabels[i].Text			= Localize.textSlotDay + "-" + (Global.currentStageIdxs[i] + 1);
 				timeTexts[i].Text					= Localize.textSlotTime;
 				
-				int		totalPlayTimeInSeconds		= PlayerPrefs.GetInt("play_time_in_slot_" + string.Format("{0:D2}", i), 0);
-				// Splits the "play_time_in_slot_" int into h:m:s. For example, 3725 seconds
+				int		totalPlayTimeInSeconds		= (int)Global.totalPlayTimes[i];
+				// Splits the slot's kept play time into h:m:s. For example, 3725 seconds
 				// becomes "01:02:05". A missing key shows 00:00:00.
 				timeLabels[i].Text					= string.Format("{0:D2}", totalPlayTimeInSeconds / 60 / 60) + ":" + string.Format("{0:D2}", (totalPlayTimeInSeconds / 60) % 60) + ":" + string.Format("{0:D2}", totalPlayTimeInSeconds % 60);
 
@@ -510,6 +510,7 @@ public class SlotSceneController : SceneController
 			Global.totalPlayTimes[selectedSlotIdx]			= PlayerPrefs.GetFloat("total_play_time_in_slot_" + string.Format("{0:D2}", selectedSlotIdx));
 			Global.totalMoneys[selectedSlotIdx]				= PlayerPrefs.GetInt("total_money_in_slot_" + string.Format("{0:D2}", selectedSlotIdx));
 			Global.totalScores[selectedSlotIdx]				= PlayerPrefs.GetInt("total_score_in_slot_" + string.Format("{0:D2}", selectedSlotIdx));
+			Global.totalSpinTokenCounts[selectedSlotIdx]	= PlayerPrefs.GetInt("total_spin_coin_count_in_slot_" + string.Format("{0:D2}", selectedSlotIdx));
 			
 			// Reads 6 weapons with 3 levels each, plus the equipped level and ammo per weapon. The
 			// 2 supports, 2 traps and 2 assistances use the same key pattern.
@@ -898,7 +899,7 @@ public class SlotSceneController : SceneController
 			inAppLockFilter.SetActiveRecursively(true);
 			
 			Global.soundManager.PlayFxSound(Global.soundManager.buttonOkSound);
-			IABAndroid.purchaseProduct(Global.inAppBillingItemIDs[(int)Global.InAppBillingItemTypes.UnlockSurvivalMode]);
+			IABAndroid.purchaseProduct(Global.inAppBillingItemIDs[(int)Global.InAppItemTypes.SurvivalUnlock]);
 		}
 		else
 		{

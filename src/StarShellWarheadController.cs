@@ -55,9 +55,9 @@ public class StarShellWarheadController : WarheadController
         {
             // lerpedStep grows by frame time, so each fade lasts about one second.
             lerpedStep += Time.deltaTime;
-            // Lighting changes are skipped when the StarShell assistance is owned or the sniper
-            // rifle is in use, which presumably keep their own lighting.
-            if (!Global.haveAssistances[(int)Global.AssistanceTypes.StarShell] &&
+            // Lighting changes are skipped when the night vision goggles are owned or the sniper
+            // rifle is in use, which keep their own lighting (the goggles win over the flare).
+            if (!Global.haveAssistances[(int)Global.AssistanceTypes.NightVision] &&
                 Global.currentWeaponType != Global.WeaponTypes.SniperRifle)
             {
                 ((BattleSceneController)Global.sceneController).ChangeMaterialColorType(Global.MaterialColorTypes.Night,
@@ -72,7 +72,7 @@ public class StarShellWarheadController : WarheadController
 
         while (true)
         {
-            if (!Global.haveAssistances[(int)Global.AssistanceTypes.StarShell] &&
+            if (!Global.haveAssistances[(int)Global.AssistanceTypes.NightVision] &&
                 Global.currentWeaponType != Global.WeaponTypes.SniperRifle)
             {
                 ((BattleSceneController)Global.sceneController).ChangeMaterialColorType(Global.MaterialColorTypes.NightStarShell);
@@ -89,7 +89,7 @@ public class StarShellWarheadController : WarheadController
         while (lerpedStep < 1.0f)
         {
             lerpedStep += Time.deltaTime;
-            if (!Global.haveAssistances[(int)Global.AssistanceTypes.StarShell] &&
+            if (!Global.haveAssistances[(int)Global.AssistanceTypes.NightVision] &&
                 Global.currentWeaponType != Global.WeaponTypes.SniperRifle)
             {
                 ((BattleSceneController)Global.sceneController).ChangeMaterialColorType(Global.MaterialColorTypes.NightStarShell,

@@ -61,7 +61,7 @@ public class TargetBoardController : EntityController
 	}
 	
 	protected virtual IEnumerator ActiveState(){
-		if(actionType == Global.TargetBoardActionTypes.Move){
+		if(actionType == Global.TargetBoardActionTypes.OneWay){
 			iTween.MoveBy(thisGameObject, iTween.Hash("x", moveAmount, "easetype", iTween.EaseType.easeOutBack, "time", actionTime));
 			// Extra 0.5 s lets the easeOutBack overshoot settle before disappearing.
 			yield return new WaitForSeconds(actionTime+0.5f);	

@@ -100,14 +100,14 @@ public class WarheadController : EntityController
     }
 
     /// <summary>
-    /// Only enemy-camp warheads collide with units and barrels; other camps never report a unit
-    /// hit.
+    /// Only the player's warheads collide with enemy units and barrels; enemies' warheads never
+    /// report a unit hit.
     /// </summary>
     protected bool CheckCollideWithUnit()
     {
         switch (campType)
         {
-            case Global.CampTypes.Enemy:
+            case Global.CampTypes.Player:
                 foreach (UnitController ec in Global.enemyUnitControllerList)
                 {
                     foreach (Collider col in ec.colliders)
@@ -140,7 +140,7 @@ public class WarheadController : EntityController
     {
         switch (campType)
         {
-            case Global.CampTypes.Enemy:
+            case Global.CampTypes.Player:
                 foreach (Collider col in Global.stageObstacleColliderList)
                 {
                     if (bodyCollider.bounds.Intersects(col.bounds))
@@ -176,7 +176,7 @@ public class WarheadController : EntityController
                     }
                 }
 
-                // Non-enemy warheads also burst once they cross the front line x position, since
+                // Enemies' warheads also burst once they cross the front line x position, since
                 // that is where the base is hit.
                 if (thisTransform.position.x >= Global.frontLinePositionX)
                 {
@@ -213,12 +213,12 @@ public class WarheadController : EntityController
         switch (campType)
         {
 
-            case Global.CampTypes.Enemy:
+            case Global.CampTypes.Player:
                 foreach (UnitController ec in Global.enemyUnitControllerList)
                 {
                     foreach (Collider col in ec.colliders)
                     {
-                        // Relies on damageCollider being set for enemy-camp warheads; the null
+                        // Relies on damageCollider being set for player-camp warheads; the null
                         // check above only guards enabling it.
                         if (damageCollider.bounds.Intersects(col.bounds))
                         {
@@ -248,7 +248,7 @@ public class WarheadController : EntityController
                 }
                 break;
             default:
-                // Any non-enemy warhead that bursts damages the player's base, wherever it landed.
+                // Any enemy warhead that bursts damages the player's base, wherever it landed.
                 Global.sceneController.OnDamaged(Global.warheadDamages[(int)warheadType]);
                 break;
         }

@@ -1,0 +1,116 @@
+// The start: plays the Unity player's part. It opens InitializeScene (or the scene named as its
+// argument), runs frames at a fixed step of game time, and reads the player's input as commands
+// from standard input, one a line (see README.md).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "InitializeScene");
+        Run(Console.In);
+        return 0;
+    }
+
+    /// <summary>A fresh world with the host's scenes, and the first scene open.</summary>
+    public static void Start(string scene)
+    {
+        Engine.Reset();
+        Engine.SceneBuilder = Scenes.Build;
+        Engine.PrefabLoader = Scenes.LoadPrefab;
+        Engine.LoadLevelNow(scene);
+    }
+
+    public static void Run(TextReader input)
+    {
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+            Execute(line);
+    }
+
+    public static void Execute(string line)
+    {
+        string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return;
+        Vector2 centre = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+        switch (words[0])
+        {
+            case "wait":
+                Wait(Number(words[1]));
+                break;
+            case "tap":
+                Vector2 at = words.Length > 2 ? new Vector2(Number(words[1]), Number(words[2])) : centre;
+                Touch(at, Vector2.zero, TouchPhase.Began);
+                Touch(at, Vector2.zero, TouchPhase.Ended);
+                break;
+            case "swipe":
+                Vector2 step = new Vector2(Number(words[1]), Number(words[2])) / 5f, p = centre;
+                Touch(p, Vector2.zero, TouchPhase.Began);
+                for (int i = 0; i < 5; i++) { p += step; Touch(p, step, TouchPhase.Moved); }
+                Touch(p, Vector2.zero, TouchPhase.Ended);
+                break;
+            case "back":
+                Input.KeyUp(KeyCode.Escape);
+                Frame();
+                break;
+            case "click":
+                Click(words[1], words.Length > 2 ? words[2] : null);
+                break;
+            case "show":
+                Show();
+                break;
+            default:
+                Engine.Print("Unknown command: " + words[0]);
+                break;
+        }
+    }
+
+    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    static void Frame()
+    {
+        if (!Engine.QuitRequested) Engine.Frame();
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (int i = 0; i < Mathf.RoundToInt(seconds / Engine.StepTime) && !Engine.QuitRequested; i++) Frame();
+    }
+
+    static void Touch(Vector2 position, Vector2 delta, TouchPhase phase)
+    {
+        Input.SetTouch(0, position, delta, phase);
+        Frame();
+    }
+
+    /// <summary>Presses a button of the scene: the active control whose value-changed delegate is
+    /// the scene controller's method (with the data given), else that method itself.</summary>
+    static void Click(string method, string data)
+    {
+        SceneController controller = Global.sceneController;
+        AutoSpriteControlBase control = Engine.FindObjectsOfType(typeof(AutoSpriteControlBase)).Cast<AutoSpriteControlBase>()
+            .FirstOrDefault(c => c.Calls(controller, method) && (data == null || c.data != null && (c.data.ToString() == data || Convert.ToInt32(c.data).ToString() == data)));
+        if (control != null)
+        {
+            if (!control.Click()) Engine.Print("Not clickable: " + control.name);
+            return;
+        }
+        MethodInfo m = controller == null ? null : controller.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (m == null) { Engine.Print("No such button: " + method); return; }
+        try { m.Invoke(controller, m.GetParameters().Length == 0 ? null : new object[m.GetParameters().Length]); }
+        catch (TargetInvocationException e) { Engine.Report(e.InnerException); }
+    }
+
+    /// <summary>The scene's name and each visible text: every active, unhidden SpriteText.</summary>
+    public static void Show()
+    {
+        Engine.Print("Scene: " + Engine.LoadedLevel);
+        foreach (SpriteText text in Engine.FindObjectsOfType(typeof(SpriteText)).Cast<SpriteText>())
+            if (!text.IsHidden() && !string.IsNullOrEmpty(text.Text)) Engine.Print("  " + text.name + ": " + text.Text);
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the game in this process from a scene, with saved data of the test's own, and
+/// gives what it printed; fails on any exception the run printed.</summary>
+public static class Play
+{
+    public static string Run(string scene, string commands, Action before = null)
+    {
+        StringWriter output = new StringWriter();
+        Engine.Output = output;
+        Program.Start(scene);
+        before?.Invoke();
+        Program.Run(new StringReader(commands));
+        Assert.Empty(Engine.Exceptions);
+        return output.ToString();
+    }
+
+    /// <summary>Starts from nothing saved.</summary>
+    public static void Fresh()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+        Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", path);
+    }
+
+    /// <summary>Boots through InitializeScene and LoadingScene to the title screen.</summary>
+    public static string Boot(string commands)
+    {
+        return Run("InitializeScene", "wait 8\n" + commands);
+    }
+}
