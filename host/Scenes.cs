@@ -13,6 +13,7 @@ public static partial class Scenes
     public static void Build(string name)
     {
         if (Object.FindObjectOfType(typeof(SoundManager)) == null) Kept();
+        new GameObject("AndroidManager").AddComponent<AndroidManager>();
         switch (name)
         {
             case "InitializeScene": Controller<InitializeSceneController>(); break;

@@ -16,7 +16,7 @@ public class SpriteRoot : MonoBehaviour
 
     public Color Color { get { return color; } set { color = value; } }
 
-    public virtual void Hide(bool tf) { hidden = tf; }
+    public void Hide(bool tf) { hidden = tf; }
     public bool IsHidden() { return hidden; }
 }
 

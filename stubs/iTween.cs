@@ -67,8 +67,11 @@ public class iTween : MonoBehaviour
         t.isLocal = Flag("islocal", false);
         t.ignoreTimeScale = Flag("ignoretimescale", false);
         tweens.Add(t);
-        // A From tween jumps to the given value at once and animates back from there.
-        if (mode == Mode.From) t.Begin();
+        // A From tween jumps to the given value at once and animates back from there; a tween of
+        // no time and no delay is done at once.
+        bool instant = t.time <= 0 && t.delay <= 0 && t.loopType == LoopType.none;
+        if (mode == Mode.From || instant) t.Begin();
+        if (instant) { t.Apply(1); t.Complete(); }
 
         float Number(string key, float fallback) { return args.Contains(key) ? System.Convert.ToSingle(args[key]) : fallback; }
         bool Flag(string key, bool fallback) { return args.Contains(key) ? System.Convert.ToBoolean(args[key]) : fallback; }

@@ -9,14 +9,14 @@ using Xunit;
 /// gives what it printed; fails on any exception the run printed.</summary>
 public static class Play
 {
-    public static string Run(string scene, string commands, Action before = null)
+    public static string Run(string scene, string commands, Action before = null, bool exceptionsExpected = false)
     {
         StringWriter output = new StringWriter();
         Engine.Output = output;
         Program.Start(scene);
         before?.Invoke();
         Program.Run(new StringReader(commands));
-        Assert.Empty(Engine.Exceptions);
+        if (!exceptionsExpected) Assert.Empty(Engine.Exceptions);
         return output.ToString();
     }
 

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BootTests
+{
+    public BootTests() { Play.Fresh(); }
+
+    [Fact]
+    public void BootSetsUpBillingShowsTheToastAndOpensLoading()
+    {
+        string output = Play.Run("InitializeScene", "wait 0.1");
+        Assert.True(Global.InAppBillingSupported);
+        Assert.Contains("Toast: " + Global.ScreenAdjustmentText, output);
+        Assert.Contains("Scene: LoadingScene", output);
+    }
+
+    [Fact]
+    public void LoadingFillsTheTablesAppliesTheSoundSettingsAndOpensTitle()
+    {
+        PlayerPrefs.SetInt("bgm_volume", 0);
+        string output = Play.Boot("");
+        Assert.Contains("Scene: TitleScene", output);
+        Assert.Equal(Global.LanguageTypes.EN, Global.currentLanguageType);
+        Assert.False(string.IsNullOrEmpty(Localize.textTitleTouchToStart));
+        Assert.True(Global.chapterInfoList[0].stageInfoList.Count >= 80);
+        Assert.False(string.IsNullOrEmpty(Global.chapterInfoList[0].title));
+        Assert.Equal(0, Global.bgmVolume);
+        Assert.All(Global.soundManager.bgmAudioSources, s => Assert.Equal(0f, s.volume));
+    }
+
+    [Fact]
+    public void AKoreanLocaleLoadsTheKoreanTexts()
+    {
+        string english = null;
+        Play.Boot("");
+        english = Localize.textTitleTouchToStart;
+        string lang = Environment.GetEnvironmentVariable("LANG"), all = Environment.GetEnvironmentVariable("LC_ALL");
+        try
+        {
+            Environment.SetEnvironmentVariable("LC_ALL", null);
+            Environment.SetEnvironmentVariable("LANG", "ko_KR.UTF-8");
+            Assert.Contains("Scene: TitleScene", Play.Boot(""));
+            Assert.Equal(Global.LanguageTypes.KR, Global.currentLanguageType);
+            Assert.NotEqual(english, Localize.textTitleTouchToStart);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LANG", lang);
+            Environment.SetEnvironmentVariable("LC_ALL", all);
+        }
+    }
+
+    [Fact]
+    public void ADataFileWithAMissingKeyStopsLoading()
+    {
+        string root = Engine.ResourcesRoot, copy = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(copy, "GameInfos"));
+        foreach (string file in Directory.GetFiles(Path.Combine(root, "GameInfos")))
+            File.Copy(file, Path.Combine(copy, "GameInfos", Path.GetFileName(file)));
+        string info = Path.Combine(copy, "GameInfos", "localization_info");
+        File.WriteAllText(info, File.ReadAllText(info).Replace("\"alert_ok\"", "\"alert_okay\""));
+        try
+        {
+            string output = Play.Run("InitializeScene", "wait 10", () => Engine.ResourcesRoot = copy, exceptionsExpected: true);
+            Assert.Single(Engine.Exceptions);
+            Assert.Contains("LoadingSceneController", Engine.Exceptions[0]);
+            Assert.DoesNotContain("Scene: TitleScene", output);
+        }
+        finally { Engine.ResourcesRoot = root; }
+    }
+
+    [Fact]
+    public void TitleShowsItsTextsAndATapOpensTheSlotScene()
+    {
+        string output = Play.Boot("wait 1\nshow\nwait 4\nshow\ntap\nwait 2");
+        string[] shows = output.Split("Scene: TitleScene").Skip(2).ToArray();
+        Assert.DoesNotContain(Localize.textTitleTouchToStart, shows[0]);
+        Assert.Contains("touchToStartText: " + Localize.textTitleTouchToStart, shows[1]);
+        Assert.Contains("Scene: SlotScene", output);
+    }
+
+    [Fact]
+    public void TheBackKeyOpensTheQuitPanelNoClosesItAndYesQuits()
+    {
+        string output = Play.Boot("back\nshow");
+        Assert.Contains("askQuitText: " + Localize.textTitleAskQuit, output);
+        Assert.Equal(0f, Time.timeScale);
+        output = Play.Boot("back\nclick OnQuitNoButtonClicked\nshow");
+        Assert.DoesNotContain("askQuitText", output);
+        Assert.Equal(1f, Time.timeScale);
+        output = Play.Boot("back\nclick OnQuitYesButtonClicked\nwait 5");
+        Assert.True(Engine.QuitRequested);
+        Assert.Contains("Application.Quit", output);
+    }
+
+    [Fact]
+    public void TheScenesNothingLoadsRunTheirOwnCode()
+    {
+        string output = Play.Run("IntroScene", "wait 0.04");
+        Assert.Contains("Movie: WatchTower.mp4", output);
+        Assert.Contains("Scene: TitleScene", output);
+        Play.Run("ChapterScene", "wait 0.1");
+        Assert.IsType<ChapterSceneController>(Global.sceneController);
+        Play.Run("PerformanceTestScene", "wait 0.1");
+        Assert.Equal(0.5f, ((PerformanceTestSceneController)UnityEngine.Object.FindObjectOfType(typeof(PerformanceTestSceneController))).testSlider.Value);
+    }
+}
