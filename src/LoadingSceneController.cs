@@ -277,7 +277,7 @@ public class LoadingSceneController : SceneController {
 
                         roundInfo.totalTargetCount = int.Parse(roundInfoHash["total_target_count"].ToString());
                         roundInfo.bonusTargetCount = int.Parse(roundInfoHash["total_bonus_target_count"].ToString());
-                        roundInfo.dangerTargetCount = int.Parse(roundInfoHash["total_bonus_target_count"].ToString());
+                        roundInfo.dangerTargetCount = int.Parse(roundInfoHash["total_danger_target_count"].ToString());
                         roundInfo.interval = float.Parse(roundInfoHash["interval"].ToString());
                         stageInfo.shootingRangeRoundInfoList.Add(roundInfo);
                     }

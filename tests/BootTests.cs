@@ -42,7 +42,7 @@ public class BootTests
         {
             Environment.SetEnvironmentVariable("LC_ALL", null);
             Environment.SetEnvironmentVariable("LANG", "ko_KR.UTF-8");
-            Assert.Contains("Scene: TitleScene", Play.Boot(""));
+            Assert.Contains("Scene: TitleScene", Play.Run("InitializeScene", "wait 10"));
             Assert.Equal(Global.LanguageTypes.KR, Global.currentLanguageType);
             Assert.NotEqual(english, Localize.textTitleTouchToStart);
         }
@@ -73,25 +73,28 @@ public class BootTests
     }
 
     [Fact]
-    public void TitleShowsItsTextsAndATapOpensTheSlotScene()
+    public void TitleShowsTheTitleThenTouchToStartAndATapOpensTheSlotScene()
     {
-        string output = Play.Boot("wait 1\nshow\nwait 4\nshow\ntap\nwait 2");
-        string[] shows = output.Split("Scene: TitleScene").Skip(2).ToArray();
-        Assert.DoesNotContain(Localize.textTitleTouchToStart, shows[0]);
-        Assert.Contains("touchToStartText: " + Localize.textTitleTouchToStart, shows[1]);
-        Assert.Contains("Scene: SlotScene", output);
+        Play.Boot("wait 0.5");
+        TitleSceneController title = (TitleSceneController)Global.sceneController;
+        Assert.True(title.title.IsHidden());
+        Play.Then("wait 2");
+        Assert.False(title.title.IsHidden());
+        Assert.DoesNotContain("touchToStartText", Play.Then("show"));
+        Assert.Contains("touchToStartText: " + Localize.textTitleTouchToStart, Play.Then("wait 2\nshow"));
+        Assert.Contains("Scene: SlotScene", Play.Then("tap\nwait 2"));
     }
 
     [Fact]
     public void TheBackKeyOpensTheQuitPanelNoClosesItAndYesQuits()
     {
-        string output = Play.Boot("back\nshow");
+        string output = Play.Boot("wait 1\nback\nshow");
         Assert.Contains("askQuitText: " + Localize.textTitleAskQuit, output);
         Assert.Equal(0f, Time.timeScale);
-        output = Play.Boot("back\nclick OnQuitNoButtonClicked\nshow");
+        output = Play.Boot("wait 1\nback\nclick OnQuitNoButtonClicked\nshow");
         Assert.DoesNotContain("askQuitText", output);
         Assert.Equal(1f, Time.timeScale);
-        output = Play.Boot("back\nclick OnQuitYesButtonClicked\nwait 5");
+        output = Play.Boot("wait 1\nback\nclick OnQuitYesButtonClicked\nwait 5");
         Assert.True(Engine.QuitRequested);
         Assert.Contains("Application.Quit", output);
     }

@@ -9,14 +9,23 @@ using Xunit;
 /// gives what it printed; fails on any exception the run printed.</summary>
 public static class Play
 {
+    static StringWriter output;
+
     public static string Run(string scene, string commands, Action before = null, bool exceptionsExpected = false)
     {
-        StringWriter output = new StringWriter();
-        Engine.Output = output;
+        Engine.Output = output = new StringWriter();
         Program.Start(scene);
         before?.Invoke();
         Program.Run(new StringReader(commands));
         if (!exceptionsExpected) Assert.Empty(Engine.Exceptions);
+        return output.ToString();
+    }
+
+    /// <summary>Goes on with the same run; gives all it printed so far.</summary>
+    public static string Then(string commands)
+    {
+        Program.Run(new StringReader(commands));
+        Assert.Empty(Engine.Exceptions);
         return output.ToString();
     }
 
@@ -30,6 +39,6 @@ public static class Play
     /// <summary>Boots through InitializeScene and LoadingScene to the title screen.</summary>
     public static string Boot(string commands)
     {
-        return Run("InitializeScene", "wait 8\n" + commands);
+        return Run("InitializeScene", "wait 5\n" + commands);
     }
 }
