@@ -299,6 +299,8 @@ namespace UnityEngine
         public static Action<string> SceneBuilder;
         /// <summary>Hands out a prefab by Resources path, or null.</summary>
         public static Func<string, Object> PrefabLoader;
+        /// <summary>Run once at the end of the current frame.</summary>
+        public static Action EndOfFrame;
         public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static void Print(string line) { Output.WriteLine(line); Output.Flush(); }
@@ -308,7 +310,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in live) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             live.Clear(); coroutines.Clear(); toDestroy.Clear(); Exceptions.Clear();
-            QuitRequested = false; LoadedLevel = ""; PendingLevel = null; authored = null;
+            QuitRequested = false; LoadedLevel = ""; PendingLevel = null; authored = null; EndOfFrame = null;
             Time.Reset(); Input.EndFrame(); Screen.width = 800; Screen.height = 480;
             Random.generator = new System.Random(0);
             Resources.cache.Clear(); PlayerPrefs.Reload();
@@ -491,6 +493,9 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToList())
                 if (c.endOfFrame && !c.done) { c.endOfFrame = false; Step(c); }
             coroutines.RemoveAll(c => c.done);
+            Action atEnd = EndOfFrame;
+            EndOfFrame = null;
+            atEnd?.Invoke();
             Input.EndFrame();
             foreach (Object o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();

@@ -114,10 +114,17 @@ namespace UnityEngine
         public static void Quit()
         {
             Engine.Print("Application.Quit");
+            Engine.SendToAll("OnApplicationQuit", null);
             Engine.QuitRequested = true;
         }
 
-        public static void OpenURL(string url) { Engine.Print("OpenURL: " + url); }
+        /// <summary>Prints the address; the browser takes the player out of the game, and at the
+        /// end of the frame the player is back (OnApplicationPause true, then false).</summary>
+        public static void OpenURL(string url)
+        {
+            Engine.Print("OpenURL: " + url);
+            Engine.EndOfFrame += () => { Engine.SendToAll("OnApplicationPause", true); Engine.SendToAll("OnApplicationPause", false); };
+        }
     }
 
     public static class Resources
