@@ -541,7 +541,7 @@ public partial class BattleSceneController : SceneController
 		{
 		case Global.SlotTypes.Campaign:
 			TwitterAndroid.postUpdate(string.Format("{0} {1} {2} {3}",  
-			                                        string.Format(Localize.textSNSCommentCampaign, Global.currentStageIdxs[Global.currentSlotIdx]),
+			                                        string.Format(Localize.textSNSCommentCampaign, Global.currentDifficultyTypes[Global.currentSlotIdx], Global.currentStageIdxs[Global.currentSlotIdx]),
 			                                        Localize.textSNSCommentTwitterSharpTag,
 			                                        "by GARVONOR",
 			                                        "http://link.example/watchtower"));
