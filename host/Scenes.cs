@@ -22,6 +22,8 @@ public static partial class Scenes
             case "TitleScene": Title(); break;
             case "ChapterScene": Controller<ChapterSceneController>(); break;
             case "PerformanceTestScene": Controller<PerformanceTestSceneController>(); break;
+            case "StoreScene": Store(); break;
+            case "SlotScene": Slot(); break;
             default: Engine.Print("No such scene: " + name); break;
         }
     }

@@ -666,7 +666,7 @@ public partial class BattleSceneController : SceneController
 		// tutorial runs again next time.
 		PlayerPrefs.SetInt("is_tutorial_played", 1);
 		tutorialArrows[6].Hide(true);
-		helpBattlePanels[1].SetActiveRecursively(false);
+		helpBattlePanels[2].SetActiveRecursively(false);
 		yield return new WaitForSeconds(0.6f);
 		tutorialText.Text = Localize.textTutorialGoodLuckText;
 		iTween.Stop(tutorialText.gameObject);
