@@ -53,6 +53,7 @@ public class FlyingTargetController : EntityController {
         Vector3 rotationVect = new Vector3(Random.Range(-180, 180), Random.Range(-180, 180), Random.Range(-180, 180)).normalized * (float)Random.Range(100, 400);
         while(true)  {
             yield return null;
+            MoveProcess();
             this.thisTransform.Rotate(rotationVect * Time.deltaTime);
             if(this.isTriggered) {
                 StartCoroutine(BurstState());
