@@ -87,7 +87,7 @@ public static partial class Scenes
         foreach (FieldInfo f in Fields(owner))
         {
             if (f.GetValue(owner) != null) continue;
-            if (f.FieldType.IsArray && Blank(f.FieldType.GetElementType(), f.Name) != null)
+            if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
             {
                 int n = lengths.Where(l => l.field == f.Name).Select(l => l.length).DefaultIfEmpty(2).First();
                 Array a = Array.CreateInstance(f.FieldType.GetElementType(), n);

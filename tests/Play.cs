@@ -34,6 +34,7 @@ public static class Play
     {
         string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
         Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", path);
+        Engine.Reset();
     }
 
     /// <summary>Boots through InitializeScene and LoadingScene to the title screen.</summary>
