@@ -53,7 +53,7 @@ public class TwitterAndroid
 
     public static void postUpdate(string update)
     {
-        Console.WriteLine("Twitter post: " + update);
+        Engine.Print("Twitter post: " + update);
         TwitterAndroidManager.RequestSucceeded(update);
     }
 }
@@ -86,6 +86,6 @@ public class FacebookAndroid
 
     public static void showDialog(string dialogType, Dictionary<string, string> parameters)
     {
-        Console.WriteLine("Facebook post: " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)));
+        Engine.Print("Facebook post: " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)));
     }
 }
