@@ -24,6 +24,7 @@ public static partial class Scenes
             case "PerformanceTestScene": Controller<PerformanceTestSceneController>(); break;
             case "StoreScene": Store(); break;
             case "SlotScene": Slot(); break;
+            case "ChapterEndingScene": ChapterEnding(); break;
             default: Engine.Print("No such scene: " + name); break;
         }
     }
