@@ -101,6 +101,15 @@ public partial class BattleSceneController :  SceneController{
 		Global.nukeDeployPointTransform = GameObject.FindGameObjectWithTag("NukeDeployPoint").transform;
 		
 		if(Global.currentStageInfo.stageType == Global.StageTypes.TrapShooting){
+			ChangeMaterialColorType(Global.MaterialColorTypes.Day);
+			defenseLines[0].SetActiveRecursively(false);
+			defenseLines[1].SetActiveRecursively(false);
+			stageBackground = (GameObject)Instantiate(Resources.Load("StageBackgrounds/TrapShootingStage"));
+			stageBackground.transform.position = Vector3.zero;
+			stageBackground.transform.rotation = Quaternion.identity;
+			SetLightmap(stageBackground.transform, 1);
+			Global.zoomInMainCameraFieldOfView = Global.mainCameraBattleZoomInFieldOfViews[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
+			Global.zoomOutMainCameraFieldOfView = Global.mainCameraBattleZoomOutFieldOfViews[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
 		}else if(Global.currentStageInfo.stageType == Global.StageTypes.ShootingRange){
 			RenderSettings.fog = false;
 			defenseLines[0].SetActiveRecursively(false);

@@ -645,7 +645,37 @@ public partial class BattleSceneController : SceneController
 
     public override void DeployFlyingTarget(Global.FlyingTargetTypes targetType, Vector3 position, Quaternion rotation)
     {
-        
+        FlyingTargetController newObj = null;
+        int nomineeIdx = 0;
+        foreach (FlyingTargetController nomineeObj in Global.nomineeFlyingTargetControllerList)
+        {
+            if (targetType == nomineeObj.flyingTargetType)
+            {
+                newObj = nomineeObj;
+                Global.nomineeFlyingTargetControllerList.RemoveAt(nomineeIdx);
+                break;
+            }
+            ++nomineeIdx;
+        }
+
+        if (newObj == null)
+        {
+            GameObject tempObj = null;
+            switch (targetType)
+            {
+                case Global.FlyingTargetTypes.Normal: tempObj = (GameObject)Instantiate(normalFlyingTargetPrefab, position, rotation); break;
+                case Global.FlyingTargetTypes.Bonus: tempObj = (GameObject)Instantiate(bonusFlyingTargetPrefab, position, rotation); break;
+            }
+
+            if (tempObj != null)
+                newObj = tempObj.GetComponent<FlyingTargetController>();
+        }
+
+        if (newObj != null)
+        {
+            newObj.flyingTargetType = targetType;
+            newObj.Deploy(position, rotation);
+        }
     }
 
     public override void DeployTargetBoard(Global.TargetBoardTypes targetType, Global.TargetBoardActionTypes actionType, float moveAmount, float actionTime, int loopCount, Vector3 position, Quaternion rotation)

@@ -111,6 +111,8 @@ public partial class BattleSceneController : SceneController
 	public GameObject normalTargetBoardPrefab;
 	public GameObject bonusTargetBoardPrefab;
 	public GameObject dangerTargetBoardPrefab;
+	public GameObject normalFlyingTargetPrefab;
+	public GameObject bonusFlyingTargetPrefab;
 	
 	public GameObject coinItemPrefab;
 	
