@@ -22,6 +22,7 @@ public static partial class Scenes
             case "TitleScene": Title(); break;
             case "ChapterScene": Controller<ChapterSceneController>(); break;
             case "PerformanceTestScene": Controller<PerformanceTestSceneController>(); break;
+            case "BattleScene": Battle(); break;
             case "StoreScene": Store(); break;
             case "SlotScene": Slot(); break;
             case "ChapterEndingScene": ChapterEnding(); break;
@@ -32,7 +33,7 @@ public static partial class Scenes
     /// <summary>Prefabs handed out by Resources.Load.</summary>
     public static Object LoadPrefab(string path)
     {
-        return null;
+        return BattleResource(path);
     }
 
     /// <summary>The Global object and the SoundManager, which DontDestroyOnLoad keeps.</summary>

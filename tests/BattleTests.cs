@@ -1,0 +1,400 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using States = BattleSceneController.States;
+
+/// <summary>BattleScene: a campaign stage (chapter 0, stage 1: eight ghouls in one wave; stage 7:
+/// two wizards, then ghouls) played with the hero, scored, or lost.</summary>
+public class BattleTests
+{
+    public BattleTests() { Play.Fresh(); }
+
+    static StringWriter output;
+    static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
+    static Transform Hero { get { return Scene.heroController.transform; } }
+    static IEnumerable<EnemyController> Alive { get { return Global.enemyUnitControllerList.Cast<EnemyController>().Where(e => !e.isDead); } }
+    static Vector3 Head(UnitController u) { return u.colliders[0].bounds.center; }
+    static Vector3 Body(UnitController u) { return u.colliders[1].bounds.center; }
+    static T Field<T>(string name)
+    {
+        return (T)typeof(BattleSceneController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene);
+    }
+    static int Saved(string key) { return PlayerPrefs.GetInt(key + "_in_slot_00"); }
+
+    /// <summary>Slot 0 saved at the stage as a new campaign game leaves it: rifle and sniper rifle
+    /// at level 0, the money, the ammo and the base HP given; the tutorial already played.</summary>
+    static void SaveSlot(int stage, int sniperAmmo = 40, float baseHp = 1000)
+    {
+        string s = "_in_slot_00";
+        PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
+        PlayerPrefs.SetInt("current_stage_idx" + s, stage);
+        PlayerPrefs.SetInt("total_money" + s, 1000);
+        for (int i = 0; i < 6; i++)
+        {
+            PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, i < 2 ? 1 : 0);
+            PlayerPrefs.SetInt("equip_weapon_level_" + i.ToString("D2") + s, i < 2 ? 0 : -1);
+            PlayerPrefs.SetInt("have_weapon_ammo_count_" + i.ToString("D2") + s, i == 0 ? 300 : i == 1 ? sniperAmmo : 0);
+        }
+        PlayerPrefs.SetFloat("remain_base_hp" + s, baseHp);
+        PlayerPrefs.SetInt("is_tutorial_played", 1);
+    }
+
+    /// <summary>From the start command: the title, slot 0, the store's Done; the stage opened and
+    /// in its booby-trap state.</summary>
+    static string FromStart(int stage, int sniperAmmo = 40, float baseHp = 1000)
+    {
+        SaveSlot(stage, sniperAmmo, baseHp);
+        string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked 0\nwait 4\nclick OnDoneButtonClicked\nwait 6\nshow");
+        output = (StringWriter)Engine.Output;
+        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string sd) UnityEngine.Random.seed = int.Parse(sd);
+        return printed.Substring(printed.LastIndexOf("Scene: BattleScene"));
+    }
+
+    /// <summary>In process: booted, slot 0 loaded into Global as OnSlotButtonClicked does, and the
+    /// stage opened.</summary>
+    static void Open(int stage, int sniperAmmo = 40, float baseHp = 1000, bool autoReload = false)
+    {
+        SaveSlot(stage, sniperAmmo, baseHp);
+        Play.Boot("");
+        output = (StringWriter)Engine.Output;
+        Global.currentSlotIdx = 0;
+        Global.currentChapterIdxs[0] = 0;
+        Global.currentStageIdxs[0] = stage;
+        Global.totalMoneys[0] = 1000;
+        Global.totalScores[0] = 0;
+        Global.totalPlayTimes[0] = 0;
+        Global.haveAssistances[(int)Global.AssistanceTypes.AutoReload] = autoReload;
+        Global.haveAssistances[(int)Global.AssistanceTypes.NightVision] = false;
+        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string sd) UnityEngine.Random.seed = int.Parse(sd);
+        Engine.LoadLevelNow("BattleScene");
+        Do("wait 4");
+    }
+
+    static void Do(string commands) { Program.Run(new StringReader(commands)); }
+    static void Fire() { Do("click OnTriggerButtonPressed"); }
+    static string Show()
+    {
+        int from = output.GetStringBuilder().Length;
+        Program.Show();
+        return output.ToString().Substring(from);
+    }
+
+    /// <summary>The traps are done with: Ready, then Battle.</summary>
+    static void Fight()
+    {
+        Do("click OnTrapCompletedButtonClicked\nwait 1.5");
+        Assert.Equal(States.Battle, Scene.state);
+    }
+
+    static bool Until(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Program.Wait(0.1f);
+        return done();
+    }
+
+    /// <summary>Swipes the aim onto the point: a swipe turns it by two of its five steps (the first
+    /// moves of a touch only set it down), at the fast rate for steps longer than the threshold.</summary>
+    static void AimAt(Func<Vector3> target)
+    {
+        float ppi = Global.ppiRate, threshold = Global.swipeSpeedClassifyPixelDistance * ppi;
+        float fast = Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, Global.swipeRateSensitivity) / ppi;
+        float slow = Mathf.Lerp(Global.minSlowSwipeRate, Global.maxSlowSwipeRate, Global.swipeRateSensitivity) / ppi;
+        for (int k = 0; k < 20; k++)
+        {
+            Vector3 d = target() - Hero.position, e = Hero.eulerAngles;
+            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg),
+                -Mathf.DeltaAngle(e.x, (float)(-Math.Asin(d.y / d.magnitude) * 180 / Math.PI)));
+            if (turn.magnitude < 0.05f) return;
+            Vector2 step = turn / (2 * fast);
+            if (step.magnitude <= 1.1f * threshold)
+            {
+                step = turn / (2 * slow);
+                if (step.magnitude > 0.95f * threshold) step = step * (0.95f * threshold / step.magnitude);
+            }
+            // A swipe from the centre stays left of the aiming area's edge (x 520).
+            float scale = Math.Min(1, Math.Min(step.x > 0 ? 23 / step.x : 1, 80 / Math.Max(Math.Abs(step.x), Math.Abs(step.y))));
+            Do("swipe " + (step.x * 5 * scale).ToString("R") + " " + (step.y * 5 * scale).ToString("R"));
+        }
+    }
+
+    /// <summary>Whether nothing else (another enemy, a barrel) stands near the line to the point.</summary>
+    static bool Clear(EnemyController target, Vector3 point)
+    {
+        IEnumerable<Collider> others = Alive.Where(e => e != target).SelectMany(e => e.colliders)
+            .Concat(Global.barrelControllerList.Select(b => b.bodyCollider));
+        foreach (Collider c in others)
+        {
+            Bounds b = c.bounds;
+            b.size += Vector3.one * 2;
+            for (float t = 0; t < 0.97f; t += 0.01f)
+                if (b.Contains(Vector3.Lerp(Hero.position, point, t))) return false;
+        }
+        return true;
+    }
+
+    /// <summary>The nearest enemy to the base with a clear line to the point on it.</summary>
+    static EnemyController Target(Func<EnemyController, Vector3> point, EnemyController not = null, float within = 180)
+    {
+        return Alive.Where(e => e != not && (point(e) - Hero.position).magnitude < within).OrderByDescending(e => e.transform.position.x)
+            .FirstOrDefault(e => Clear(e, point(e)));
+    }
+
+    /// <summary>Aims at where the point on the enemy will be in the time given, and fires then.</summary>
+    static void ShootIn(float seconds, EnemyController e, Func<EnemyController, Vector3> point)
+    {
+        FieldInfo move = typeof(EntityController).GetField("moveVect", BindingFlags.Instance | BindingFlags.NonPublic);
+        float at = Time.time + seconds;
+        AimAt(() => point(e) + (Vector3)move.GetValue(e) * (at - Time.time));
+        Program.Wait(Math.Max(0, at - Time.time));
+        Fire();
+    }
+
+    [Fact]
+    public void ACampaignStageIsSetUpItsWavesMarchAndTheHeroShootsThem()
+    {
+        string shown = FromStart(1);
+        Assert.Equal(States.BoobyTrap, Scene.state);
+        Assert.Contains("stageNameLabel: " + Localize.textBattleDay + " 2", shown);
+        foreach (string hud in new[] { "remainAmmoCountLabel: 030", "totalAmmoCountLabel: /300", "weaponNameLabel: Rifle",
+            "remainBaseHpLabel: 1000", "maxBaseHpLabel: / 1000" })
+            Assert.Contains(hud, shown);
+        Assert.Equal(Scene.heroBattlePointTransforms[1].position, Hero.position);
+        Assert.Equal(Quaternion.LookRotation(Scene.defaultLookAtPointTransform.position - Hero.position).eulerAngles, Hero.eulerAngles);
+
+        Fight();
+        Assert.True(Until(() => Alive.Count() == 8, 8));
+        Assert.All(Alive, e => Assert.InRange(e.transform.position.z, -40, 40));
+        float[] xs = Alive.Select(e => e.transform.position.x).ToArray();
+        Do("wait 3");
+        Assert.All(Alive.Zip(xs), p => Assert.True(p.First.transform.position.x > p.Second));
+
+        // A fast swipe left turns the aim by two fifths of it at the fast rate.
+        float yaw = Hero.eulerAngles.y;
+        Do("swipe -100 0");
+        Assert.Equal(Mathf.Repeat(yaw - 2 * 20 / Global.ppiRate * Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, 0.8f), 360), Hero.eulerAngles.y, 2);
+
+        // A body shot wounds; a headshot kills at once and is critical; the wounded one's kill next
+        // makes a combo of two. Each shot waits a second for the spread to close again, aimed where
+        // the marching target will be then.
+        Assert.True(Until(() => Target(Body, null, 95) != null && Target(Head, Target(Body, null, 95), 95) != null, 40));
+        EnemyController wounded = Target(Body, null, 95);
+        AimAt(() => Body(wounded));
+        Fire();
+        Assert.Equal("029", Scene.remainAmmoCountLabel.Text);
+        Assert.False(wounded.isDead);
+        EnemyController headShot = Target(Head, wounded, 95);
+        int headShots = Global.totalHeadShotCount, kills = Global.totalKillsCount;
+        ShootIn(1, headShot, Head);
+        Assert.True(headShot.isDead);
+        Assert.Equal(EnemyController.States.HeadShotDie, headShot.state);
+        Assert.Equal(1, Field<int>("criticalHitCountInCurrentStage"));
+        Assert.Equal(headShots + 1, Global.totalHeadShotCount);
+        ShootIn(1, wounded, Body);
+        Assert.True(wounded.isDead);
+        Assert.Equal(EnemyController.States.NormalDie, wounded.state);
+        Assert.Equal(kills + 2, Global.totalKillsCount);
+        Assert.Equal(2, Field<int>("totalKillsCountInCurrentStage"));
+        Assert.Equal(2, Field<int>("maxComboCountInCurrentStage"));
+        Assert.Contains("comboCountLabels[1]: 2", Show());
+
+        // A coin that drops on the field is picked up when shot.
+        float side = Alive.Average(e => e.transform.position.z) > 0 ? -30 : 30;
+        Scene.DeployItem(Global.ItemTypes.Coin, new Vector3(40, 10, side), Quaternion.identity);
+        Do("wait 1");
+        ItemController coin = Global.itemControllerList.Cast<ItemController>().OrderBy(c => Math.Abs(c.transform.position.z - side)).First();
+        AimAt(() => coin.GetComponent<Collider>().bounds.center);
+        Fire();
+        Do("wait 0.1");
+        Assert.Equal(1, Field<int>("gainedCoinCountInCurrentStage"));
+        Assert.Contains("earnedCoinText: " + Localize.textBattleEarnedCoin, Show());
+
+        // A ghoul at the base hits it: the HP and its bar fall.
+        Assert.True(Until(() => Global.remainBaseHp < 1000, 60));
+        Assert.Equal(0, (1000 - Global.remainBaseHp) % Global.unitAttackPowers[(int)Global.UnitTypes.Ghoul]);
+        float min = Scene.minBaseHpPointTransform.position.x, max = Scene.maxBaseHpPointTransform.position.x;
+        Assert.Equal(min + (max - min) * Global.remainBaseHp / 1000, Scene.baseHpBarTransform.position.x, 3);
+        Assert.Contains("remainBaseHpLabel: " + (int)Global.remainBaseHp, Show());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AWizardsFireballBurstsOnTheBaseAndHurtsIt()
+    {
+        Open(7);
+        Fight();
+        FireballWarheadController ball = null;
+        Assert.True(Until(() => (ball = (FireballWarheadController)UnityEngine.Object.FindObjectOfType(typeof(FireballWarheadController))) != null, 90));
+        float hp;
+        do { hp = Global.remainBaseHp; Program.Wait(0.02f); } while (ball.gameObject.active);
+        // Its burst takes its damage off (ghouls at the base may strike in the same frame).
+        float drop = hp - Global.remainBaseHp, burst = Global.warheadDamages[(int)Global.WarheadTypes.FireballWarhead];
+        Assert.True(drop >= burst);
+        Assert.Equal(0, (drop - burst) % Global.unitAttackPowers[(int)Global.UnitTypes.Ghoul]);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SwipesAimWithinTheCameraLimitsAndNothingAimsOrFiresBeforePlay()
+    {
+        Open(1);
+        Quaternion before = Hero.rotation;
+        Do("swipe -200 0\nclick OnTriggerButtonPressed");
+        Assert.Equal(before, Hero.rotation);
+        Assert.Equal(30, Global.remainWeaponAmmoCount);
+
+        Fight();
+        Vector3 start = Hero.eulerAngles;
+        float ppi = Global.ppiRate, slow = Mathf.Lerp(Global.minSlowSwipeRate, Global.maxSlowSwipeRate, 0.8f);
+        Do("swipe -30 0");
+        Assert.Equal(Mathf.Repeat(start.y - 2 * 6 / ppi * slow, 360), Hero.eulerAngles.y, 2);
+        Do("swipe 0 -30");
+        Assert.Equal(start.x + 2 * 6 / ppi * slow, Hero.eulerAngles.x, 2);
+        for (int i = 0; i < 8; i++) Do("swipe -400 400");
+        Assert.Equal(Mathf.Repeat(start.y - Math.Abs(Global.battleCameraLeftLimitAngles[1]), 360), Hero.eulerAngles.y, 2);
+        Assert.Equal(Mathf.Repeat(start.x - Math.Abs(Global.battleCameraUpLimitAngles[1]), 360), Hero.eulerAngles.x, 2);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ReloadWeaponChangesTheSniperScopeAndNoAmmo()
+    {
+        FromStart(1, sniperAmmo: 2);
+        Fight();
+        Do("click OnTriggerButtonPressed\nwait 0.2\nclick OnTriggerButtonPressed\nwait 0.2\nclick OnTriggerButtonPressed\nwait 0.2");
+        Assert.Contains("remainAmmoCountLabel: 027", Show());
+        Assert.Contains("totalAmmoCountLabel: /297", Show());
+        Do("click OnReloadAmmoButtonClicked\nwait 1");
+        Assert.Equal(27, Global.remainWeaponAmmoCount);
+        Do("wait 1");
+        Assert.Contains("remainAmmoCountLabel: 030", Show());
+
+        // Previous stops at the first weapon; next takes the sniper rifle and its scope.
+        Do("click OnPrevWeaponButtonClicked");
+        Assert.Equal(Global.WeaponTypes.Rifle, Global.currentWeaponType);
+        Do("click OnNextWeaponButtonClicked");
+        Assert.Equal(Global.WeaponTypes.SniperRifle, Global.currentWeaponType);
+        Assert.True(Scene.sniperGunScopePanel.active);
+        Assert.Equal(Global.sniperGunMainCameraFieldOfView, Scene.mainCamera.fieldOfView);
+        string shown = Show();
+        Assert.Contains("weaponNameLabel: " + Global.weaponNames[1, 0], shown);
+        Assert.Contains("remainAmmoCountLabel: 002", shown);
+        Assert.DoesNotContain("noAmmoText", shown);
+
+        // The trigger waits for the change; the last rounds leave the no-ammo text, which reload
+        // shows again.
+        Fire();
+        Assert.Equal(2, Global.remainWeaponAmmoCount);
+        Do("wait 0.6\nclick OnTriggerButtonPressed\nwait 1.3\nclick OnTriggerButtonPressed\nwait 0.2");
+        Assert.Equal(0, Global.haveWeaponAmmoCounts[1]);
+        Assert.Contains("noAmmoText: " + Localize.textBattleNoAmmo, Show());
+        Do("click OnReloadAmmoButtonClicked\nwait 3");
+        Assert.Equal(0, Global.remainWeaponAmmoCount);
+
+        Do("click OnPrevWeaponButtonClicked");
+        Assert.Equal(Global.WeaponTypes.Rifle, Global.currentWeaponType);
+        Assert.False(Scene.sniperGunScopePanel.active);
+        Assert.Equal(60, Scene.mainCamera.fieldOfView);
+        Assert.Contains("remainAmmoCountLabel: 030", Show());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AnEmptyMagazineAsksForAReloadOrReloadsItselfWithAutoReload()
+    {
+        foreach (bool autoReload in new[] { false, true })
+        {
+            Play.Fresh();
+            Open(1, autoReload: autoReload);
+            Fight();
+            Do("click OnNextWeaponButtonClicked\nwait 0.6");
+            for (int i = 0; i < 5; i++) Do("click OnTriggerButtonPressed\nwait 1.3");
+            Do("wait " + Global.weaponReloadTimes[1, 0]);
+            Assert.Equal(35, Global.haveWeaponAmmoCounts[1]);
+            Assert.Equal(autoReload ? 5 : 0, Global.remainWeaponAmmoCount);
+            Assert.Equal(!autoReload, Show().Contains("reloadText: " + Localize.textBattleReload));
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ClearingAllWavesScoresAndSavesTheStageAndContinueOpensTheStore()
+    {
+        FromStart(1);
+        Fight();
+        for (float t = 0; Scene.state == States.Battle && t < 150; t += 1.5f)
+        {
+            EnemyController target = Target(Head);
+            if (target == null) { Do("wait 1.5"); continue; }
+            AimAt(() => Head(target));
+            Fire();
+            Do("wait 1");
+        }
+        Assert.True(Until(() => Scene.state == States.Score, 5));
+        Do("wait 3");
+
+        int kills = Field<int>("totalKillsCountInCurrentStage"), critical = Field<int>("criticalHitCountInCurrentStage");
+        int combo = Field<int>("maxComboCountInCurrentStage");
+        Assert.Equal(8, kills);
+        int line = !Field<bool>("isFirstDefenseLineBroken") ? Global.firstDefenseLineSuccessReward
+            : !Field<bool>("isSecondDefenseLineBroken") ? Global.secondDefenseLineSuccessReward : 0;
+        int reward = kills * Global.unitKillRewardMoneys[0] + critical * Global.criticalHitRewardMoney
+            + (combo >= 2 ? combo * Global.maxComboCountRewardMoneyPerOneCombo : 0) + line;
+        int score = kills * Global.unitKillRewardScores[0] + critical * Global.criticalHitRewardScore
+            + (combo >= 2 ? combo * (combo - 1) / 2 * Global.maxComboCountRewardScorePerOneCombo : 0);
+        string shown = Show();
+        Assert.Contains("scoreLabels[0]: 8", shown);
+        Assert.Contains("scoreLabels[1]: " + critical, shown);
+        Assert.Contains("scoreLabels[4]: $" + reward, shown);
+        Assert.Contains("resultContinueText: " + Localize.textBattleContinue, shown);
+
+        Assert.Equal(2, Saved("current_stage_idx"));
+        Assert.Equal(1000 + reward, Saved("total_money"));
+        Assert.Equal(score, Saved("total_score"));
+        Assert.Equal(Global.totalKillsCount, PlayerPrefs.GetInt("total_kills_count"));
+        Assert.Equal(Global.haveWeaponAmmoCounts[0], Saved("have_weapon_ammo_count_00"));
+        Assert.True(Global.haveWeaponAmmoCounts[0] < 300);
+        Assert.Equal(Global.remainBaseHp, PlayerPrefs.GetFloat("remain_base_hp_in_slot_00"));
+        Assert.Equal(Field<float>("currentPlayTime"), PlayerPrefs.GetFloat("total_play_time_in_slot_00"));
+        Assert.True(Field<float>("currentPlayTime") > 10);
+
+        Do("click OnContinueButtonClicked\nwait 2");
+        Assert.Contains("Scene: StoreScene", output.ToString());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ABaseDestroyedEndsInGameOverWhoseRewardIsSavedAndTryAgainOpensTheStore()
+    {
+        FromStart(1, baseHp: 5);
+        Fight();
+        Assert.True(Until(() => Scene.state == States.GameOver, 60));
+        Do("wait 1");
+        string shown = Show();
+        Assert.Contains("gameOverRewardText: " + Localize.textBattleTotalReward, shown);
+        Assert.Contains("gameOverRewardMoneyLabel: $" + Global.gameOverRewardMoney, shown);
+        Assert.Contains("resultTryAgainText: " + Localize.textBattleTryAgain, shown);
+        Assert.Empty(Global.enemyUnitControllerList);
+        Assert.Equal(1000 + Global.gameOverRewardMoney, Saved("total_money"));
+        Do("click OnTryAgainButtonClicked\nwait 2\nshow");
+        Assert.Contains("Scene: StoreScene", output.ToString());
+        Assert.Contains("totalMoneyLabel: " + (1000 + Global.gameOverRewardMoney), output.ToString());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ExitFromGameOverOpensTheSlotSceneWithTheRewardKept()
+    {
+        Open(1, baseHp: 5);
+        Fight();
+        Assert.True(Until(() => Scene.state == States.GameOver, 60));
+        Do("click OnExitButtonClicked\nwait 2");
+        Assert.Contains("Scene: SlotScene", output.ToString());
+        Assert.Equal(1000 + Global.gameOverRewardMoney, Global.totalMoneys[0]);
+        Assert.Equal(1000 + Global.gameOverRewardMoney, Saved("total_money"));
+        Assert.Empty(Engine.Exceptions);
+    }
+}
