@@ -206,6 +206,9 @@ public static partial class Scenes
                     BattleObstacle(root, "LeftWall", "Untagged", new Vector3(-20, 5, -60), new Vector3(200, 10, 2));
                     BattleObstacle(root, "RightWall", "Untagged", new Vector3(-20, 5, 60), new Vector3(200, 10, 2));
                 });
+            case "StageBackgrounds/TrapShootingStage":
+                return BattleBackground("TrapShootingStage", root =>
+                    BattleObstacle(root, "Floor", "Floor", new Vector3(-20, -1, 0), new Vector3(400, 2, 200)));
             case "StageBackgrounds/ShootingRangeStage":
                 return BattleBackground("ShootingRangeStage", root =>
                 {
