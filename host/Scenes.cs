@@ -71,6 +71,13 @@ public static partial class Scenes
         Under(title.askQuitPanel, title.askQuitText, title.yesAnswerLabel, title.noAnswerLabel);
     }
 
+    /// <summary>Binds the control to the script's handler, as the scene file does.</summary>
+    static void Bind(AutoSpriteControlBase control, MonoBehaviour script, string method)
+    {
+        control.scriptWithMethodToInvoke = script;
+        control.methodToInvoke = method;
+    }
+
     /// <summary>Puts the objects under a panel, as the scene's hierarchy does.</summary>
     static void Under(GameObject panel, params Component[] children)
     {

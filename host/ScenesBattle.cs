@@ -192,6 +192,9 @@ public static partial class Scenes
         BattleSetPrefab(b, "clayResultMarkPrefab", BattleSprite("ClayResultMark"));
         BattleSetPrefab(b, "newTextTagPrefab", BattleSprite("NewTextTag"));
         BattleSetPrefab(b, "miniMapUnitIconPrefab", BattleSprite("MiniMapUnitIcon"));
+        BattleBonus(b);
+        BattleShare(b);
+        BattleModes(b);
     }
 
     /// <summary>The prefabs Resources.Load hands out: the stage backgrounds and the units.</summary>

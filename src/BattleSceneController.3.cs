@@ -104,10 +104,10 @@ public partial class BattleSceneController : SceneController
     {
         if (isChapterCleared)
             StartCoroutine(ToChapterEndingScene());
-        else if (CheckFacebookPageLink())
-            OpenFacebookPageLinkPanel();
         else if (Global.currentSlotIdx == 1)
             StartCoroutine(ToSlotScene());
+        else if (CheckFacebookPageLink())
+            OpenFacebookPageLinkPanel();
         else
             StartCoroutine(ToStoreScene());
 

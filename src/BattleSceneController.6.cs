@@ -265,6 +265,7 @@ public partial class BattleSceneController : SceneController
 		for (int roundIdx = 0; roundIdx < roundInfoList.Count; ++roundIdx)
 		{
 			var roundInfo = roundInfoList[roundIdx];
+			List<Global.FlyingTargetTypes> nomineeTargetTypeList = new List<Global.FlyingTargetTypes>(roundInfo.nomineeTargetTypeList);
 			readyText.Hide(false); 
 			readyText.transform.localScale = new Vector3(1, 1, 1);
 			iTween.FadeFrom(readyText.gameObject, iTween.Hash("alpha", 1, "amount", 0, "time", 0.7f));
@@ -273,11 +274,12 @@ public partial class BattleSceneController : SceneController
 			yield return new WaitForSeconds(2.0f);
 			for (int shotIdx = 0; shotIdx < roundInfo.numberOfTimes; ++shotIdx)
 			{
-				int randomIdx = UnityEngine.Random.Range(0, roundInfo.nomineeTargetTypeList.Count);
-				Global.FlyingTargetTypes targetType = roundInfo.nomineeTargetTypeList[randomIdx];
-				// Target types are drawn without replacement, and the removal changes the stage's
-				// round data itself. Each nominee list needs at least numberOfTimes entries.
-				roundInfo.nomineeTargetTypeList.RemoveAt(randomIdx);
+				int randomIdx = UnityEngine.Random.Range(0, nomineeTargetTypeList.Count);
+				Global.FlyingTargetTypes targetType = nomineeTargetTypeList[randomIdx];
+				// Target types are drawn without replacement from a copy of the round's list, so the
+				// stage's round data stays whole for a replay. Each list needs at least numberOfTimes
+				// entries.
+				nomineeTargetTypeList.RemoveAt(randomIdx);
 				Debug.Log(targetType);
 				// The int form of Random.Range excludes its upper bound, so (0, 2) gives 0 or 1,
 				// which is an even coin flip.

@@ -638,8 +638,6 @@ public partial class BattleSceneController : SceneController
 	/// </summary>
 	protected override void OnApplicationPause(bool x)
 	{
-		base.OnApplicationPause(x);
-		
 		if (x == false)
 		{
 			if (facebookPangeLinkClicked)
@@ -648,6 +646,8 @@ public partial class BattleSceneController : SceneController
 				StartCoroutine(GoToStoreScene(isAchieved));
 			}
 		}
+		
+		base.OnApplicationPause(x);
 	}
 	
 	public void OnFacebookPageLinkVisitButtonClicked()

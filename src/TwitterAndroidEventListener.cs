@@ -12,6 +12,15 @@ public class TwitterAndroidEventListener : MonoBehaviour
 		TwitterAndroidManager.twitterInitializedEvent += twitterInitializedEvent;
 	}
 	
+	void OnDestroy ()
+	{
+		TwitterAndroidManager.loginDidSucceedEvent -= loginDidSucceedEvent;
+		TwitterAndroidManager.loginDidFailEvent -= loginDidFailEvent;
+		TwitterAndroidManager.requestSucceededEvent -= requestSucceededEvent;
+		TwitterAndroidManager.requestFailedEvent -= requestFailedEvent;
+		TwitterAndroidManager.twitterInitializedEvent -= twitterInitializedEvent;
+	}
+	
 	void loginDidSucceedEvent (string username)
 	{
 		// Signing in does not post; the user confirms sharing in this dialog first.

@@ -68,15 +68,20 @@ public class SpriteText : MonoBehaviour
 public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 {
     public object data;
+    // The handler a scene binds to the control: the script's method called when it is pressed.
+    public MonoBehaviour scriptWithMethodToInvoke;
+    public string methodToInvoke = "";
     EZValueChangedDelegate changeDelegate;
 
     public object Data { get { return data; } set { data = value; } }
 
     public void AddValueChangedDelegate(EZValueChangedDelegate del) { changeDelegate += del; }
 
-    /// <summary>Whether one of the value-changed delegates is the named method of that object.</summary>
+    /// <summary>Whether the control's bound handler or one of its value-changed delegates is the
+    /// named method of that object.</summary>
     public bool Calls(object target, string method)
     {
+        if (scriptWithMethodToInvoke == (Object)target && methodToInvoke == method) return true;
         if (changeDelegate == null) return false;
         foreach (System.Delegate d in changeDelegate.GetInvocationList())
             if (d.Target == target && d.Method.Name == method) return true;
@@ -91,6 +96,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
         if (IsHidden() || !enabled || !gameObject.active || !CanClick()) return false;
         OnClicked();
         if (changeDelegate != null) changeDelegate(this);
+        if (scriptWithMethodToInvoke != null && methodToInvoke != "") scriptWithMethodToInvoke.gameObject.SendMessage(methodToInvoke, null, SendMessageOptions.DontRequireReceiver);
         return true;
     }
 

@@ -152,6 +152,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            // As the engine does, an inactive object starts none.
+            if (!go.activeSelf) { Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); return null; }
             Coroutine c = new Coroutine { owner = this, routine = routine };
             Engine.coroutines.Add(c);
             Engine.Step(c);

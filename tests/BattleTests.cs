@@ -129,7 +129,7 @@ public class BattleTests
         foreach (Collider c in others)
         {
             Bounds b = c.bounds;
-            b.size += Vector3.one * 2;
+            b.size += Vector3.one * 4;
             for (float t = 0; t < 0.97f; t += 0.01f)
                 if (b.Contains(Vector3.Lerp(Hero.position, point, t))) return false;
         }
@@ -143,14 +143,17 @@ public class BattleTests
             .FirstOrDefault(e => Clear(e, point(e)));
     }
 
-    /// <summary>Aims at where the point on the enemy will be in the time given, and fires then.</summary>
-    static void ShootIn(float seconds, EnemyController e, Func<EnemyController, Vector3> point)
+    /// <summary>Aims at where the point on the enemy will be in the time given, and fires then if
+    /// the line to it is still clear.</summary>
+    static bool ShootIn(float seconds, EnemyController e, Func<EnemyController, Vector3> point)
     {
         FieldInfo move = typeof(EntityController).GetField("moveVect", BindingFlags.Instance | BindingFlags.NonPublic);
         float at = Time.time + seconds;
         AimAt(() => point(e) + (Vector3)move.GetValue(e) * (at - Time.time));
         Program.Wait(Math.Max(0, at - Time.time));
+        if (!Clear(e, point(e))) return false;
         Fire();
+        return true;
     }
 
     [Fact]
@@ -186,14 +189,15 @@ public class BattleTests
         Fire();
         Assert.Equal("029", Scene.remainAmmoCountLabel.Text);
         Assert.False(wounded.isDead);
-        EnemyController headShot = Target(Head, wounded, 95);
         int headShots = Global.totalHeadShotCount, kills = Global.totalKillsCount;
-        ShootIn(1, headShot, Head);
+        EnemyController headShot = null;
+        for (int i = 0; i < 5 && (headShot == null || !headShot.isDead); i++)
+            if ((headShot = Target(Head, wounded, 95)) == null || !ShootIn(1, headShot, Head)) Do("wait 0.5");
         Assert.True(headShot.isDead);
         Assert.Equal(EnemyController.States.HeadShotDie, headShot.state);
         Assert.Equal(1, Field<int>("criticalHitCountInCurrentStage"));
         Assert.Equal(headShots + 1, Global.totalHeadShotCount);
-        ShootIn(1, wounded, Body);
+        Assert.True(ShootIn(0.8f, wounded, Body));
         Assert.True(wounded.isDead);
         Assert.Equal(EnemyController.States.NormalDie, wounded.state);
         Assert.Equal(kills + 2, Global.totalKillsCount);

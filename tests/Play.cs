@@ -35,6 +35,8 @@ public static class Play
         string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
         Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", path);
         Engine.Reset();
+        // The game's tables start as a new process has them: loading appends to them.
+        typeof(Global).TypeInitializer.Invoke(null, null);
     }
 
     /// <summary>Boots through InitializeScene and LoadingScene to the title screen.</summary>

@@ -1,0 +1,12 @@
+// BattleScene's pause panel as its scene file wires it: the BGM, FX and vibrate toggles call the
+// controller's handlers when pressed (after the toggle has switched its state), so `click
+// OnBgmButtonClicked` presses the toggle itself.
+public static partial class Scenes
+{
+    static void BattleModes(BattleSceneController b)
+    {
+        Bind(b.bgmButton, b, "OnBgmButtonClicked");
+        Bind(b.fxButton, b, "OnFxButtonClicked");
+        Bind(b.vibrateButton, b, "OnVibrateButtonClicked");
+    }
+}

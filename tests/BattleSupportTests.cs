@@ -1,0 +1,348 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using States = BattleSceneController.States;
+using Die = EnemyController.States;
+
+/// <summary>BattleScene's support: booby traps before a day battle (chapter 0, stage 1: eight
+/// ghouls), air support, the night battle (stage 4) with its star shell and goggles, and barrels.</summary>
+public class BattleSupportTests
+{
+    public BattleSupportTests() { Play.Fresh(); }
+
+    static StringWriter output;
+    static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
+    static Transform Hero { get { return Scene.heroController.transform; } }
+    static IEnumerable<EnemyController> Alive { get { return Global.enemyUnitControllerList.Cast<EnemyController>().Where(e => !e.isDead); } }
+    static int Saved(string key) { return PlayerPrefs.GetInt(key); }
+    static Color Unit { get { return Scene.unitMaterial.color; } }
+
+    /// <summary>From the start command, as BattleTests does: slot 0 saved at the stage (rifle and
+    /// sniper rifle, the tutorial played) with the other keys given; the title, the slot, the
+    /// store's Done.</summary>
+    static string FromStart(int stage, params (string key, int value)[] more)
+    {
+        string s = "_in_slot_00";
+        PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
+        PlayerPrefs.SetInt("current_stage_idx" + s, stage);
+        PlayerPrefs.SetInt("total_money" + s, 1000);
+        for (int i = 0; i < 6; i++)
+        {
+            PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, i < 2 ? 1 : 0);
+            PlayerPrefs.SetInt("equip_weapon_level_" + i.ToString("D2") + s, i < 2 ? 0 : -1);
+            PlayerPrefs.SetInt("have_weapon_ammo_count_" + i.ToString("D2") + s, i == 0 ? 300 : i == 1 ? 40 : 0);
+        }
+        PlayerPrefs.SetFloat("remain_base_hp" + s, 1000);
+        PlayerPrefs.SetInt("is_tutorial_played", 1);
+        foreach ((string key, int value) in more) PlayerPrefs.SetInt(key.Replace("_S", s), value);
+        string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked 0\nwait 4\nclick OnDoneButtonClicked\nwait 6\nshow");
+        output = (StringWriter)Engine.Output;
+        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string seed) UnityEngine.Random.seed = int.Parse(seed);
+        return printed.Substring(printed.LastIndexOf("Scene: BattleScene"));
+    }
+
+    static void Do(string commands) { Program.Run(new StringReader(commands)); }
+    static string Show()
+    {
+        int from = output.GetStringBuilder().Length;
+        Program.Show();
+        return output.ToString().Substring(from);
+    }
+    static bool Until(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Program.Wait(0.1f);
+        return done();
+    }
+    static void Fight()
+    {
+        Do("click OnTrapCompletedButtonClicked");
+        Assert.True(Until(() => Scene.state == States.Battle, 6));
+    }
+
+    /// <summary>The active objects of the type in the scene.</summary>
+    static List<T> All<T>()
+    {
+        MethodInfo find = typeof(Engine).GetMethod("FindObjectsOfType", BindingFlags.Static | BindingFlags.NonPublic);
+        return ((IEnumerable<Component>)find.Invoke(null, new object[] { typeof(T) })).Cast<T>().ToList();
+    }
+
+    /// <summary>Swipes the aim onto the point, as BattleTests does: a swipe turns it by two of its
+    /// five steps, at the fast rate above the threshold, else at the slow one.</summary>
+    static void AimAt(Vector3 target)
+    {
+        float ppi = Global.ppiRate, threshold = Global.swipeSpeedClassifyPixelDistance * ppi;
+        float fast = Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, Global.swipeRateSensitivity) / ppi;
+        float slow = Mathf.Lerp(Global.minSlowSwipeRate, Global.maxSlowSwipeRate, Global.swipeRateSensitivity) / ppi;
+        for (int k = 0; k < 20; k++)
+        {
+            Vector3 d = target - Hero.position, e = Hero.eulerAngles;
+            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg),
+                -Mathf.DeltaAngle(e.x, (float)(-Math.Asin(d.y / d.magnitude) * 180 / Math.PI)));
+            if (turn.magnitude < 0.05f) return;
+            Vector2 step = turn / (2 * fast);
+            if (step.magnitude <= 1.1f * threshold)
+            {
+                step = turn / (2 * slow);
+                if (step.magnitude > 0.95f * threshold) step = step * (0.95f * threshold / step.magnitude);
+            }
+            float scale = Math.Min(1, Math.Min(step.x > 0 ? 23 / step.x : 1, 80 / Math.Max(Math.Abs(step.x), Math.Abs(step.y))));
+            Do("swipe " + (step.x * 5 * scale).ToString("R") + " " + (step.y * 5 * scale).ToString("R"));
+        }
+    }
+
+    /// <summary>Whether the enemy stands within the blast box (side given) around the point.</summary>
+    static bool Within(EnemyController e, Vector3 at, float side)
+    {
+        return Mathf.Abs(e.transform.position.x - at.x) < side / 2 && Mathf.Abs(e.transform.position.z - at.z) < side / 2;
+    }
+
+    /// <summary>Whether no enemy stands near the line from the hero to the barrel.</summary>
+    static bool Clear(BarrelController barrel)
+    {
+        Vector3 to = barrel.bodyCollider.bounds.center;
+        foreach (Bounds b in Alive.SelectMany(e => e.colliders).Select(c => c.bounds))
+        {
+            Bounds wide = new Bounds(b.center, b.size + Vector3.one * 2);
+            for (float t = 0; t < 0.98f; t += 0.01f)
+                if (wide.Contains(Vector3.Lerp(Hero.position, to, t))) return false;
+        }
+        return true;
+    }
+
+    [Fact]
+    public void BoobyTrapsArePlacedBeforeADayBattleAndInItTheMinesAndTheTntKill()
+    {
+        FromStart(1, ("have_trap_ammo_count_00_S", 5), ("have_trap_ammo_count_01_S", 2));
+        Do("click OnTrapSelectButtonClicked 1\nclick OnTrapInstallButtonClicked 13");
+        string shown = Show();
+        Assert.Contains("selectedTrapNameLabel: " + Localize.textBattleTnt, shown);
+        Assert.Contains("remainTrapCountLabels[1]: 1", shown);
+        Do("click OnTrapInstallButtonClicked 13");
+        Assert.Contains("remainTrapCountLabels[1]: 2", Show());
+        // TNT in row 3, columns 1 and 2; mines across row 2.
+        Do("click OnTrapInstallButtonClicked 13\nclick OnTrapInstallButtonClicked 14\nclick OnTrapSelectButtonClicked 0");
+        for (int cell = 8; cell < 12; cell++) Do("click OnTrapInstallButtonClicked " + cell);
+        shown = Show();
+        Assert.Contains("selectedTrapNameLabel: " + Localize.textBattleMine, shown);
+        Assert.Contains("remainTrapCountLabels[0]: 1", shown);
+        Assert.Contains("remainTrapCountLabels[1]: 0", shown);
+
+        Do("click OnEnemyButtonClicked 0");
+        Assert.True(Scene.enemyInfoPanel.active);
+        Assert.Contains("enemyCommentLabel: " + Localize.textUnitCommentList[0], Show());
+        Do("click OnEnemyInfoExitButtonClicked");
+        Assert.False(Scene.enemyInfoPanel.active);
+
+        // Done: a cell (row, column) lies at x = 20 row - 40, z = 20 column - 30.
+        Fight();
+        Assert.Equal("(0.0, 0.0, -30.0) (0.0, 0.0, -10.0) (0.0, 0.0, 10.0) (0.0, 0.0, 30.0)",
+            string.Join(" ", All<MineFieldController>().Select(m => m.transform.position).OrderBy(p => p.z)));
+        Assert.Equal("(20.0, 0.0, -10.0) (20.0, 0.0, 10.0)", string.Join(" ", Global.tntControllerList.Select(t => t.transform.position)));
+
+        Assert.True(Until(() => Global.totalTrapKillsCounts[0] > 0, 40));
+        Assert.Contains("landMineDetectedText: " + Localize.textBattleLandMineDetected, Show());
+        Assert.Equal(Global.totalTrapKillsCounts[0], Saved("total_trap_00_kills_count"));
+
+        Func<EnemyController, bool> nearTnt = e => Global.tntControllerList.Any(t => Within(e, t.transform.position, 24));
+        Assert.True(Until(() => Alive.Any(nearTnt), 40));
+        EnemyController[] caught = Alive.Where(nearTnt).ToArray();
+        Do("click OnTntButtonClicked\nwait 0.2");
+        Assert.Empty(Global.tntControllerList);
+        Assert.All(caught, e => Assert.Equal(Die.BurstDie, e.state));
+        Assert.Equal(1, Saved("is_achieved_04"));
+        Do("click OnTntButtonClicked");
+        Assert.Contains("noTntText: " + Localize.textBattleNoTnt, Show());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AirSupportBombsAndANukeKillTheEnemiesAndItsCallsAreCountedAndSaved()
+    {
+        FromStart(1, ("have_support_ammo_count_00_S", 2), ("have_support_ammo_count_01_S", 1),
+            ("total_support_00_call_count", 19), ("total_support_01_call_count", 9));
+        Fight();
+        Assert.True(Until(() => Alive.Count() == 8 && Alive.All(e => e.transform.position.x > -75), 40));
+        EnemyController[] enemies = Alive.ToArray();
+
+        Do("click OnSupportButtonClicked 0\nwait 0.1");
+        Assert.Contains("supportCountLabels[0]: 1", Show());
+        Assert.Equal(20, Saved("total_support_00_call_count"));
+        Assert.Equal(1, Saved("is_achieved_18"));
+        Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Scene.supportButtons[0].controlState);
+        Assert.True(Scene.supportCoolTimeGauges[0].gameObject.active);
+        Assert.Equal(7, Scene.supportCoolTimeGauges[0].CurFrame);
+        // The executer waits a second, then drops its bombs, which fall for five seconds.
+        Assert.True(Until(() => All<BombingWarheadController>().Count > 0, 1.5f));
+        Assert.True(Until(() => enemies.Any(e => e.isDead), 8));
+        Assert.All(enemies.Where(e => e.isDead), e => Assert.Equal(Die.BurstDie, e.state));
+
+        Do("click OnSupportButtonClicked 1\nwait 0.1");
+        Assert.Contains("supportCountLabels[1]: 0", Show());
+        Assert.Equal(10, Saved("total_support_01_call_count"));
+        Assert.Equal(1, Saved("is_achieved_19"));
+        Assert.True(Until(() => Scene.nukeFlash.active, 8));
+        Assert.True(Until(() => !Alive.Any(), 1.5f));
+        Assert.Contains(enemies, e => e.state == Die.NukeDie);
+        Assert.True(Until(() => !Scene.nukeFlash.active, 5));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ANightBattleIsDarkTheStarShellLightsItAndTheGogglesShowTheirFramesAndColours()
+    {
+        FromStart(4);
+        Assert.Equal(States.Ready, Scene.state);
+        Assert.Equal((Color)Global.unitNightColor, Unit);
+        Assert.Equal((Color)Global.backgroundNightColor, Scene.battleStageBackgroundMaterials[0].color);
+        Assert.False(Scene.gogglePanel.active);
+        Assert.True(Scene.starShellButton.gameObject.active);
+        Assert.False(Scene.tntButton.gameObject.active);
+        Assert.True(Until(() => Scene.state == States.Battle, 6));
+
+        Do("click OnStarShellButtonClicked\nclick OnStarShellButtonClicked");
+        Assert.Single(All<StarShellExecuterController>());
+        Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Scene.starShellButton.controlState);
+        Assert.Equal(7, Scene.starShellCoolTimeGauge.CurFrame);
+        // After the executer's wait and its three seconds, the flare fades in over a second and lights the field.
+        Assert.True(Until(() => Global.isStarShellExist, 4.5f));
+        Assert.True(Until(() => Unit.Equals((Color)Global.nightStarShellColor), 1.2f));
+        Assert.Equal((Color)Global.nightStarShellColor, Scene.battleStageBackgroundMaterials[1].color);
+        // It comes down, and the light fades back to the night.
+        Assert.True(Until(() => !Global.isStarShellExist, 12));
+        Assert.Equal((Color)Global.unitNightColor, Unit);
+        Assert.All(Alive, e => Assert.Equal((Color)Global.unitNightColor, e.bodyRenderer.sharedMaterial.color));
+        Assert.True(Until(() => Scene.starShellButton.controlState == UIButton.CONTROL_STATE.NORMAL, 1));
+        Assert.False(Scene.starShellCoolTimeGauge.gameObject.active);
+
+        Play.Fresh();
+        FromStart(4, ("have_assistance_01_S", 1));
+        Assert.True(Scene.gogglePanel.active);
+        Assert.False(Scene.leftGoggleFrame.IsHidden());
+        Assert.False(Scene.rightGoggleFrame.IsHidden());
+        Assert.Equal((Color)Global.nightVisionColor, Unit);
+        Assert.True(Until(() => Scene.state == States.Battle, 6));
+        Do("click OnStarShellButtonClicked");
+        Assert.True(Until(() => Global.isStarShellExist, 4.5f));
+        Do("wait 2");
+        Assert.Equal((Color)Global.nightVisionColor, Unit);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AShotBarrelExplodesAndKillsTheEnemiesNearIt()
+    {
+        FromStart(1);
+        Fight();
+        BarrelController barrel = Assert.Single(Global.barrelControllerList);
+        // The barrel, wherever the stage put it, is moved into the leading ghoul's path.
+        Assert.True(Until(() => Alive.Any(e => e.state == Die.March), 20));
+        EnemyController lead = Alive.OrderByDescending(e => e.transform.position.x).First();
+        Vector3 at = barrel.transform.position = new Vector3(lead.transform.position.x + 30, 0, lead.transform.position.z);
+        Assert.True(Until(() => Within(lead, at, 20) && Clear(barrel), 20));
+        AimAt(barrel.bodyCollider.bounds.center);
+        Assert.True(Clear(barrel));
+        EnemyController[] near = Alive.Where(e => Within(e, at, 20)).ToArray(), far = Alive.Where(e => !Within(e, at, 22)).ToArray();
+        Do("click OnTriggerButtonPressed");
+        Assert.All(near, e => Assert.Equal(Die.BurstDie, e.state));
+        Assert.All(far, e => Assert.False(e.isDead));
+        // It flies up and is gone when it lands.
+        Do("wait 0.5");
+        Assert.True(barrel.transform.position.y > 10);
+        Assert.True(Until(() => !Global.barrelControllerList.Contains(barrel), 5));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TrapPlacementRefusesPastTheAmmoOrTheLimitRefundsByTheCellsTypeAndEndsWithDone()
+    {
+        FromStart(1, ("have_trap_ammo_count_00_S", 6));
+        for (int cell = 0; cell < 6; cell++) Do("click OnTrapInstallButtonClicked " + cell);
+        Assert.True(Scene.alertPanel.active);
+        Assert.Contains("alertText: " + Localize.textBattleTrapNoMoreInstall, Show());
+        Assert.Equal(1, Global.haveTrapAmmoCounts[0]);
+        Do("click OnAlertOKButtonClicked");
+        Assert.False(Scene.alertPanel.active);
+
+        Do("click OnTrapSelectButtonClicked 1\nclick OnTrapInstallButtonClicked 6");
+        Assert.Contains("alertText: " + Localize.textBattleTrapNoAmmo, Show());
+        Do("click OnAlertOKButtonClicked");
+        // A mine's cell, pressed with TNT selected, gives the mine back.
+        Do("click OnTrapInstallButtonClicked 0");
+        Assert.Equal(2, Global.haveTrapAmmoCounts[0]);
+        Assert.Equal(0, Global.haveTrapAmmoCounts[1]);
+        Assert.Contains("remainTrapCountLabels[0]: 2", Show());
+        // The wizard, not met yet, has no button to press.
+        Assert.Contains("Not clickable: enemyButtons[4]", Play.Then("click OnEnemyButtonClicked 4"));
+
+        Fight();
+        Do("click OnTrapInstallButtonClicked 20\nclick OnTrapCompletedButtonClicked");
+        Assert.Equal(4, All<MineFieldController>().Count);
+        Assert.Empty(Global.tntControllerList);
+        Assert.Equal(2, Global.haveTrapAmmoCounts[0]);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ASupportCallNeedsTheBattleAmmoAndTheEndOfItsCoolDown()
+    {
+        FromStart(1, ("have_support_ammo_count_00_S", 1));
+        Do("click OnSupportButtonClicked 0");
+        Assert.Equal(1, Global.haveSupportAmmoCounts[0]);
+        Fight();
+        Do("click OnSupportButtonClicked 1");
+        Assert.Empty(All<ExecuterController>());
+        Assert.Equal(0, Saved("total_support_01_call_count"));
+
+        Do("click OnSupportButtonClicked 0");
+        Assert.Contains("Not clickable: supportButtons[0]", Play.Then("wait 7\nclick OnSupportButtonClicked 0"));
+        Assert.Equal(4, Scene.supportCoolTimeGauges[0].CurFrame);
+        Do("wait 8.1");
+        Assert.Equal(UIButton.CONTROL_STATE.NORMAL, Scene.supportButtons[0].controlState);
+        Assert.False(Scene.supportCoolTimeGauges[0].gameObject.active);
+        Do("click OnSupportButtonClicked 0");
+        Assert.Single(All<ExecuterController>());
+        Assert.Equal(1, Saved("total_support_00_call_count"));
+        Assert.Equal(0, Saved("is_achieved_18"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AtNightTheSniperScopeSeesInNightVisionAndLeavingItGivesBackTheNightOrTheFlare()
+    {
+        FromStart(4);
+        Assert.True(Until(() => Scene.state == States.Battle, 6));
+        Do("click OnNextWeaponButtonClicked\nwait 0.1");
+        Assert.Equal((Color)Global.nightVisionColor, Unit);
+        Do("click OnPrevWeaponButtonClicked\nwait 0.1");
+        Assert.Equal((Color)Global.unitNightColor, Unit);
+
+        Do("click OnStarShellButtonClicked");
+        Assert.True(Until(() => Unit.Equals((Color)Global.nightStarShellColor), 6));
+        Do("click OnNextWeaponButtonClicked\nwait 0.5");
+        Assert.Equal((Color)Global.nightVisionColor, Unit);
+        Do("click OnPrevWeaponButtonClicked\nwait 0.1");
+        Assert.Equal((Color)Global.nightStarShellColor, Unit);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ARocketBurstingNearABarrelSetsItOff()
+    {
+        FromStart(1, ("have_weapon_05_00_S", 1), ("equip_weapon_level_05_S", 0), ("have_weapon_ammo_count_05_S", 5));
+        Fight();
+        BarrelController barrel = Global.barrelControllerList[0];
+        Do("click OnNextWeaponButtonClicked\nclick OnNextWeaponButtonClicked\nwait 1");
+        Assert.Equal(Global.WeaponTypes.RocketLauncher, Global.currentWeaponType);
+        // The floor five units before it, on the hero's side, well within the rocket's blast.
+        AimAt(barrel.transform.position + new Vector3(5, 0, 0));
+        Do("click OnTriggerButtonPressed");
+        Assert.True(Until(() => barrel.damageCollider.enabled, 2));
+        Do("wait 0.5");
+        Assert.True(barrel.transform.position.y > 10);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
