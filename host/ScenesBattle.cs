@@ -195,6 +195,7 @@ public static partial class Scenes
         BattleBonus(b);
         BattleShare(b);
         BattleModes(b);
+        BattleSupport(b);
     }
 
     /// <summary>The prefabs Resources.Load hands out: the stage backgrounds and the units.</summary>

@@ -6,9 +6,11 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
+using Boards = Global.TargetBoardTypes;
+using Clays = Global.FlyingTargetTypes;
+using Acts = Global.TargetBoardActionTypes;
 
-/// <summary>The bonus stages of chapter 0: trap shooting (stage 14: clay targets in three rounds)
-/// and the shooting range (stage 9: target boards in three rounds).</summary>
+/// <summary>The bonus stages of chapter 0: trap shooting (stage 14) and the shooting range (9).</summary>
 public class BattleBonusTests
 {
     public BattleBonusTests() { Play.Fresh(); }
@@ -16,50 +18,38 @@ public class BattleBonusTests
     static StringWriter output;
     static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
     static Transform Hero { get { return Scene.heroController.transform; } }
-    static readonly FieldInfo MoveVect = typeof(EntityController).GetField("moveVect", BindingFlags.Instance | BindingFlags.NonPublic);
-    static int Count(string name)
-    {
-        return (int)typeof(BattleSceneController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene);
-    }
+    static object Get(object o, Type type, string field) { return type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
+    /// <summary>The hits counted of the board (or clay) type.</summary>
+    static int Count(int type) { return (int)Get(Scene, typeof(BattleSceneController), new[] { "normal", "bonus", "danger" }[type] + "TargetHitCount"); }
+    static Vector3 MoveVect(EntityController e) { return (Vector3)Get(e, typeof(EntityController), "moveVect"); }
     static int Saved(string key) { return PlayerPrefs.GetInt(key + "_in_slot_00"); }
 
-    /// <summary>Slot 0 at the stage of chapter 0 with rifle and sniper rifle (and the grenade and
-    /// rocket launchers if asked for), the tutorial played.</summary>
-    static void SaveSlot(int stage, bool launchers = false)
+    /// <summary>From the start command (the title, slot 0 saved at the stage with rifle, sniper rifle
+    /// and maybe the launchers, the store's Done if asked) to the rounds; gives what it printed.</summary>
+    static string FromStart(int stage, bool throughStore, bool launchers = false)
     {
-        string s = "_in_slot_00";
-        PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
-        PlayerPrefs.SetInt("current_stage_idx" + s, stage);
-        PlayerPrefs.SetInt("total_money" + s, 1000);
+        Action<string, int> save = (key, value) => PlayerPrefs.SetInt(key + "_in_slot_00", value);
+        save("current_chapter_idx", 0);
+        save("current_stage_idx", stage);
+        save("total_money", 1000);
         for (int i = 0; i < 6; i++)
         {
             bool have = i < 2 || launchers && i >= 4;
-            PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, have ? 1 : 0);
-            PlayerPrefs.SetInt("equip_weapon_level_" + i.ToString("D2") + s, have ? 0 : -1);
-            PlayerPrefs.SetInt("have_weapon_ammo_count_" + i.ToString("D2") + s, i == 0 ? 300 : have ? 10 : 0);
+            save("have_weapon_" + i.ToString("D2") + "_00", have ? 1 : 0);
+            save("equip_weapon_level_" + i.ToString("D2"), have ? 0 : -1);
+            save("have_weapon_ammo_count_" + i.ToString("D2"), i == 0 ? 300 : have ? 10 : 0);
         }
-        PlayerPrefs.SetFloat("remain_base_hp" + s, 1000);
+        PlayerPrefs.SetFloat("remain_base_hp_in_slot_00", 1000);
         PlayerPrefs.SetInt("is_tutorial_played", 1);
-    }
-
-    /// <summary>From the start command: the title, slot 0 (and the store's Done if asked), the
-    /// stage opened; gives what was printed from the slot scene on.</summary>
-    static string FromStart(int stage, bool throughStore, bool launchers = false)
-    {
-        SaveSlot(stage, launchers);
         string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked 0\nwait 4\n" + (throughStore ? "click OnDoneButtonClicked\nwait 4\n" : ""));
         output = (StringWriter)Engine.Output;
+        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string sd) UnityEngine.Random.seed = int.Parse(sd);
+        Assert.True(Until(() => Scene.state == (stage == 14 ? States.TrapShooting : States.ShootingRange), 10));
         return printed.Substring(printed.IndexOf("Scene: SlotScene"));
     }
 
     static void Do(string commands) { Program.Run(new StringReader(commands)); }
-    static void Fire() { Do("click OnTriggerButtonPressed"); }
-    static string Show()
-    {
-        int from = output.GetStringBuilder().Length;
-        Program.Show();
-        return output.ToString().Substring(from);
-    }
+    static string Show() { int from = output.GetStringBuilder().Length; Program.Show(); return output.ToString().Substring(from); }
 
     static bool Until(Func<bool> done, float seconds)
     {
@@ -67,9 +57,8 @@ public class BattleBonusTests
         return done();
     }
 
-    /// <summary>Swipes the aim onto the point, as BattleTests does: each swipe turns it by two of
-    /// its five steps, at the fast rate for steps over the threshold.</summary>
-    static void AimAt(Func<Vector3> target, float within = 0.05f)
+    /// <summary>Swipes the aim onto the point to within the angle, as BattleTests does.</summary>
+    static void AimAt(Func<Vector3> target, float within)
     {
         float ppi = Global.ppiRate, threshold = Global.swipeSpeedClassifyPixelDistance * ppi;
         float fast = Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, Global.swipeRateSensitivity) / ppi;
@@ -91,90 +80,14 @@ public class BattleBonusTests
         }
     }
 
-    /// <summary>Where a clay will be frame by frame as MoveProcess moves it (gravity 50), while it
-    /// stays in the air within the stage.</summary>
+    /// <summary>Where a clay will be frame by frame (MoveProcess, gravity 50) while in the air.</summary>
     static List<Vector3> Flight(EntityController e)
     {
-        Vector3 p = e.transform.position, v = (Vector3)MoveVect.GetValue(e);
-        List<Vector3> path = new List<Vector3>();
-        while (path.Count < 100)
-        {
-            v.y -= 50 * Engine.StepTime;
-            p += v * Engine.StepTime;
-            if (p.y <= 0 || p.z > Global.stageOutForwardPositionZ || p.z < Global.stageOutBackwardPositionZ || p.x > Global.stageOutRightPositionX) break;
+        Vector3 p = e.transform.position, v = MoveVect(e);
+        var path = new List<Vector3>();
+        for (v.y -= 1, p += v * 0.02f; p.y > 0 && p.z < Global.stageOutForwardPositionZ && p.x < Global.stageOutRightPositionX; v.y -= 1, p += v * 0.02f)
             path.Add(p);
-        }
         return path;
-    }
-
-    /// <summary>Whether no other board stands near the line from the hero to the point.</summary>
-    static bool Clear(TargetBoardController target, Vector3 point)
-    {
-        foreach (TargetBoardController other in Global.targetBoardControllerList.Where(o => o != target))
-        {
-            Bounds b = other.GetComponent<Collider>().bounds;
-            b.size += Vector3.one;
-            for (float t = 0; t < 0.99f; t += 0.005f)
-                if (b.Contains(Vector3.Lerp(Hero.position, point, t))) return false;
-        }
-        return true;
-    }
-
-    /// <summary>Shoots clays in flight, each where it will be 36 frames on (or a few frames before it
-    /// leaves the air), until the rounds end; the shots that hit must burst their clay there.</summary>
-    static int ShootClays()
-    {
-        var tried = new HashSet<FlyingTargetController>();
-        int bursts = 0;
-        for (float t = 0; Scene.state == States.TrapShooting && t < 120; t += 0.02f)
-        {
-            tried.IntersectWith(Global.flyingTargetControllerList);
-            FlyingTargetController clay = Global.flyingTargetControllerList.FirstOrDefault(c => !tried.Contains(c));
-            if (clay == null) { Program.Wait(0.02f); continue; }
-            tried.Add(clay);
-            List<Vector3> path = Flight(clay);
-            int frames = Math.Min(36, path.Count - 4);
-            if (frames < 12) continue;
-            float at = Time.time + frames * Engine.StepTime;
-            Vector3 point = path[frames - 1];
-            AimAt(() => point);
-            if (Time.time > at - 0.01f) continue;
-            Program.Wait(at - Time.time);
-            int hits = Count("normalTargetHitCount") + Count("bonusTargetHitCount");
-            Fire();
-            Do("wait 0.04");
-            if (Count("normalTargetHitCount") + Count("bonusTargetHitCount") == hits) continue;
-            bursts++;
-            Assert.False(clay.gameObject.active);
-            GameObject burst = GameObject.Find("explosionParticle(Clone)");
-            Assert.True(burst != null && (burst.transform.position - point).magnitude < 3);
-            burst.name = "Burst";
-        }
-        return bursts;
-    }
-
-    /// <summary>Shoots the standing boards with a clear line that the filter takes, until the rounds
-    /// end; a board hit falls at once and counts once for its type.</summary>
-    static void ShootBoards(Func<TargetBoardController, bool> take)
-    {
-        string[] counts = { "normalTargetHitCount", "bonusTargetHitCount", "dangerTargetHitCount" };
-        Func<TargetBoardController, Vector3> centre = o => o.GetComponent<Collider>().bounds.center;
-        for (float t = 0; Scene.state == States.ShootingRange && t < 200; t += 0.1f)
-        {
-            TargetBoardController board = Global.targetBoardControllerList.FirstOrDefault(o => o.doMove && take(o) && Clear(o, centre(o)));
-            if (board == null) { Program.Wait(0.1f); continue; }
-            AimAt(() => centre(board), 0.3f);
-            if (!board.gameObject.active || !Clear(board, centre(board))) continue;
-            int[] before = counts.Select(Count).ToArray();
-            Fire();
-            Do("wait 0.1");
-            int[] gained = counts.Select((c, i) => Count(c) - before[i]).ToArray();
-            Assert.Equal(gained.Sum() == 1 ? 1 : 0, gained[(int)board.targetBoardType]);
-            Assert.Equal(gained.Sum() == 0, board.gameObject.active);
-            Do("wait 0.5");
-        }
-        Assert.True(Until(() => Scene.state == States.Score, 5));
-        Do("wait 3");
     }
 
     [Fact]
@@ -182,22 +95,43 @@ public class BattleBonusTests
     {
         string shown = FromStart(14, throughStore: false);
         Assert.DoesNotContain("Scene: StoreScene", shown);
-        Assert.Contains("Scene: BattleScene", shown);
-        Assert.True(Until(() => Scene.state == States.TrapShooting, 10));
-        Assert.Equal(Scene.heroTrapShootingPointTransform.position, Hero.position);
-        int goldBefore = Global.totalGoldBarCount;
+        int bursts = 0;
 
-        int bursts = ShootClays();
-        int normal = Count("normalTargetHitCount"), bonus = Count("bonusTargetHitCount");
+        // Each clay is shot where it will be 36 frames on (or a few before it lands); one hit bursts there.
+        var tried = new HashSet<FlyingTargetController>();
+        while (Scene.state == States.TrapShooting)
+        {
+            tried.IntersectWith(Global.flyingTargetControllerList);
+            var clay = Global.flyingTargetControllerList.FirstOrDefault(c => !tried.Contains(c));
+            if (clay == null) { Program.Wait(0.02f); continue; }
+            tried.Add(clay);
+            var path = Flight(clay);
+            int frames = Math.Min(36, path.Count - 4);
+            float at = Time.time + frames * Engine.StepTime;
+            if (frames < 12) continue;
+            AimAt(() => path[frames - 1], 0.05f);
+            if (Time.time > at - 0.01f) continue;
+            Program.Wait(at - Time.time);
+            int hits = Count(0) + Count(1);
+            Do("click OnTriggerButtonPressed\nwait 0.04");
+            if (Count(0) + Count(1) == hits) continue;
+            bursts++;
+            Assert.False(clay.gameObject.active);
+            GameObject burst = GameObject.Find("explosionParticle(Clone)");
+            Assert.True(burst != null && (burst.transform.position - path[frames - 1]).magnitude < 3);
+            burst.name = "Burst";
+        }
+        Do("wait 3");
+
+        int normal = Count(0), bonus = Count(1);
         Assert.Equal(bursts, normal + bonus);
-        Assert.True(normal > 0 && bonus > 0, normal + " normal, " + bonus + " bonus");
+        Assert.True(normal > 0 && bonus > 0);
         int gold = normal * Global.flyingTargetRewardGoldBarCount[0] + bonus * Global.flyingTargetRewardGoldBarCount[1];
         shown = Show();
-        Assert.Contains("scoreLabels[0]: " + normal, shown);
-        Assert.Contains("scoreLabels[1]: " + bonus, shown);
-        Assert.Contains("scoreLabels[3]: " + gold, shown);
-        Assert.Contains("resultContinueText: " + Localize.textBattleContinue, shown);
-        Assert.Equal(goldBefore + gold, PlayerPrefs.GetInt("total_gold_bar_count"));
+        foreach (string label in new[] { "scoreLabels[0]: " + normal, "scoreLabels[1]: " + bonus, "scoreLabels[3]: " + gold,
+            "resultContinueText: " + Localize.textBattleContinue })
+            Assert.Contains(label, shown);
+        Assert.Equal(gold, PlayerPrefs.GetInt("total_gold_bar_count"));
         Assert.Equal(15, Saved("current_stage_idx"));
 
         Do("click OnContinueButtonClicked\nwait 2");
@@ -206,27 +140,142 @@ public class BattleBonusTests
     }
 
     [Fact]
-    public void TheShootingRangeFromTheStoreDropsTheBoardsHitAndScoresTheirMoney()
+    public void TheShootingRangeFromTheStoreRefusesLaunchersDropsTheBoardsHitAndScoresTheirMoney()
     {
-        string shown = FromStart(9, throughStore: true);
+        string shown = FromStart(9, throughStore: true, launchers: true);
         Assert.True(shown.IndexOf("Scene: StoreScene") < shown.IndexOf("Scene: BattleScene"));
-        Assert.True(Until(() => Scene.state == States.ShootingRange, 10));
-        Assert.Equal(Scene.heroShootingRangePointTransform.position, Hero.position);
 
-        // Every normal and bonus board, and one danger board.
-        bool dangerShot = false;
-        ShootBoards(o => o.targetBoardType != Global.TargetBoardTypes.Danger || !dangerShot && (dangerShot = true));
-        int normal = Count("normalTargetHitCount"), bonus = Count("bonusTargetHitCount"), danger = Count("dangerTargetHitCount");
-        Assert.True(normal > 0 && bonus > 0 && danger == 1, normal + " normal, " + bonus + " bonus, " + danger + " danger");
+        // 2 s in the boards may be shot; the launchers (after the sniper rifle) fire nothing indoors.
+        Do("wait 2.1\nclick OnNextWeaponButtonClicked");
+        string warning = "notAllowedIndoorsText: " + Localize.textBattleNotAllowedIndoors;
+        Assert.DoesNotContain(warning, Show());
+        foreach (Global.WeaponTypes launcher in new[] { Global.WeaponTypes.GrenadeLauncher, Global.WeaponTypes.RocketLauncher })
+        {
+            Do("click OnNextWeaponButtonClicked\nwait 0.6");
+            Assert.Equal(launcher, Global.currentWeaponType);
+            Assert.Contains(warning, Show());
+            int ammo = Global.remainWeaponAmmoCount;
+            Do("click OnTriggerButtonPressed\nwait 0.2");
+            Assert.True(ammo > 0 && ammo == Global.remainWeaponAmmoCount);
+        }
+        Do("click OnPrevWeaponButtonClicked\nclick OnPrevWeaponButtonClicked\nclick OnPrevWeaponButtonClicked\nwait 0.6");
+        Assert.DoesNotContain(warning, Show());
+
+        // The rifle at each standing normal or bonus board no other hides, and one danger board (a miss
+        // may hit one behind). One hit falls and counts once for its type (or is up anew next round).
+        Func<TargetBoardController, Vector3> centre = o => o.GetComponent<Collider>().bounds.center;
+        Func<TargetBoardController, bool> clear = o => !Global.targetBoardControllerList.Where(x => x != o).Any(x =>
+        {
+            Bounds b = x.GetComponent<Collider>().bounds;
+            b.size += Vector3.one;
+            return Enumerable.Range(0, 198).Any(t => b.Contains(Vector3.Lerp(Hero.position, centre(o), t * 0.005f)));
+        });
+        while (Scene.state == States.ShootingRange)
+        {
+            var board = Global.targetBoardControllerList.FirstOrDefault(o => o.doMove && clear(o)
+                && (o.targetBoardType != Boards.Danger || Count(2) == 0));
+            if (board == null) { Program.Wait(0.1f); continue; }
+            AimAt(() => centre(board), 0.3f);
+            if (!board.gameObject.active || !clear(board)) continue;
+            int[] before = { Count(0), Count(1), Count(2) };
+            var standing = Global.targetBoardControllerList.ToList();
+            Do("click OnTriggerButtonPressed\nwait 0.1");
+            int[] gained = { Count(0) - before[0], Count(1) - before[1], Count(2) - before[2] };
+            Assert.InRange(gained.Sum(), 0, 1);
+            Assert.True(gained.Sum() == 0 || standing.Any(o => (!o.gameObject.active || !o.doMove) && gained[(int)o.targetBoardType] == 1));
+            Do("wait 0.5");
+        }
+        Do("wait 3");
+
+        int normal = Count(0), bonus = Count(1), danger = Count(2);
+        Assert.True(normal > 0 && bonus > 0 && danger > 0);
         int[] money = Global.targetBoardRewardMoneys;
         int reward = normal * money[0] + bonus * money[1] + danger * money[2];
-        Assert.True(reward > 0);
         shown = Show();
         foreach (string label in new[] { "scoreLabels[0]: " + normal, "scoreLabels[1]: " + bonus, "scoreLabels[2]: " + danger,
             "scoreTexts[2]: Error", "scoreLabels[4]: $" + reward })
             Assert.Contains(label, shown);
         Assert.Equal(1000 + reward, Saved("total_money"));
         Assert.Equal(10, Saved("current_stage_idx"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AClayFliesFromItsShootersHeadUnderGravityAndOneNotHitLandsUncountedAndIsReused()
+    {
+        // The round launches its first clays 2 s in; this one has landed by then.
+        FromStart(14, throughStore: false);
+        var shooter = Scene.leftFlyingTargetShooters[0];
+        Vector3 aim = new Vector3(-40, 90, 0);
+        shooter.Shot(Clays.Normal, aim);
+        var clay = Global.flyingTargetControllerList.Single();
+        Assert.Equal(shooter.headTransform.position, clay.transform.position);
+        Assert.Equal(Quaternion.Euler(aim) * Vector3.forward * Global.flyingTargetMoveForces[0], MoveVect(clay));
+        var path = Flight(clay);
+        foreach (Vector3 p in path)
+        {
+            Program.Wait(Engine.StepTime);
+            Assert.True((clay.transform.position - p).magnitude < 1e-3f);
+        }
+        // The next frame it lands and leaves play uncounted, into the pool.
+        Program.Wait(Engine.StepTime);
+        Assert.DoesNotContain(clay, Global.flyingTargetControllerList);
+        Assert.Contains(clay, Global.nomineeFlyingTargetControllerList);
+        Assert.Equal(0, Count(0));
+
+        // The next normal clay is that one again; a bonus clay is one of its own, launched harder.
+        shooter.Shot(Clays.Normal, aim);
+        Assert.Same(clay, Global.flyingTargetControllerList.Single());
+        shooter.Shot(Clays.Bonus, aim);
+        var bonus = Global.flyingTargetControllerList.Last();
+        Assert.True(bonus != clay && bonus.flyingTargetType == Clays.Bonus);
+        Assert.Equal(Global.flyingTargetMoveForces[1], MoveVect(bonus).magnitude, 3);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BoardsRiseWaitThenMoveOneWayStayOrComeAndGoAndSinkIntoThePool()
+    {
+        // Beside the round's own: 20 one way in 4 s (0.5 s to settle), up 3 s, 10 and back in 3 s three times.
+        FromStart(9, throughStore: true);
+        var acts = new[] { Acts.OneWay, Acts.UpAndDown, Acts.ComeAndGo };
+        float[] amounts = { 20, 0, 10 }, times = { 4, 3, 3 }, ends = { 4.5f, 3, 9 }, left = new float[3];
+        Vector3[] at = Scene.targetBoardLine02AppearPoints.Take(3).Select(t => t.position + new Vector3(0, 0, 2)).ToArray();
+        var boards = new List<TargetBoardController>();
+        for (int i = 0; i < 3; i++)
+        {
+            Scene.DeployTargetBoard(Boards.Normal, acts[i], amounts[i], times[i], 3, at[i], Quaternion.identity);
+            boards.Add(Global.targetBoardControllerList.Last());
+            Assert.Equal(at[i] - new Vector3(0, 6, 0), boards[i].transform.position);
+        }
+        // Risen, they stand still until the round sets them going with its own, 2 s in.
+        Assert.True(Until(() => boards[0].doMove, 2));
+        Assert.Equal(at, boards.Select(o => o.transform.position));
+
+        float moved = Time.time;
+        var ps = new[] { new List<Vector3>(), new List<Vector3>(), new List<Vector3>() };
+        while (left.Contains(0) && Time.time < moved + 15)
+        {
+            Program.Wait(Engine.StepTime);
+            for (int i = 0; i < 3; i++)
+                if (left[i] > 0) continue;
+                else if (Global.targetBoardControllerList.Contains(boards[i])) ps[i].Add(boards[i].transform.position - at[i]);
+                else
+                {
+                    left[i] = Time.time - moved;
+                    Assert.Contains(boards[i], Global.nomineeTargetBoardControllerList);
+                }
+        }
+        // After its action each sank 6 in 1 s and left play 0.5 s on.
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Equal(ends[i] + 1.5f, left[i], 0.1f);
+            Assert.Equal(-6, ps[i].Last().y, 2);
+        }
+        Assert.Equal(20, ps[0][210].x, 1);
+        Assert.All(ps[1], p => Assert.Equal(0, p.x));
+        // Come and go: out, back and out again, 3 s each.
+        Assert.Equal(new[] { 0f, 10, 0, 10 }, new[] { 0, 149, 299, 449 }.Select(f => (float)Math.Round(ps[2][f].x)));
         Assert.Empty(Engine.Exceptions);
     }
 }

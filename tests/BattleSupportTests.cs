@@ -203,11 +203,12 @@ public class BattleSupportTests
         Assert.False(Scene.tntButton.gameObject.active);
         Assert.True(Until(() => Scene.state == States.Battle, 6));
 
-        Do("click OnStarShellButtonClicked\nclick OnStarShellButtonClicked");
+        Assert.Contains("Not clickable: starShellButton", Play.Then("click OnStarShellButtonClicked\nclick OnStarShellButtonClicked"));
         Assert.Single(All<StarShellExecuterController>());
         Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Scene.starShellButton.controlState);
         Assert.Equal(7, Scene.starShellCoolTimeGauge.CurFrame);
-        // After the executer's wait and its three seconds, the flare fades in over a second and lights the field.
+        // After the executer's wait and its three seconds, the flare fades in over a second and
+        // lights the field.
         Assert.True(Until(() => Global.isStarShellExist, 4.5f));
         Assert.True(Until(() => Unit.Equals((Color)Global.nightStarShellColor), 1.2f));
         Assert.Equal((Color)Global.nightStarShellColor, Scene.battleStageBackgroundMaterials[1].color);
@@ -238,15 +239,19 @@ public class BattleSupportTests
         FromStart(1);
         Fight();
         BarrelController barrel = Assert.Single(Global.barrelControllerList);
-        // The barrel, wherever the stage put it, is moved into the leading ghoul's path.
-        Assert.True(Until(() => Alive.Any(e => e.state == Die.March), 20));
-        EnemyController lead = Alive.OrderByDescending(e => e.transform.position.x).First();
+        // The barrel, wherever the stage put it, is moved into the path of the first ghoul to
+        // march past x = 5, within the rifle's sure reach.
+        Func<EnemyController, bool> leads = e => e.state == Die.March && e.transform.position.x > 5;
+        Assert.True(Until(() => Alive.Any(leads), 60));
+        EnemyController lead = Alive.First(leads);
         Vector3 at = barrel.transform.position = new Vector3(lead.transform.position.x + 30, 0, lead.transform.position.z);
         Assert.True(Until(() => Within(lead, at, 20) && Clear(barrel), 20));
         AimAt(barrel.bodyCollider.bounds.center);
         Assert.True(Clear(barrel));
         EnemyController[] near = Alive.Where(e => Within(e, at, 20)).ToArray(), far = Alive.Where(e => !Within(e, at, 22)).ToArray();
+        Assert.NotEmpty(near);
         Do("click OnTriggerButtonPressed");
+        Assert.True(barrel.damageCollider.enabled);
         Assert.All(near, e => Assert.Equal(Die.BurstDie, e.state));
         Assert.All(far, e => Assert.False(e.isDead));
         // It flies up and is gone when it lands.

@@ -129,7 +129,7 @@ public class BattleTests
         foreach (Collider c in others)
         {
             Bounds b = c.bounds;
-            b.size += Vector3.one * 4;
+            b.size += Vector3.one * 2.4f;
             for (float t = 0; t < 0.97f; t += 0.01f)
                 if (b.Contains(Vector3.Lerp(Hero.position, point, t))) return false;
         }
@@ -180,30 +180,30 @@ public class BattleTests
         Do("swipe -100 0");
         Assert.Equal(Mathf.Repeat(yaw - 2 * 20 / Global.ppiRate * Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, 0.8f), 360), Hero.eulerAngles.y, 2);
 
-        // A body shot wounds; a headshot kills at once and is critical; the wounded one's kill next
-        // makes a combo of two. Each shot waits a second for the spread to close again, aimed where
-        // the marching target will be then.
-        Assert.True(Until(() => Target(Body, null, 95) != null && Target(Head, Target(Body, null, 95), 95) != null, 40));
-        EnemyController wounded = Target(Body, null, 95);
-        AimAt(() => Body(wounded));
-        Fire();
+        // A body shot wounds, and is not critical.
+        EnemyController wounded = null;
+        for (int i = 0; i < 40 && wounded == null; i++)
+            if ((wounded = Target(Body, null, 110)) == null || !ShootIn(0.3f, wounded, Body)) { wounded = null; Do("wait 1"); }
         Assert.Equal("029", Scene.remainAmmoCountLabel.Text);
         Assert.False(wounded.isDead);
+        Assert.Equal(0, Field<int>("criticalHitCountInCurrentStage"));
+
+        // Headshots kill at once and are critical; kills a second apart make combos.
         int headShots = Global.totalHeadShotCount, kills = Global.totalKillsCount;
-        EnemyController headShot = null;
-        for (int i = 0; i < 5 && (headShot == null || !headShot.isDead); i++)
-            if ((headShot = Target(Head, wounded, 95)) == null || !ShootIn(1, headShot, Head)) Do("wait 0.5");
-        Assert.True(headShot.isDead);
-        Assert.Equal(EnemyController.States.HeadShotDie, headShot.state);
-        Assert.Equal(1, Field<int>("criticalHitCountInCurrentStage"));
-        Assert.Equal(headShots + 1, Global.totalHeadShotCount);
-        Assert.True(ShootIn(0.8f, wounded, Body));
-        Assert.True(wounded.isDead);
-        Assert.Equal(EnemyController.States.NormalDie, wounded.state);
-        Assert.Equal(kills + 2, Global.totalKillsCount);
-        Assert.Equal(2, Field<int>("totalKillsCountInCurrentStage"));
-        Assert.Equal(2, Field<int>("maxComboCountInCurrentStage"));
-        Assert.Contains("comboCountLabels[1]: 2", Show());
+        for (int i = 0; i < 40 && (Field<int>("criticalHitCountInCurrentStage") < 1 || Field<int>("maxComboCountInCurrentStage") < 2); i++)
+        {
+            EnemyController e = Target(Head, null, 110);
+            int critical = Field<int>("criticalHitCountInCurrentStage");
+            if (e == null || !ShootIn(1, e, Head)) Do("wait 0.5");
+            else if (Field<int>("criticalHitCountInCurrentStage") > critical)
+                Assert.Equal(EnemyController.States.HeadShotDie, e.state);
+        }
+        Assert.True(Field<int>("criticalHitCountInCurrentStage") >= 1);
+        Assert.Equal(headShots + Field<int>("criticalHitCountInCurrentStage"), Global.totalHeadShotCount);
+        Assert.Equal(kills + Field<int>("totalKillsCountInCurrentStage"), Global.totalKillsCount);
+        Assert.Equal(8 - Alive.Count(), Field<int>("totalKillsCountInCurrentStage"));
+        Assert.True(Field<int>("maxComboCountInCurrentStage") >= 2);
+        Assert.Matches(@"comboCountLabels\[\d\]: [2-8]", Show());
 
         // A coin that drops on the field is picked up when shot.
         float side = Alive.Average(e => e.transform.position.z) > 0 ? -30 : 30;

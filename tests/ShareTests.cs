@@ -14,7 +14,8 @@ public class ShareTests
     public ShareTests()
     {
         Play.Fresh();
-        // As a new process has it: a page visit sets it, and it is never saved or loaded.
+        // As a new process has it (a page visit sets it; it is never saved, and Fresh's rerun of
+        // Global's initializer leaves a field declared "= false" as it was).
         Global.LikeFacebookPage = false;
     }
 
