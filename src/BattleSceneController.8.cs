@@ -518,8 +518,7 @@ public partial class BattleSceneController : SceneController
 		switch (slotType)
 		{
 		case Global.SlotTypes.Campaign:
-			// The campaign text gets the difficulty and the stage index after the increment. The
-			// Twitter version below passes only the stage index to the same format string.
+			// The campaign text gets the difficulty and the stage index after the increment.
 			parameters.Add("name", string.Format(Localize.textSNSCommentCampaign, Global.currentDifficultyTypes[Global.currentSlotIdx], Global.currentStageIdxs[Global.currentSlotIdx]));
 			break;
 		case Global.SlotTypes.Survival:

@@ -310,7 +310,7 @@ namespace UnityEngine
         /// <summary>Empties the world: for a fresh run in the same process.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in live) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
+            foreach (GameObject g in live.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
             live.Clear(); coroutines.Clear(); toDestroy.Clear(); Exceptions.Clear();
             QuitRequested = false; LoadedLevel = ""; PendingLevel = null; authored = null; EndOfFrame = null;
             Time.Reset(); Input.EndFrame(); Screen.width = 800; Screen.height = 480;

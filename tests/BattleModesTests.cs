@@ -28,8 +28,12 @@ public class BattleModesTests
     }
     static bool Until(Func<bool> done, float seconds)
     {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Program.Wait(0.1f);
-        return done();
+        for (float t = 0; t < seconds; t += 0.1f)
+        {
+            if (done()) return true;
+            Program.Wait(0.1f);
+        }
+        return false;
     }
 
     /// <summary>A saved slot at the stage: rifle and sniper rifle at level 0, full base; the
