@@ -96,10 +96,10 @@ public static partial class Scenes
         // The panels, with their texts and buttons under them.
         Under(b.pausePanel, b.pauseResumeText, b.pauseRestartText, b.pauseExitText, b.bgmButton, b.fxButton, b.vibrateButton,
             b.controlButton, b.swipeRateSensitivitySlider);
-        Under(b.scorePanel, b.continueButton, b.survivalRetryButton, b.resultContinueText, b.resultSurvivalRetryText, b.snsNoticeText);
+        Under(b.scorePanel, b.continueButton, b.survivalRetryButton, b.resultSurvivalRetryText, b.snsNoticeText);
         Under(b.scorePanel, b.scoreTexts);
         Under(b.scorePanel, b.scoreLabels);
-        Under(b.gameOverPanel, b.gameOverRewardText, b.gameOverRewardMoneyLabel, b.resultTryAgainText, b.resultExitText);
+        Under(b.gameOverPanel, b.gameOverRewardText, b.gameOverRewardMoneyLabel);
         Under(b.bonusPanel, b.successInfoLabel, b.bonusMine, b.bonusTnt, b.bonusInfoLabel);
         Under(b.trapPanel, b.leftTrapPanel.transform, b.rightTrapPanel.transform, b.topTrapPanel.transform, b.bottomTrapPanel.transform,
             b.fieldGrid.transform, b.enemyFlowArrow.transform);
@@ -122,6 +122,17 @@ public static partial class Scenes
         Under(b.helpBattlePanels[2], b.helpPauseText, b.helpTriggerText, b.helpReloadAmmoText, b.helpChangeWeaponText, b.helpAirSupportText,
             b.helpAmmoCountText, b.helpBaseHpText, b.helpTntText, b.helpAimingText, b.helpPlayerBaseText);
         Under(b.facebookPageLinkPanel, b.facebookPageLinkVisitText, b.facebookPageLinkCancelText, b.facebookPageLinkDescriptionText);
+
+        // The buttons the scene file binds to the controller's handlers, so `click NAME` presses them
+        // (not while hidden, inactive or disabled): reload, next and previous weapon, Continue on the
+        // score panel, and Try Again and Exit on the game-over panel, which have no fields.
+        Bind(b.reloadButton, b, "OnReloadAmmoButtonClicked");
+        Bind(b.changeWeaponButtons[0], b, "OnNextWeaponButtonClicked");
+        Bind(b.changeWeaponButtons[1], b, "OnPrevWeaponButtonClicked");
+        Bind(b.continueButton, b, "OnContinueButtonClicked");
+        Under(b.continueButton.gameObject, b.resultContinueText);
+        Under(BattleButton(b, b.gameOverPanel, "tryAgainButton", "OnTryAgainButtonClicked").gameObject, b.resultTryAgainText);
+        Under(BattleButton(b, b.gameOverPanel, "exitButton", "OnExitButtonClicked").gameObject, b.resultExitText);
 
         // The prefabs of the controller's fields.
         GameObject fireball = BattleWarhead<FireballWarheadController>("FireballWarhead", false, Global.DamageTypes.Burst, 1.5f, 0, w =>
@@ -330,6 +341,17 @@ public static partial class Scenes
         effect.isOneShot = oneShot;
         effect.onAnimEnd = BillboardEffect.EndActions.WorkOut;
         return effect;
+    }
+
+    /// <summary>A button under the panel, bound to the controller's handler.</summary>
+    static UIButton BattleButton(BattleSceneController b, GameObject panel, string name, string method)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<Renderer>();
+        go.transform.parent = panel.transform;
+        UIButton button = go.AddComponent<UIButton>();
+        Bind(button, b, method);
+        return button;
     }
 
     static GameObject BattleSprite(string name)

@@ -50,7 +50,6 @@ public class BattleTests
         SaveSlot(stage, sniperAmmo, baseHp);
         string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked 0\nwait 4\nclick OnDoneButtonClicked\nwait 6\nshow");
         output = (StringWriter)Engine.Output;
-        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string sd) UnityEngine.Random.seed = int.Parse(sd);
         return printed.Substring(printed.LastIndexOf("Scene: BattleScene"));
     }
 
@@ -69,9 +68,8 @@ public class BattleTests
         Global.totalPlayTimes[0] = 0;
         Global.haveAssistances[(int)Global.AssistanceTypes.AutoReload] = autoReload;
         Global.haveAssistances[(int)Global.AssistanceTypes.NightVision] = false;
-        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string sd) UnityEngine.Random.seed = int.Parse(sd);
         Engine.LoadLevelNow("BattleScene");
-        Do("wait 4");
+        Do("wait 4.5");
     }
 
     static void Do(string commands) { Program.Run(new StringReader(commands)); }
@@ -338,7 +336,8 @@ public class BattleTests
             Do("wait 1");
         }
         Assert.True(Until(() => Scene.state == States.Score, 5));
-        Do("wait 3");
+        Do("click OnContinueButtonClicked\nwait 3");
+        Assert.Contains("Not clickable: continueButton", output.ToString());
 
         int kills = Field<int>("totalKillsCountInCurrentStage"), critical = Field<int>("criticalHitCountInCurrentStage");
         int combo = Field<int>("maxComboCountInCurrentStage");
