@@ -45,14 +45,14 @@ public static class Program
                 break;
             case "tap":
                 Vector2 at = words.Length > 2 ? new Vector2(Number(words[1]), Number(words[2])) : centre;
-                Touch(at, Vector2.zero, TouchPhase.Began);
-                Touch(at, Vector2.zero, TouchPhase.Ended);
+                Touch(at, TouchPhase.Began);
+                Touch(at, TouchPhase.Ended);
                 break;
             case "swipe":
                 Vector2 step = new Vector2(Number(words[1]), Number(words[2])) / 5f, p = centre;
-                Touch(p, Vector2.zero, TouchPhase.Began);
-                for (int i = 0; i < 5; i++) { p += step; Touch(p, step, TouchPhase.Moved); }
-                Touch(p, Vector2.zero, TouchPhase.Ended);
+                Touch(p, TouchPhase.Began);
+                for (int i = 0; i < 5; i++) { p += step; Touch(p, TouchPhase.Moved); }
+                Touch(p, TouchPhase.Ended);
                 break;
             case "back":
                 Input.KeyUp(KeyCode.Escape);
@@ -82,9 +82,9 @@ public static class Program
         for (int i = 0; i < Mathf.RoundToInt(seconds / Engine.StepTime) && !Engine.QuitRequested; i++) Frame();
     }
 
-    static void Touch(Vector2 position, Vector2 delta, TouchPhase phase)
+    static void Touch(Vector2 position, TouchPhase phase)
     {
-        Input.SetTouch(0, position, delta, phase);
+        Input.SetTouch(0, position, phase);
         Frame();
     }
 

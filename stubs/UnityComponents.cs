@@ -152,7 +152,6 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public void Stop() { playing = null; }
         public bool isPlaying { get { return playing != null; } }
-        public bool IsPlaying(string name) { return playing == name; }
     }
 
     public class AudioClip : Object

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
 
@@ -24,14 +23,13 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = step;
-            realtimeSinceStartup += step;
             deltaTime = step * timeScale;
             time += deltaTime;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0;
+            time = deltaTime = unscaledDeltaTime = 0;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -44,7 +42,6 @@ namespace UnityEngine
     {
         public int fingerId { get; internal set; }
         public Vector2 position { get; internal set; }
-        public Vector2 deltaPosition { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
 
@@ -53,24 +50,20 @@ namespace UnityEngine
     {
         static readonly List<Touch> frameTouches = new List<Touch>();
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-        static bool mouseHeld, mouseDown, mouseUp;
-        public static Vector3 mousePosition { get; private set; }
+        static bool mouseHeld, mouseDown;
 
         public static Touch[] touches { get { return frameTouches.ToArray(); } }
         public static int touchCount { get { return frameTouches.Count; } }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
         /// <summary>One finger's state this frame; the first finger also drives the mouse.</summary>
-        public static void SetTouch(int fingerId, Vector2 position, Vector2 delta, TouchPhase phase)
+        public static void SetTouch(int fingerId, Vector2 position, TouchPhase phase)
         {
-            frameTouches.Add(new Touch { fingerId = fingerId, position = position, deltaPosition = delta, phase = phase });
+            frameTouches.Add(new Touch { fingerId = fingerId, position = position, phase = phase });
             if (fingerId != 0) return;
-            mousePosition = position;
             mouseDown |= phase == TouchPhase.Began;
-            mouseUp |= phase == TouchPhase.Ended;
             mouseHeld = phase != TouchPhase.Ended && phase != TouchPhase.Canceled;
         }
 
@@ -80,7 +73,7 @@ namespace UnityEngine
         {
             frameTouches.Clear();
             keysUp.Clear();
-            mouseDown = mouseUp = false;
+            mouseDown = false;
         }
     }
 
@@ -89,7 +82,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 800, height = 480;
-        public static float dpi = 240f;
         public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToLandscapeRight, autorotateToPortrait, autorotateToPortraitUpsideDown;
 
@@ -106,7 +98,6 @@ namespace UnityEngine
     {
         public static int targetFrameRate = -1;
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static string loadedLevelName { get { return Engine.LoadedLevel; } }
 
         /// <summary>The scene is swapped at the end of the frame.</summary>
         public static void LoadLevel(string name) { Engine.PendingLevel = name; }
