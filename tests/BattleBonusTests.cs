@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
+using static Battle;
 using Boards = Global.TargetBoardTypes;
 using Clays = Global.FlyingTargetTypes;
 using Acts = Global.TargetBoardActionTypes;
@@ -15,70 +15,33 @@ public class BattleBonusTests
 {
     public BattleBonusTests() { Play.Fresh(); }
 
-    static StringWriter output;
-    static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
-    static Transform Hero { get { return Scene.heroController.transform; } }
     static object Get(object o, Type type, string field) { return type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o); }
     /// <summary>The hits counted of the board (or clay) type.</summary>
     static int Count(int type) { return (int)Get(Scene, typeof(BattleSceneController), new[] { "normal", "bonus", "danger" }[type] + "TargetHitCount"); }
     static Vector3 MoveVect(EntityController e) { return (Vector3)Get(e, typeof(EntityController), "moveVect"); }
+    /// <summary>A key of slot 0.</summary>
     static int Saved(string key) { return PlayerPrefs.GetInt(key + "_in_slot_00"); }
 
     /// <summary>From the start command (the title, slot 0 saved at the stage with rifle, sniper rifle
     /// and maybe the launchers, the store's Done if asked) to the rounds; gives what it printed.</summary>
     static string FromStart(int stage, bool throughStore, bool launchers = false)
     {
-        Action<string, int> save = (key, value) => PlayerPrefs.SetInt(key + "_in_slot_00", value);
-        save("current_chapter_idx", 0);
-        save("current_stage_idx", stage);
-        save("total_money", 1000);
-        for (int i = 0; i < 6; i++)
-        {
-            bool have = i < 2 || launchers && i >= 4;
-            save("have_weapon_" + i.ToString("D2") + "_00", have ? 1 : 0);
-            save("equip_weapon_level_" + i.ToString("D2"), have ? 0 : -1);
-            save("have_weapon_ammo_count_" + i.ToString("D2"), i == 0 ? 300 : have ? 10 : 0);
-        }
-        PlayerPrefs.SetFloat("remain_base_hp_in_slot_00", 1000);
-        PlayerPrefs.SetInt("is_tutorial_played", 1);
-        string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked 0\nwait 4\n" + (throughStore ? "click OnDoneButtonClicked\nwait 4\n" : ""));
-        output = (StringWriter)Engine.Output;
+        // The sniper rifle with 10 rounds, and the launchers (weapons 4 and 5) with 10 each if asked.
+        var more = new List<(string, int)> { ("total_money_S", 1000) };
+        for (int i = 4; launchers && i < 6; i++)
+            more.AddRange(new[] { ("have_weapon_0" + i + "_00_S", 1), ("equip_weapon_level_0" + i + "_S", 0), ("have_weapon_ammo_count_0" + i + "_S", 10) });
+        SaveSlot(0, stage, 1000, 10, more.ToArray());
+        string printed = BootToSlot(0, "\n" + (throughStore ? "click OnDoneButtonClicked\nwait 4\n" : ""));
         if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string sd) UnityEngine.Random.seed = int.Parse(sd);
         Assert.True(Until(() => Scene.state == (stage == 14 ? States.TrapShooting : States.ShootingRange), 10));
         return printed.Substring(printed.IndexOf("Scene: SlotScene"));
     }
 
-    static void Do(string commands) { Program.Run(new StringReader(commands)); }
-    static string Show() { int from = output.GetStringBuilder().Length; Program.Show(); return output.ToString().Substring(from); }
+    /// <summary>Waits as Battle.Until does, a frame (0.02 s) at a time.</summary>
+    static bool Until(Func<bool> done, float seconds) { return Battle.Until(done, seconds, 0.02f); }
 
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.02f) Program.Wait(0.02f);
-        return done();
-    }
-
-    /// <summary>Swipes the aim onto the point to within the angle, as BattleTests does.</summary>
-    static void AimAt(Func<Vector3> target, float within)
-    {
-        float ppi = Global.ppiRate, threshold = Global.swipeSpeedClassifyPixelDistance * ppi;
-        float fast = Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, Global.swipeRateSensitivity) / ppi;
-        float slow = Mathf.Lerp(Global.minSlowSwipeRate, Global.maxSlowSwipeRate, Global.swipeRateSensitivity) / ppi;
-        for (int k = 0; k < 12; k++)
-        {
-            Vector3 d = target() - Hero.position, e = Hero.eulerAngles;
-            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg),
-                -Mathf.DeltaAngle(e.x, (float)(-Math.Asin(d.y / d.magnitude) * 180 / Math.PI)));
-            if (turn.magnitude < within) return;
-            Vector2 step = turn / (2 * fast);
-            if (step.magnitude <= 1.1f * threshold)
-            {
-                step = turn / (2 * slow);
-                if (step.magnitude > 0.95f * threshold) step = step * (0.95f * threshold / step.magnitude);
-            }
-            float scale = Math.Min(1, Math.Min(step.x > 0 ? 23 / step.x : 1, 80 / Math.Max(Math.Abs(step.x), Math.Abs(step.y))));
-            Do("swipe " + (step.x * 5 * scale).ToString("R") + " " + (step.y * 5 * scale).ToString("R"));
-        }
-    }
+    /// <summary>Swipes the aim onto the point to within the angle, as BattleTests does, in at most 12 swipes.</summary>
+    static void AimAt(Func<Vector3> target, float within) { Battle.AimAt(target, within, 12); }
 
     /// <summary>Where a clay will be frame by frame (MoveProcess, gravity 50) while in the air.</summary>
     static List<Vector3> Flight(EntityController e)

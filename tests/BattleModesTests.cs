@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
+using static Battle;
 
 /// <summary>BattleScene's modes: the pause panel and its settings, the first stage's tutorial and
 /// the survival run (slot 1), each reached from the start command.</summary>
@@ -13,88 +13,21 @@ public class BattleModesTests
 {
     public BattleModesTests() { Play.Fresh(); }
 
-    static StringWriter output;
-    static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
-    static Transform Hero { get { return Scene.heroController.transform; } }
-    static IEnumerable<EnemyController> Alive { get { return Global.enemyUnitControllerList.Cast<EnemyController>().Where(e => !e.isDead); } }
-    static FieldInfo Hidden(string name) { return typeof(BattleSceneController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic); }
-    static void Do(string commands) { Program.Run(new StringReader(commands)); }
     static string Printed { get { return output.ToString(); } }
-    static string Show()
-    {
-        int from = output.GetStringBuilder().Length;
-        Program.Show();
-        return output.ToString().Substring(from);
-    }
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds; t += 0.1f)
-        {
-            if (done()) return true;
-            Program.Wait(0.1f);
-        }
-        return false;
-    }
 
     /// <summary>A saved slot at the stage: rifle and sniper rifle at level 0, full base; the
     /// tutorial played.</summary>
     static void SaveSlot(int slot, int stage, int bestKills = 0)
     {
-        string s = "_in_slot_0" + slot;
-        PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
-        PlayerPrefs.SetInt("current_stage_idx" + s, stage);
-        PlayerPrefs.SetInt("best_kills_count" + s, bestKills);
-        for (int i = 0; i < 6; i++)
-        {
-            PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, i < 2 ? 1 : 0);
-            PlayerPrefs.SetInt("equip_weapon_level_" + i.ToString("D2") + s, i < 2 ? 0 : -1);
-            PlayerPrefs.SetInt("have_weapon_ammo_count_" + i.ToString("D2") + s, i == 0 ? 300 : i == 1 ? 40 : 0);
-        }
-        PlayerPrefs.SetFloat("remain_base_hp" + s, 1000);
-        PlayerPrefs.SetInt("is_tutorial_played", 1);
-        PlayerPrefs.SetInt("survival_mode_unlocked", 1);
+        Battle.SaveSlot(slot, stage, 1000, 40, ("best_kills_count_S", bestKills), ("survival_mode_unlocked", 1));
     }
 
     /// <summary>From the start command: the title tap, the slot (and for a campaign stage past the
     /// first, the store's Done); the battle opened.</summary>
     static void FromStart(int slot, bool store = false)
     {
-        Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked " + slot + "\nwait 4\n" + (store ? "click OnDoneButtonClicked\nwait 6\n" : "wait 6\n"));
-        output = (StringWriter)Engine.Output;
+        BootToSlot(slot, "\n" + (store ? "click OnDoneButtonClicked\nwait 6\n" : "wait 6\n"));
     }
-
-    static void Fight()
-    {
-        Do("click OnTrapCompletedButtonClicked\nwait 1.5");
-        Assert.Equal(States.Battle, Scene.state);
-    }
-
-    /// <summary>Swipes the aim onto the point (a swipe turns it by two of its five steps, at the
-    /// slow rate for steps within the threshold, else the fast one), staying in the aiming area.</summary>
-    static void AimAt(Func<Vector3> target)
-    {
-        float ppi = Global.ppiRate, threshold = Global.swipeSpeedClassifyPixelDistance * ppi;
-        float fast = Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, Global.swipeRateSensitivity) / ppi;
-        float slow = Mathf.Lerp(Global.minSlowSwipeRate, Global.maxSlowSwipeRate, Global.swipeRateSensitivity) / ppi;
-        if (Global.currentWeaponType == Global.WeaponTypes.SniperRifle) { fast *= Global.sniperSwipeRate; slow *= Global.sniperSwipeRate; }
-        for (int k = 0; k < 20; k++)
-        {
-            Vector3 d = target() - Hero.position, e = Hero.eulerAngles;
-            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg),
-                -Mathf.DeltaAngle(e.x, (float)(-Math.Asin(d.y / d.magnitude) * 180 / Math.PI)));
-            if (turn.magnitude < 0.05f) return;
-            Vector2 step = turn / (2 * fast);
-            if (step.magnitude <= 1.1f * threshold)
-            {
-                step = turn / (2 * slow);
-                if (step.magnitude > 0.95f * threshold) step = step * (0.95f * threshold / step.magnitude);
-            }
-            float scale = Math.Min(1, Math.Min(step.x > 0 ? 23 / step.x : 1, 80 / Math.Max(Math.Abs(step.x), Math.Abs(step.y))));
-            Do("swipe " + (step.x * 5 * scale).ToString("R") + " " + (step.y * 5 * scale).ToString("R"));
-        }
-    }
-
-    static Vector3 Head(EnemyController e) { return e.colliders[0].bounds.center; }
 
     /// <summary>Aims at the head of the enemy nearest the base, leading it by the second the shot
     /// waits for the spread to close, and fires; false if no enemy is in range.</summary>

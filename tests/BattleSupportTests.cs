@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
+using static Battle;
 using Die = EnemyController.States;
 
 /// <summary>BattleScene's support: booby traps before a day battle (chapter 0, stage 1: eight
@@ -14,11 +14,6 @@ public class BattleSupportTests
 {
     public BattleSupportTests() { Play.Fresh(); }
 
-    static StringWriter output;
-    static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
-    static Transform Hero { get { return Scene.heroController.transform; } }
-    static IEnumerable<EnemyController> Alive { get { return Global.enemyUnitControllerList.Cast<EnemyController>().Where(e => !e.isDead); } }
-    static int Saved(string key) { return PlayerPrefs.GetInt(key); }
     static Color Unit { get { return Scene.unitMaterial.color; } }
 
     /// <summary>From the start command, as BattleTests does: slot 0 saved at the stage (rifle and
@@ -26,37 +21,13 @@ public class BattleSupportTests
     /// store's Done.</summary>
     static string FromStart(int stage, params (string key, int value)[] more)
     {
-        string s = "_in_slot_00";
-        PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
-        PlayerPrefs.SetInt("current_stage_idx" + s, stage);
-        PlayerPrefs.SetInt("total_money" + s, 1000);
-        for (int i = 0; i < 6; i++)
-        {
-            PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, i < 2 ? 1 : 0);
-            PlayerPrefs.SetInt("equip_weapon_level_" + i.ToString("D2") + s, i < 2 ? 0 : -1);
-            PlayerPrefs.SetInt("have_weapon_ammo_count_" + i.ToString("D2") + s, i == 0 ? 300 : i == 1 ? 40 : 0);
-        }
-        PlayerPrefs.SetFloat("remain_base_hp" + s, 1000);
-        PlayerPrefs.SetInt("is_tutorial_played", 1);
-        foreach ((string key, int value) in more) PlayerPrefs.SetInt(key.Replace("_S", s), value);
-        string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked 0\nwait 4\nclick OnDoneButtonClicked\nwait 6\nshow");
-        output = (StringWriter)Engine.Output;
+        SaveSlot(0, stage, 1000, 40, more.Prepend(("total_money_S", 1000)).ToArray());
+        string printed = BootToSlot(0, "\nclick OnDoneButtonClicked\nwait 6\nshow");
         if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string seed) UnityEngine.Random.seed = int.Parse(seed);
         return printed.Substring(printed.LastIndexOf("Scene: BattleScene"));
     }
 
-    static void Do(string commands) { Program.Run(new StringReader(commands)); }
-    static string Show()
-    {
-        int from = output.GetStringBuilder().Length;
-        Program.Show();
-        return output.ToString().Substring(from);
-    }
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Program.Wait(0.1f);
-        return done();
-    }
+    /// <summary>The traps are done with: the battle comes within 6 s.</summary>
     static void Fight()
     {
         Do("click OnTrapCompletedButtonClicked");
@@ -68,30 +39,6 @@ public class BattleSupportTests
     {
         MethodInfo find = typeof(Engine).GetMethod("FindObjectsOfType", BindingFlags.Static | BindingFlags.NonPublic);
         return ((IEnumerable<Component>)find.Invoke(null, new object[] { typeof(T) })).Cast<T>().ToList();
-    }
-
-    /// <summary>Swipes the aim onto the point, as BattleTests does: a swipe turns it by two of its
-    /// five steps, at the fast rate above the threshold, else at the slow one.</summary>
-    static void AimAt(Vector3 target)
-    {
-        float ppi = Global.ppiRate, threshold = Global.swipeSpeedClassifyPixelDistance * ppi;
-        float fast = Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, Global.swipeRateSensitivity) / ppi;
-        float slow = Mathf.Lerp(Global.minSlowSwipeRate, Global.maxSlowSwipeRate, Global.swipeRateSensitivity) / ppi;
-        for (int k = 0; k < 20; k++)
-        {
-            Vector3 d = target - Hero.position, e = Hero.eulerAngles;
-            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg),
-                -Mathf.DeltaAngle(e.x, (float)(-Math.Asin(d.y / d.magnitude) * 180 / Math.PI)));
-            if (turn.magnitude < 0.05f) return;
-            Vector2 step = turn / (2 * fast);
-            if (step.magnitude <= 1.1f * threshold)
-            {
-                step = turn / (2 * slow);
-                if (step.magnitude > 0.95f * threshold) step = step * (0.95f * threshold / step.magnitude);
-            }
-            float scale = Math.Min(1, Math.Min(step.x > 0 ? 23 / step.x : 1, 80 / Math.Max(Math.Abs(step.x), Math.Abs(step.y))));
-            Do("swipe " + (step.x * 5 * scale).ToString("R") + " " + (step.y * 5 * scale).ToString("R"));
-        }
     }
 
     /// <summary>Whether the enemy stands within the blast box (side given) around the point.</summary>

@@ -6,6 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
+using static Battle;
 
 /// <summary>BattleScene: a campaign stage (chapter 0, stage 1: eight ghouls in one wave; stage 7:
 /// two wizards, then ghouls) played with the hero, scored, or lost.</summary>
@@ -13,43 +14,15 @@ public class BattleTests
 {
     public BattleTests() { Play.Fresh(); }
 
-    static StringWriter output;
-    static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
-    static Transform Hero { get { return Scene.heroController.transform; } }
-    static IEnumerable<EnemyController> Alive { get { return Global.enemyUnitControllerList.Cast<EnemyController>().Where(e => !e.isDead); } }
-    static Vector3 Head(UnitController u) { return u.colliders[0].bounds.center; }
-    static Vector3 Body(UnitController u) { return u.colliders[1].bounds.center; }
-    static T Field<T>(string name)
-    {
-        return (T)typeof(BattleSceneController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene);
-    }
+    /// <summary>A key of slot 0.</summary>
     static int Saved(string key) { return PlayerPrefs.GetInt(key + "_in_slot_00"); }
-
-    /// <summary>Slot 0 saved at the stage as a new campaign game leaves it: rifle and sniper rifle
-    /// at level 0, the money, the ammo and the base HP given; the tutorial already played.</summary>
-    static void SaveSlot(int stage, int sniperAmmo = 40, float baseHp = 1000)
-    {
-        string s = "_in_slot_00";
-        PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
-        PlayerPrefs.SetInt("current_stage_idx" + s, stage);
-        PlayerPrefs.SetInt("total_money" + s, 1000);
-        for (int i = 0; i < 6; i++)
-        {
-            PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, i < 2 ? 1 : 0);
-            PlayerPrefs.SetInt("equip_weapon_level_" + i.ToString("D2") + s, i < 2 ? 0 : -1);
-            PlayerPrefs.SetInt("have_weapon_ammo_count_" + i.ToString("D2") + s, i == 0 ? 300 : i == 1 ? sniperAmmo : 0);
-        }
-        PlayerPrefs.SetFloat("remain_base_hp" + s, baseHp);
-        PlayerPrefs.SetInt("is_tutorial_played", 1);
-    }
 
     /// <summary>From the start command: the title, slot 0, the store's Done; the stage opened and
     /// in its booby-trap state.</summary>
     static string FromStart(int stage, int sniperAmmo = 40, float baseHp = 1000)
     {
-        SaveSlot(stage, sniperAmmo, baseHp);
-        string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked 0\nwait 4\nclick OnDoneButtonClicked\nwait 6\nshow");
-        output = (StringWriter)Engine.Output;
+        SaveSlot(0, stage, baseHp, sniperAmmo, ("total_money_S", 1000));
+        string printed = BootToSlot(0, "\nclick OnDoneButtonClicked\nwait 6\nshow");
         return printed.Substring(printed.LastIndexOf("Scene: BattleScene"));
     }
 
@@ -57,7 +30,7 @@ public class BattleTests
     /// stage opened.</summary>
     static void Open(int stage, int sniperAmmo = 40, float baseHp = 1000, bool autoReload = false)
     {
-        SaveSlot(stage, sniperAmmo, baseHp);
+        SaveSlot(0, stage, baseHp, sniperAmmo, ("total_money_S", 1000));
         Play.Boot("");
         output = (StringWriter)Engine.Output;
         Global.currentSlotIdx = 0;
@@ -72,52 +45,7 @@ public class BattleTests
         Do("wait 4.5");
     }
 
-    static void Do(string commands) { Program.Run(new StringReader(commands)); }
     static void Fire() { Do("click OnTriggerButtonPressed"); }
-    static string Show()
-    {
-        int from = output.GetStringBuilder().Length;
-        Program.Show();
-        return output.ToString().Substring(from);
-    }
-
-    /// <summary>The traps are done with: Ready, then Battle.</summary>
-    static void Fight()
-    {
-        Do("click OnTrapCompletedButtonClicked\nwait 1.5");
-        Assert.Equal(States.Battle, Scene.state);
-    }
-
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Program.Wait(0.1f);
-        return done();
-    }
-
-    /// <summary>Swipes the aim onto the point: a swipe turns it by two of its five steps (the first
-    /// moves of a touch only set it down), at the fast rate for steps longer than the threshold.</summary>
-    static void AimAt(Func<Vector3> target)
-    {
-        float ppi = Global.ppiRate, threshold = Global.swipeSpeedClassifyPixelDistance * ppi;
-        float fast = Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, Global.swipeRateSensitivity) / ppi;
-        float slow = Mathf.Lerp(Global.minSlowSwipeRate, Global.maxSlowSwipeRate, Global.swipeRateSensitivity) / ppi;
-        for (int k = 0; k < 20; k++)
-        {
-            Vector3 d = target() - Hero.position, e = Hero.eulerAngles;
-            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg),
-                -Mathf.DeltaAngle(e.x, (float)(-Math.Asin(d.y / d.magnitude) * 180 / Math.PI)));
-            if (turn.magnitude < 0.05f) return;
-            Vector2 step = turn / (2 * fast);
-            if (step.magnitude <= 1.1f * threshold)
-            {
-                step = turn / (2 * slow);
-                if (step.magnitude > 0.95f * threshold) step = step * (0.95f * threshold / step.magnitude);
-            }
-            // A swipe from the centre stays left of the aiming area's edge (x 520).
-            float scale = Math.Min(1, Math.Min(step.x > 0 ? 23 / step.x : 1, 80 / Math.Max(Math.Abs(step.x), Math.Abs(step.y))));
-            Do("swipe " + (step.x * 5 * scale).ToString("R") + " " + (step.y * 5 * scale).ToString("R"));
-        }
-    }
 
     /// <summary>Whether nothing else (another enemy, a barrel) stands near the line to the point.</summary>
     static bool Clear(EnemyController target, Vector3 point)

@@ -1,9 +1,8 @@
 using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
+using static Battle;
 
 /// <summary>After a battle: sharing the result, the Facebook page prompt and the chapter ending,
 /// each from the start command. The stages are won without aiming: a shooting range (stages 9, 19)
@@ -19,15 +18,6 @@ public class ShareTests
         Global.LikeFacebookPage = false;
     }
 
-    static StringWriter output;
-    static BattleSceneController Scene { get { return (BattleSceneController)Global.sceneController; } }
-    static T Field<T>(string name)
-    {
-        return (T)typeof(BattleSceneController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene);
-    }
-    static int Saved(string key) { return PlayerPrefs.GetInt(key); }
-    static void Do(string commands) { Program.Run(new StringReader(commands)); }
-
     /// <summary>What the commands print.</summary>
     static string Press(string commands)
     {
@@ -36,41 +26,14 @@ public class ShareTests
         return output.ToString().Substring(from);
     }
 
-    static string Show() { return Press("show"); }
-
-    static bool Until(Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Program.Wait(0.1f);
-        return done();
-    }
-
-    /// <summary>Slot 0 (campaign) at the stage, or slot 1 (survival, unlocked), saved as a game
-    /// leaves it: rifle and sniper rifle, a nuke, the base HP given; the tutorial played.</summary>
-    static void SaveSlot(int slot, int stage, float baseHp)
-    {
-        string s = "_in_slot_0" + slot;
-        PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
-        PlayerPrefs.SetInt("current_stage_idx" + s, stage);
-        PlayerPrefs.SetInt("total_money" + s, 1000);
-        for (int i = 0; i < 6; i++)
-        {
-            PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, i < 2 ? 1 : 0);
-            PlayerPrefs.SetInt("equip_weapon_level_" + i.ToString("D2") + s, i < 2 ? 0 : -1);
-            PlayerPrefs.SetInt("have_weapon_ammo_count_" + i.ToString("D2") + s, i == 0 ? 300 : i == 1 ? 40 : 0);
-        }
-        PlayerPrefs.SetInt("have_support_ammo_count_01" + s, 1);
-        PlayerPrefs.SetFloat("remain_base_hp" + s, baseHp);
-        PlayerPrefs.SetInt("is_tutorial_played", 1);
-        if (slot == 1) PlayerPrefs.SetInt("survival_mode_unlocked", 1);
-    }
-
-    /// <summary>From the start command: the title, the slot, the store's Done (campaign); the
-    /// battle played to its score panel.</summary>
+    /// <summary>From the start command: slot 0 (campaign) at the stage, or slot 1 (survival,
+    /// unlocked), saved as a game leaves it (rifle and sniper rifle, a nuke, the base HP given); the
+    /// title, the slot, the store's Done (campaign); the battle played to its score panel.</summary>
     static void Win(int slot, int stage, float baseHp = 1000)
     {
-        SaveSlot(slot, stage, baseHp);
-        Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked " + slot + "\nwait 4" + (slot == 0 ? "\nclick OnDoneButtonClicked\nwait 6" : ""));
-        output = (StringWriter)Engine.Output;
+        SaveSlot(slot, stage, baseHp, 40, ("total_money_S", 1000), ("have_support_ammo_count_01_S", 1));
+        if (slot == 1) PlayerPrefs.SetInt("survival_mode_unlocked", 1);
+        BootToSlot(slot, slot == 0 ? "\nclick OnDoneButtonClicked\nwait 6" : "");
         Finish();
     }
 
