@@ -61,6 +61,12 @@ public static class Program
             case "click":
                 Click(words[1], words.Length > 2 ? words[2] : null);
                 break;
+            case "slide":
+                UISlider slider = Engine.FindObjectsOfType(typeof(UISlider)).Cast<UISlider>().FirstOrDefault(c => !c.IsHidden());
+                if (slider == null) Engine.Print("No slider shown");
+                else slider.Value = Number(words[1]);
+                Frame();
+                break;
             case "show":
                 Show();
                 break;
@@ -88,21 +94,23 @@ public static class Program
         Frame();
     }
 
-    /// <summary>Presses a button of the scene: the active control whose value-changed delegate is
-    /// the scene controller's method (with the data given), else that method itself.</summary>
+    /// <summary>Presses a button of the scene: a control, active or not, whose value-changed
+    /// delegate or bound handler is the scene controller's method (with the data given); an
+    /// inactive, hidden or disabled one is not clickable. With no such control, the button is one
+    /// the scene file binds: the controller's method NAME that takes no arguments.</summary>
     static void Click(string method, string data)
     {
         SceneController controller = Global.sceneController;
-        AutoSpriteControlBase control = Engine.FindObjectsOfType(typeof(AutoSpriteControlBase)).Cast<AutoSpriteControlBase>()
-            .FirstOrDefault(c => c.Calls(controller, method) && (data == null || c.data != null && (c.data.ToString() == data || Convert.ToInt32(c.data).ToString() == data)));
-        if (control != null)
+        var controls = Engine.live.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<AutoSpriteControlBase>()
+            .Where(c => !c.destroyed && c.Calls(controller, method) && (data == null || c.data != null && (c.data.ToString() == data || Convert.ToInt32(c.data).ToString() == data))).ToList();
+        if (controls.Count > 0)
         {
-            if (!control.Click()) Engine.Print("Not clickable: " + control.name);
+            if (!controls.Any(c => c.Click())) Engine.Print("Not clickable: " + controls[0].name);
             return;
         }
-        MethodInfo m = controller == null ? null : controller.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        MethodInfo m = controller == null ? null : controller.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
         if (m == null) { Engine.Print("No such button: " + method); return; }
-        try { m.Invoke(controller, m.GetParameters().Length == 0 ? null : new object[m.GetParameters().Length]); }
+        try { m.Invoke(controller, null); }
         catch (TargetInvocationException e) { Engine.Report(e.InnerException); }
     }
 

@@ -94,7 +94,7 @@ public static partial class Scenes
         Under(b.playPanelRight, b.supportCoolTimeGauges);
 
         // The panels, with their texts and buttons under them.
-        Under(b.pausePanel, b.pauseResumeText, b.pauseRestartText, b.pauseExitText, b.bgmButton, b.fxButton, b.vibrateButton,
+        Under(b.pausePanel, b.bgmButton, b.fxButton, b.vibrateButton,
             b.controlButton, b.swipeRateSensitivitySlider);
         Under(b.scorePanel, b.continueButton, b.survivalRetryButton, b.resultSurvivalRetryText, b.snsNoticeText);
         Under(b.scorePanel, b.scoreTexts);

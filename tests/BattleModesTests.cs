@@ -73,10 +73,8 @@ public class BattleModesTests
         Assert.All(Global.soundManager.bgmAudioSources, a => Assert.Equal(0, a.volume));
         Assert.False(Global.isVibrate);
 
-        // The host has no command to drag a slider: its value is set here. Resume saves it, and a
-        // slow swipe turns the aim at its rate.
-        Scene.swipeRateSensitivitySlider.Value = 0.3f;
-        Do("click OnResumeButtonClicked");
+        // The slider's value is saved on resume, and a slow swipe turns the aim at its rate.
+        Do("slide 0.3\nclick OnResumeButtonClicked");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Scene.pausePanel.active);
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("swipe_rate_sensitivity"));
