@@ -9,7 +9,7 @@ using States = BattleSceneController.States;
 
 /// <summary>What the BattleScene tests share (used through <c>using static Battle;</c>): the scene
 /// and its hero, the saved slot a battle starts from, the way there from the start command, waiting,
-/// aiming and showing.</summary>
+/// aiming, the line of fire and showing.</summary>
 public static class Battle
 {
     /// <summary>What the run has printed; set when the run boots.</summary>
@@ -25,9 +25,7 @@ public static class Battle
     public static FieldInfo Hidden(string name) { return typeof(BattleSceneController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic); }
     public static T Field<T>(string name) { return (T)Hidden(name).GetValue(Scene); }
 
-    public static int Saved(string key) { return PlayerPrefs.GetInt(key); }
-
-    /// <summary>The slot saved at the stage of chapter 0 as a game leaves it: rifle and sniper rifle
+    /// <summary>The slot saved at the stage of chapter 0 as a game leaves it: 1000 money, rifle and sniper rifle
     /// at level 0 (300 rounds for the rifle, the ammo given for the sniper rifle), the base HP given,
     /// the tutorial played; then the other keys given, "_S" in a key standing for the slot's suffix.</summary>
     public static void SaveSlot(int slot, int stage, float baseHp = 1000, int sniperAmmo = 40, params (string key, int value)[] more)
@@ -35,6 +33,7 @@ public static class Battle
         string s = "_in_slot_0" + slot;
         PlayerPrefs.SetInt("current_chapter_idx" + s, 0);
         PlayerPrefs.SetInt("current_stage_idx" + s, stage);
+        PlayerPrefs.SetInt("total_money" + s, 1000);
         for (int i = 0; i < 6; i++)
         {
             PlayerPrefs.SetInt("have_weapon_" + i.ToString("D2") + "_00" + s, i < 2 ? 1 : 0);
@@ -46,24 +45,30 @@ public static class Battle
         foreach ((string key, int value) in more) PlayerPrefs.SetInt(key.Replace("_S", s), value);
     }
 
-    /// <summary>From the start command: booted, the title tapped, the slot clicked and 4 s waited,
-    /// then the commands given (which start with their own line break); gives what it printed.</summary>
-    public static string BootToSlot(int slot, string then)
+    /// <summary>From the start command: booted, the title tapped, the slot clicked, and the store's
+    /// Done where the slot opens the store; until the battle is past its setting up. Gives what it
+    /// printed.</summary>
+    public static string FromStart(int slot)
     {
-        string printed = Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked " + slot + "\nwait 4" + then);
+        Play.Boot("wait 5\ntap\nwait 3\nclick OnSlotButtonClicked " + slot + "\nwait 4");
         output = (StringWriter)Engine.Output;
-        return printed;
+        if (Engine.LoadedLevel == "StoreScene") Do("click OnDoneButtonClicked");
+        Assert.True(Until(() => Global.sceneController is BattleSceneController b && b.state != States.Initialize, 10));
+        return output.ToString();
     }
 
     public static void Do(string commands) { Program.Run(new StringReader(commands)); }
 
-    /// <summary>What showing the scene prints.</summary>
-    public static string Show()
+    /// <summary>What the commands print.</summary>
+    public static string Press(string commands)
     {
         int from = output.GetStringBuilder().Length;
-        Program.Show();
+        Do(commands);
         return output.ToString().Substring(from);
     }
+
+    /// <summary>What showing the scene prints.</summary>
+    public static string Show() { return Press("show"); }
 
     /// <summary>Waits, a step at a time, up to the seconds given for the predicate to hold; it is
     /// asked once a step (the last time when the seconds are up), and true is given as soon as it
@@ -85,6 +90,19 @@ public static class Battle
         Assert.Equal(States.Battle, Scene.state);
     }
 
+    /// <summary>Whether the line from the hero to the point (short of it) keeps clear of the
+    /// bounds, each widened by the margin on every side.</summary>
+    public static bool Clear(Vector3 to, IEnumerable<Bounds> others, float margin)
+    {
+        foreach (Bounds b in others)
+        {
+            Bounds wide = new Bounds(b.center, b.size + Vector3.one * 2 * margin);
+            for (float t = 0; t < 0.97f; t += 0.01f)
+                if (wide.Intersects(new Bounds(Hero.position + (to - Hero.position) * t, Vector3.zero))) return false;
+        }
+        return true;
+    }
+
     public static void AimAt(Vector3 target) { AimAt(() => target); }
 
     /// <summary>Swipes the aim onto the point, to within the angle, in at most the swipes given: a
@@ -100,7 +118,7 @@ public static class Battle
         for (int k = 0; k < swipes; k++)
         {
             Vector3 d = target() - Hero.position, e = Hero.eulerAngles;
-            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg),
+            Vector2 turn = new Vector2(Mathf.DeltaAngle(e.y, (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI)),
                 -Mathf.DeltaAngle(e.x, (float)(-Math.Asin(d.y / d.magnitude) * 180 / Math.PI)));
             if (turn.magnitude < within) return;
             Vector2 step = turn / (2 * fast);

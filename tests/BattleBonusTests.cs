@@ -6,6 +6,7 @@ using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
 using static Battle;
+using static Play;
 using Boards = Global.TargetBoardTypes;
 using Clays = Global.FlyingTargetTypes;
 using Acts = Global.TargetBoardActionTypes;
@@ -19,22 +20,14 @@ public class BattleBonusTests
     /// <summary>The hits counted of the board (or clay) type.</summary>
     static int Count(int type) { return (int)Get(Scene, typeof(BattleSceneController), new[] { "normal", "bonus", "danger" }[type] + "TargetHitCount"); }
     static Vector3 MoveVect(EntityController e) { return (Vector3)Get(e, typeof(EntityController), "moveVect"); }
-    /// <summary>A key of slot 0.</summary>
-    static int Saved(string key) { return PlayerPrefs.GetInt(key + "_in_slot_00"); }
 
-    /// <summary>From the start command (the title, slot 0 saved at the stage with rifle, sniper rifle
-    /// and maybe the launchers, the store's Done if asked) to the rounds; gives what it printed.</summary>
-    static string FromStart(int stage, bool throughStore, bool launchers = false)
+    /// <summary>From the start command (slot 0 saved at the stage with 10 sniper rounds) to the rounds.</summary>
+    static string Rounds(int stage, params (string key, int value)[] more)
     {
-        // The sniper rifle with 10 rounds, and the launchers (weapons 4 and 5) with 10 each if asked.
-        var more = new List<(string, int)> { ("total_money_S", 1000) };
-        for (int i = 4; launchers && i < 6; i++)
-            more.AddRange(new[] { ("have_weapon_0" + i + "_00_S", 1), ("equip_weapon_level_0" + i + "_S", 0), ("have_weapon_ammo_count_0" + i + "_S", 10) });
-        SaveSlot(0, stage, 1000, 10, more.ToArray());
-        string printed = BootToSlot(0, "\n" + (throughStore ? "click OnDoneButtonClicked\nwait 4\n" : ""));
-        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string sd) UnityEngine.Random.seed = int.Parse(sd);
+        SaveSlot(0, stage, 1000, 10, more);
+        string printed = FromStart(0);
         Assert.True(Until(() => Scene.state == (stage == 14 ? States.TrapShooting : States.ShootingRange), 10));
-        return printed.Substring(printed.IndexOf("Scene: SlotScene"));
+        return printed;
     }
 
     /// <summary>Waits as Battle.Until does, a frame (0.02 s) at a time.</summary>
@@ -56,7 +49,7 @@ public class BattleBonusTests
     [Fact]
     public void TrapShootingFromTheSlotBurstsTheClaysHitAndScoresTheirGoldBars()
     {
-        string shown = FromStart(14, throughStore: false);
+        string shown = Rounds(14);
         Assert.DoesNotContain("Scene: StoreScene", shown);
         int bursts = 0;
 
@@ -95,7 +88,7 @@ public class BattleBonusTests
             "resultContinueText: " + Localize.textBattleContinue })
             Assert.Contains(label, shown);
         Assert.Equal(gold, PlayerPrefs.GetInt("total_gold_bar_count"));
-        Assert.Equal(15, Saved("current_stage_idx"));
+        Assert.Equal(15, Saved("current_stage_idx_S"));
 
         Do("click OnContinueButtonClicked\nwait 2");
         Assert.Contains("Scene: StoreScene", output.ToString());
@@ -105,7 +98,9 @@ public class BattleBonusTests
     [Fact]
     public void TheShootingRangeFromTheStoreRefusesLaunchersDropsTheBoardsHitAndScoresTheirMoney()
     {
-        string shown = FromStart(9, throughStore: true, launchers: true);
+        // The launchers (weapons 4 and 5) with 10 rounds each.
+        string shown = Rounds(9, ("have_weapon_04_00_S", 1), ("equip_weapon_level_04_S", 0), ("have_weapon_ammo_count_04_S", 10),
+            ("have_weapon_05_00_S", 1), ("equip_weapon_level_05_S", 0), ("have_weapon_ammo_count_05_S", 10));
         Assert.True(shown.IndexOf("Scene: StoreScene") < shown.IndexOf("Scene: BattleScene"));
 
         // 2 s in the boards may be shot; the launchers (after the sniper rifle) fire nothing indoors.
@@ -127,12 +122,7 @@ public class BattleBonusTests
         // The rifle at each standing normal or bonus board no other hides, and one danger board (a miss
         // may hit one behind). One hit falls and counts once for its type (or is up anew next round).
         Func<TargetBoardController, Vector3> centre = o => o.GetComponent<Collider>().bounds.center;
-        Func<TargetBoardController, bool> clear = o => !Global.targetBoardControllerList.Where(x => x != o).Any(x =>
-        {
-            Bounds b = x.GetComponent<Collider>().bounds;
-            b.size += Vector3.one;
-            return Enumerable.Range(0, 198).Any(t => b.Contains(Vector3.Lerp(Hero.position, centre(o), t * 0.005f)));
-        });
+        Func<TargetBoardController, bool> clear = o => Clear(centre(o), Global.targetBoardControllerList.Where(x => x != o).Select(x => x.GetComponent<Collider>().bounds), 0.5f);
         while (Scene.state == States.ShootingRange)
         {
             var board = Global.targetBoardControllerList.FirstOrDefault(o => o.doMove && clear(o)
@@ -158,8 +148,8 @@ public class BattleBonusTests
         foreach (string label in new[] { "scoreLabels[0]: " + normal, "scoreLabels[1]: " + bonus, "scoreLabels[2]: " + danger,
             "scoreTexts[2]: Error", "scoreLabels[4]: $" + reward })
             Assert.Contains(label, shown);
-        Assert.Equal(1000 + reward, Saved("total_money"));
-        Assert.Equal(10, Saved("current_stage_idx"));
+        Assert.Equal(1000 + reward, Saved("total_money_S"));
+        Assert.Equal(10, Saved("current_stage_idx_S"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -167,7 +157,7 @@ public class BattleBonusTests
     public void AClayFliesFromItsShootersHeadUnderGravityAndOneNotHitLandsUncountedAndIsReused()
     {
         // The round launches its first clays 2 s in; this one has landed by then.
-        FromStart(14, throughStore: false);
+        Rounds(14);
         var shooter = Scene.leftFlyingTargetShooters[0];
         Vector3 aim = new Vector3(-40, 90, 0);
         shooter.Shot(Clays.Normal, aim);
@@ -200,7 +190,7 @@ public class BattleBonusTests
     public void BoardsRiseWaitThenMoveOneWayStayOrComeAndGoAndSinkIntoThePool()
     {
         // Beside the round's own: 20 one way in 4 s (0.5 s to settle), up 3 s, 10 and back in 3 s three times.
-        FromStart(9, throughStore: true);
+        Rounds(9);
         var acts = new[] { Acts.OneWay, Acts.UpAndDown, Acts.ComeAndGo };
         float[] amounts = { 20, 0, 10 }, times = { 4, 3, 3 }, ends = { 4.5f, 3, 9 }, left = new float[3];
         Vector3[] at = Scene.targetBoardLine02AppearPoints.Take(3).Select(t => t.position + new Vector3(0, 0, 2)).ToArray();

@@ -6,6 +6,7 @@ using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
 using static Battle;
+using static Play;
 
 /// <summary>BattleScene's modes: the pause panel and its settings, the first stage's tutorial and
 /// the survival run (slot 1), each reached from the start command.</summary>
@@ -20,13 +21,6 @@ public class BattleModesTests
     static void SaveSlot(int slot, int stage, int bestKills = 0)
     {
         Battle.SaveSlot(slot, stage, 1000, 40, ("best_kills_count_S", bestKills), ("survival_mode_unlocked", 1));
-    }
-
-    /// <summary>From the start command: the title tap, the slot (and for a campaign stage past the
-    /// first, the store's Done); the battle opened.</summary>
-    static void FromStart(int slot, bool store = false)
-    {
-        BootToSlot(slot, "\n" + (store ? "click OnDoneButtonClicked\nwait 6\n" : "wait 6\n"));
     }
 
     /// <summary>Aims at the head of the enemy nearest the base, leading it by the second the shot
@@ -55,7 +49,7 @@ public class BattleModesTests
     public void PauseStopsTimeItsTogglesAndSliderAreSavedAndUsedAndTheBackKeyTogglesIt()
     {
         SaveSlot(0, 1);
-        FromStart(0, store: true);
+        FromStart(0);
         Fight();
         Assert.True(Until(() => Alive.Any(), 8));
         Do("click OnPauseButtonClicked");
@@ -191,7 +185,7 @@ public class BattleModesTests
     public void PauseIsRefusedDuringTrapPlacementAndRestartAndExitLeaveWithTimeRunning()
     {
         SaveSlot(0, 1);
-        FromStart(0, store: true);
+        FromStart(0);
         Do("click OnPauseButtonClicked");
         Assert.False(Scene.pausePanel.active);
         Assert.Equal(1, Time.timeScale);
@@ -216,7 +210,7 @@ public class BattleModesTests
         {
             Play.Fresh();
             SaveSlot(slot, 1);
-            FromStart(slot, store: slot == 0);
+            FromStart(slot);
             Assert.Equal(States.BoobyTrap, Scene.state);
             Do("back");
             Assert.False(Scene.pausePanel.active);
@@ -247,7 +241,9 @@ public class BattleModesTests
         FromStart(1);
         Assert.Contains("bestRecordLabel: BEST RECORD : 500 Kills", Show());
         Fight();
-        // The last wave is reached: past it the list starts over in a new order.
+        // Play would reach the last wave only after every wave of stages 20 to 79 (many minutes of
+        // game time, longer than a base holds), so the wave index is set to it; past it the list
+        // starts over in a new order.
         FieldInfo wave = Hidden("currentWaveIdx");
         List<WaveInfo> before = Global.currentStageInfo.waveInfoList.ToList();
         wave.SetValue(Scene, before.Count);

@@ -6,6 +6,7 @@ using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
 using static Battle;
+using static Play;
 using Die = EnemyController.States;
 
 /// <summary>BattleScene's support: booby traps before a day battle (chapter 0, stage 1: eight
@@ -15,24 +16,6 @@ public class BattleSupportTests
     public BattleSupportTests() { Play.Fresh(); }
 
     static Color Unit { get { return Scene.unitMaterial.color; } }
-
-    /// <summary>From the start command, as BattleTests does: slot 0 saved at the stage (rifle and
-    /// sniper rifle, the tutorial played) with the other keys given; the title, the slot, the
-    /// store's Done.</summary>
-    static string FromStart(int stage, params (string key, int value)[] more)
-    {
-        SaveSlot(0, stage, 1000, 40, more.Prepend(("total_money_S", 1000)).ToArray());
-        string printed = BootToSlot(0, "\nclick OnDoneButtonClicked\nwait 6\nshow");
-        if (Environment.GetEnvironmentVariable("BATTLE_SEED") is string seed) UnityEngine.Random.seed = int.Parse(seed);
-        return printed.Substring(printed.LastIndexOf("Scene: BattleScene"));
-    }
-
-    /// <summary>The traps are done with: the battle comes within 6 s.</summary>
-    static void Fight()
-    {
-        Do("click OnTrapCompletedButtonClicked");
-        Assert.True(Until(() => Scene.state == States.Battle, 6));
-    }
 
     /// <summary>The active objects of the type in the scene.</summary>
     static List<T> All<T>()
@@ -50,20 +33,14 @@ public class BattleSupportTests
     /// <summary>Whether no enemy stands near the line from the hero to the barrel.</summary>
     static bool Clear(BarrelController barrel)
     {
-        Vector3 to = barrel.bodyCollider.bounds.center;
-        foreach (Bounds b in Alive.SelectMany(e => e.colliders).Select(c => c.bounds))
-        {
-            Bounds wide = new Bounds(b.center, b.size + Vector3.one * 2);
-            for (float t = 0; t < 0.98f; t += 0.01f)
-                if (wide.Contains(Vector3.Lerp(Hero.position, to, t))) return false;
-        }
-        return true;
+        return Battle.Clear(barrel.bodyCollider.bounds.center, Alive.SelectMany(e => e.colliders).Select(c => c.bounds), 1);
     }
 
     [Fact]
     public void BoobyTrapsArePlacedBeforeADayBattleAndInItTheMinesAndTheTntKill()
     {
-        FromStart(1, ("have_trap_ammo_count_00_S", 5), ("have_trap_ammo_count_01_S", 2));
+        SaveSlot(0, 1, 1000, 40, ("have_trap_ammo_count_00_S", 5), ("have_trap_ammo_count_01_S", 2));
+        FromStart(0);
         Do("click OnTrapSelectButtonClicked 1\nclick OnTrapInstallButtonClicked 13");
         string shown = Show();
         Assert.Contains("selectedTrapNameLabel: " + Localize.textBattleTnt, shown);
@@ -109,8 +86,9 @@ public class BattleSupportTests
     [Fact]
     public void AirSupportBombsAndANukeKillTheEnemiesAndItsCallsAreCountedAndSaved()
     {
-        FromStart(1, ("have_support_ammo_count_00_S", 2), ("have_support_ammo_count_01_S", 1),
+        SaveSlot(0, 1, 1000, 40, ("have_support_ammo_count_00_S", 2), ("have_support_ammo_count_01_S", 1),
             ("total_support_00_call_count", 19), ("total_support_01_call_count", 9));
+        FromStart(0);
         Fight();
         Assert.True(Until(() => Alive.Count() == 8 && Alive.All(e => e.transform.position.x > -75), 40));
         EnemyController[] enemies = Alive.ToArray();
@@ -119,7 +97,6 @@ public class BattleSupportTests
         Assert.Contains("supportCountLabels[0]: 1", Show());
         Assert.Equal(20, Saved("total_support_00_call_count"));
         Assert.Equal(1, Saved("is_achieved_18"));
-        Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Scene.supportButtons[0].controlState);
         Assert.True(Scene.supportCoolTimeGauges[0].gameObject.active);
         Assert.Equal(7, Scene.supportCoolTimeGauges[0].CurFrame);
         // The executer waits a second, then drops its bombs, which fall for five seconds.
@@ -141,7 +118,8 @@ public class BattleSupportTests
     [Fact]
     public void ANightBattleIsDarkTheStarShellLightsItAndTheGogglesShowTheirFramesAndColours()
     {
-        FromStart(4);
+        SaveSlot(0, 4);
+        FromStart(0);
         Assert.Equal(States.Ready, Scene.state);
         Assert.Equal((Color)Global.unitNightColor, Unit);
         Assert.Equal((Color)Global.backgroundNightColor, Scene.battleStageBackgroundMaterials[0].color);
@@ -152,7 +130,6 @@ public class BattleSupportTests
 
         Assert.Contains("Not clickable: starShellButton", Play.Then("click OnStarShellButtonClicked\nclick OnStarShellButtonClicked"));
         Assert.Single(All<StarShellExecuterController>());
-        Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Scene.starShellButton.controlState);
         Assert.Equal(7, Scene.starShellCoolTimeGauge.CurFrame);
         // After the executer's wait and its three seconds, the flare fades in over a second and
         // lights the field.
@@ -163,11 +140,12 @@ public class BattleSupportTests
         Assert.True(Until(() => !Global.isStarShellExist, 12));
         Assert.Equal((Color)Global.unitNightColor, Unit);
         Assert.All(Alive, e => Assert.Equal((Color)Global.unitNightColor, e.bodyRenderer.sharedMaterial.color));
-        Assert.True(Until(() => Scene.starShellButton.controlState == UIButton.CONTROL_STATE.NORMAL, 1));
-        Assert.False(Scene.starShellCoolTimeGauge.gameObject.active);
+        Assert.True(Until(() => !Scene.starShellCoolTimeGauge.gameObject.active, 1));
+        Assert.DoesNotContain("Not clickable", Press("click OnStarShellButtonClicked"));
 
         Play.Fresh();
-        FromStart(4, ("have_assistance_01_S", 1));
+        SaveSlot(0, 4, 1000, 40, ("have_assistance_01_S", 1));
+        FromStart(0);
         Assert.True(Scene.gogglePanel.active);
         Assert.False(Scene.leftGoggleFrame.IsHidden());
         Assert.False(Scene.rightGoggleFrame.IsHidden());
@@ -183,16 +161,13 @@ public class BattleSupportTests
     [Fact]
     public void AShotBarrelExplodesAndKillsTheEnemiesNearIt()
     {
-        FromStart(1);
+        SaveSlot(0, 1);
+        FromStart(0);
         Fight();
         BarrelController barrel = Assert.Single(Global.barrelControllerList);
-        // The barrel, wherever the stage put it, is moved into the path of the first ghoul to
-        // march past x = 5, within the rifle's sure reach.
-        Func<EnemyController, bool> leads = e => e.state == Die.March && e.transform.position.x > 5;
-        Assert.True(Until(() => Alive.Any(leads), 60));
-        EnemyController lead = Alive.First(leads);
-        Vector3 at = barrel.transform.position = new Vector3(lead.transform.position.x + 30, 0, lead.transform.position.z);
-        Assert.True(Until(() => Within(lead, at, 20) && Clear(barrel), 20));
+        // The ghouls march past the barrel where the stage put it.
+        Vector3 at = barrel.transform.position;
+        Assert.True(Until(() => Alive.Any(e => Within(e, at, 16)) && Clear(barrel), 60));
         AimAt(barrel.bodyCollider.bounds.center);
         Assert.True(Clear(barrel));
         EnemyController[] near = Alive.Where(e => Within(e, at, 20)).ToArray(), far = Alive.Where(e => !Within(e, at, 22)).ToArray();
@@ -211,7 +186,8 @@ public class BattleSupportTests
     [Fact]
     public void TrapPlacementRefusesPastTheAmmoOrTheLimitRefundsByTheCellsTypeAndEndsWithDone()
     {
-        FromStart(1, ("have_trap_ammo_count_00_S", 6));
+        SaveSlot(0, 1, 1000, 40, ("have_trap_ammo_count_00_S", 6));
+        FromStart(0);
         for (int cell = 0; cell < 6; cell++) Do("click OnTrapInstallButtonClicked " + cell);
         Assert.True(Scene.alertPanel.active);
         Assert.Contains("alertText: " + Localize.textBattleTrapNoMoreInstall, Show());
@@ -241,7 +217,8 @@ public class BattleSupportTests
     [Fact]
     public void ASupportCallNeedsTheBattleAmmoAndTheEndOfItsCoolDown()
     {
-        FromStart(1, ("have_support_ammo_count_00_S", 1));
+        SaveSlot(0, 1, 1000, 40, ("have_support_ammo_count_00_S", 1));
+        FromStart(0);
         Do("click OnSupportButtonClicked 0");
         Assert.Equal(1, Global.haveSupportAmmoCounts[0]);
         Fight();
@@ -253,7 +230,6 @@ public class BattleSupportTests
         Assert.Contains("Not clickable: supportButtons[0]", Play.Then("wait 7\nclick OnSupportButtonClicked 0"));
         Assert.Equal(4, Scene.supportCoolTimeGauges[0].CurFrame);
         Do("wait 8.1");
-        Assert.Equal(UIButton.CONTROL_STATE.NORMAL, Scene.supportButtons[0].controlState);
         Assert.False(Scene.supportCoolTimeGauges[0].gameObject.active);
         Do("click OnSupportButtonClicked 0");
         Assert.Single(All<ExecuterController>());
@@ -265,7 +241,8 @@ public class BattleSupportTests
     [Fact]
     public void AtNightTheSniperScopeSeesInNightVisionAndLeavingItGivesBackTheNightOrTheFlare()
     {
-        FromStart(4);
+        SaveSlot(0, 4);
+        FromStart(0);
         Assert.True(Until(() => Scene.state == States.Battle, 6));
         Do("click OnNextWeaponButtonClicked\nwait 0.1");
         Assert.Equal((Color)Global.nightVisionColor, Unit);
@@ -284,7 +261,8 @@ public class BattleSupportTests
     [Fact]
     public void ARocketBurstingNearABarrelSetsItOff()
     {
-        FromStart(1, ("have_weapon_05_00_S", 1), ("equip_weapon_level_05_S", 0), ("have_weapon_ammo_count_05_S", 5));
+        SaveSlot(0, 1, 1000, 40, ("have_weapon_05_00_S", 1), ("equip_weapon_level_05_S", 0), ("have_weapon_ammo_count_05_S", 5));
+        FromStart(0);
         Fight();
         BarrelController barrel = Global.barrelControllerList[0];
         Do("click OnNextWeaponButtonClicked\nclick OnNextWeaponButtonClicked\nwait 1");

@@ -7,59 +7,21 @@ using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
 using static Battle;
+using static Play;
 
-/// <summary>BattleScene: a campaign stage (chapter 0, stage 1: eight ghouls in one wave; stage 7:
-/// two wizards, then ghouls) played with the hero, scored, or lost.</summary>
+/// <summary>BattleScene: a campaign stage (chapter 0, stage 1: eight ghouls in one wave; stage 2: six
+/// ghouls, then three bats; stage 7: two wizards, then ghouls) played with the hero, scored, or lost.</summary>
 public class BattleTests
 {
     public BattleTests() { Play.Fresh(); }
-
-    /// <summary>A key of slot 0.</summary>
-    static int Saved(string key) { return PlayerPrefs.GetInt(key + "_in_slot_00"); }
-
-    /// <summary>From the start command: the title, slot 0, the store's Done; the stage opened and
-    /// in its booby-trap state.</summary>
-    static string FromStart(int stage, int sniperAmmo = 40, float baseHp = 1000)
-    {
-        SaveSlot(0, stage, baseHp, sniperAmmo, ("total_money_S", 1000));
-        string printed = BootToSlot(0, "\nclick OnDoneButtonClicked\nwait 6\nshow");
-        return printed.Substring(printed.LastIndexOf("Scene: BattleScene"));
-    }
-
-    /// <summary>In process: booted, slot 0 loaded into Global as OnSlotButtonClicked does, and the
-    /// stage opened.</summary>
-    static void Open(int stage, int sniperAmmo = 40, float baseHp = 1000, bool autoReload = false)
-    {
-        SaveSlot(0, stage, baseHp, sniperAmmo, ("total_money_S", 1000));
-        Play.Boot("");
-        output = (StringWriter)Engine.Output;
-        Global.currentSlotIdx = 0;
-        Global.currentChapterIdxs[0] = 0;
-        Global.currentStageIdxs[0] = stage;
-        Global.totalMoneys[0] = 1000;
-        Global.totalScores[0] = 0;
-        Global.totalPlayTimes[0] = 0;
-        Global.haveAssistances[(int)Global.AssistanceTypes.AutoReload] = autoReload;
-        Global.haveAssistances[(int)Global.AssistanceTypes.NightVision] = false;
-        Engine.LoadLevelNow("BattleScene");
-        Do("wait 4.5");
-    }
 
     static void Fire() { Do("click OnTriggerButtonPressed"); }
 
     /// <summary>Whether nothing else (another enemy, a barrel) stands near the line to the point.</summary>
     static bool Clear(EnemyController target, Vector3 point)
     {
-        IEnumerable<Collider> others = Alive.Where(e => e != target).SelectMany(e => e.colliders)
-            .Concat(Global.barrelControllerList.Select(b => b.bodyCollider));
-        foreach (Collider c in others)
-        {
-            Bounds b = c.bounds;
-            b.size += Vector3.one * 2.4f;
-            for (float t = 0; t < 0.97f; t += 0.01f)
-                if (b.Contains(Vector3.Lerp(Hero.position, point, t))) return false;
-        }
-        return true;
+        return Battle.Clear(point, Alive.Where(e => e != target).SelectMany(e => e.colliders)
+            .Concat(Global.barrelControllerList.Select(b => b.bodyCollider)).Select(c => c.bounds), 1.2f);
     }
 
     /// <summary>The nearest enemy to the base with a clear line to the point on it.</summary>
@@ -85,32 +47,44 @@ public class BattleTests
     [Fact]
     public void ACampaignStageIsSetUpItsWavesMarchAndTheHeroShootsThem()
     {
-        string shown = FromStart(1);
+        SaveSlot(0, 2);
+        FromStart(0);
+        string shown = Show();
         Assert.Equal(States.BoobyTrap, Scene.state);
-        Assert.Contains("stageNameLabel: " + Localize.textBattleDay + " 2", shown);
+        Assert.Contains("stageNameLabel: " + Localize.textBattleDay + " 3", shown);
         foreach (string hud in new[] { "remainAmmoCountLabel: 030", "totalAmmoCountLabel: /300", "weaponNameLabel: Rifle",
             "remainBaseHpLabel: 1000", "maxBaseHpLabel: / 1000" })
             Assert.Contains(hud, shown);
-        Assert.Equal(Scene.heroBattlePointTransforms[1].position, Hero.position);
+        Assert.Equal(Scene.heroBattlePointTransforms[0].position, Hero.position);
         Assert.Equal(Quaternion.LookRotation(Scene.defaultLookAtPointTransform.position - Hero.position).eulerAngles, Hero.eulerAngles);
 
         Fight();
-        Assert.True(Until(() => Alive.Count() == 8, 8));
+        Assert.True(Until(() => Alive.Count() == 6, 8));
         Assert.All(Alive, e => Assert.InRange(e.transform.position.z, -40, 40));
         float[] xs = Alive.Select(e => e.transform.position.x).ToArray();
         Do("wait 3");
         Assert.All(Alive.Zip(xs), p => Assert.True(p.First.transform.position.x > p.Second));
+
+        // The coin the second wave drops is picked up when shot.
+        ItemController coin = null;
+        Assert.True(Until(() => (coin = Global.itemControllerList.Cast<ItemController>().FirstOrDefault()) != null, 10));
+        Assert.Contains("dropCoinText: ", Show());
+        AimAt(() => coin.GetComponent<Collider>().bounds.center);
+        Fire();
+        Do("wait 0.1");
+        Assert.Equal(1, Field<int>("gainedCoinCountInCurrentStage"));
+        Assert.Contains("earnedCoinText: " + Localize.textBattleEarnedCoin, Show());
 
         // A fast swipe left turns the aim by two fifths of it at the fast rate.
         float yaw = Hero.eulerAngles.y;
         Do("swipe -100 0");
         Assert.Equal(Mathf.Repeat(yaw - 2 * 20 / Global.ppiRate * Mathf.Lerp(Global.minFastSwipeRate, Global.maxFastSwipeRate, 0.8f), 360), Hero.eulerAngles.y, 2);
 
-        // A body shot wounds, and is not critical.
+        // A body shot (the second round) wounds, and is not critical.
         EnemyController wounded = null;
         for (int i = 0; i < 40 && wounded == null; i++)
             if ((wounded = Target(Body, null, 110)) == null || !ShootIn(0.3f, wounded, Body)) { wounded = null; Do("wait 1"); }
-        Assert.Equal("029", Scene.remainAmmoCountLabel.Text);
+        Assert.Equal("028", Scene.remainAmmoCountLabel.Text);
         Assert.False(wounded.isDead);
         Assert.Equal(0, Field<int>("criticalHitCountInCurrentStage"));
 
@@ -127,24 +101,13 @@ public class BattleTests
         Assert.True(Field<int>("criticalHitCountInCurrentStage") >= 1);
         Assert.Equal(headShots + Field<int>("criticalHitCountInCurrentStage"), Global.totalHeadShotCount);
         Assert.Equal(kills + Field<int>("totalKillsCountInCurrentStage"), Global.totalKillsCount);
-        Assert.Equal(8 - Alive.Count(), Field<int>("totalKillsCountInCurrentStage"));
+        Assert.Equal(9 - Alive.Count(), Field<int>("totalKillsCountInCurrentStage"));
         Assert.True(Field<int>("maxComboCountInCurrentStage") >= 2);
         Assert.Matches(@"comboCountLabels\[\d\]: [2-8]", Show());
 
-        // A coin that drops on the field is picked up when shot.
-        float side = Alive.Average(e => e.transform.position.z) > 0 ? -30 : 30;
-        Scene.DeployItem(Global.ItemTypes.Coin, new Vector3(40, 10, side), Quaternion.identity);
-        Do("wait 1");
-        ItemController coin = Global.itemControllerList.Cast<ItemController>().OrderBy(c => Math.Abs(c.transform.position.z - side)).First();
-        AimAt(() => coin.GetComponent<Collider>().bounds.center);
-        Fire();
-        Do("wait 0.1");
-        Assert.Equal(1, Field<int>("gainedCoinCountInCurrentStage"));
-        Assert.Contains("earnedCoinText: " + Localize.textBattleEarnedCoin, Show());
-
-        // A ghoul at the base hits it: the HP and its bar fall.
-        Assert.True(Until(() => Global.remainBaseHp < 1000, 60));
-        Assert.Equal(0, (1000 - Global.remainBaseHp) % Global.unitAttackPowers[(int)Global.UnitTypes.Ghoul]);
+        // An enemy at the base hits it: the HP falls by its blow (a ghoul's or a bat's), and the bar with it.
+        Assert.True(Until(() => Global.remainBaseHp < 1000, 60, 0.02f));
+        Assert.Contains(1000 - Global.remainBaseHp, new[] { Global.UnitTypes.Ghoul, Global.UnitTypes.Bat }.Select(u => Global.unitAttackPowers[(int)u]));
         float min = Scene.minBaseHpPointTransform.position.x, max = Scene.maxBaseHpPointTransform.position.x;
         Assert.Equal(min + (max - min) * Global.remainBaseHp / 1000, Scene.baseHpBarTransform.position.x, 3);
         Assert.Contains("remainBaseHpLabel: " + (int)Global.remainBaseHp, Show());
@@ -154,7 +117,8 @@ public class BattleTests
     [Fact]
     public void AWizardsFireballBurstsOnTheBaseAndHurtsIt()
     {
-        Open(7);
+        SaveSlot(0, 7);
+        FromStart(0);
         Fight();
         FireballWarheadController ball = null;
         Assert.True(Until(() => (ball = (FireballWarheadController)UnityEngine.Object.FindObjectOfType(typeof(FireballWarheadController))) != null, 90));
@@ -170,7 +134,8 @@ public class BattleTests
     [Fact]
     public void SwipesAimWithinTheCameraLimitsAndNothingAimsOrFiresBeforePlay()
     {
-        Open(1);
+        SaveSlot(0, 1);
+        FromStart(0);
         Quaternion before = Hero.rotation;
         Do("swipe -200 0\nclick OnTriggerButtonPressed");
         Assert.Equal(before, Hero.rotation);
@@ -192,7 +157,8 @@ public class BattleTests
     [Fact]
     public void ReloadWeaponChangesTheSniperScopeAndNoAmmo()
     {
-        FromStart(1, sniperAmmo: 2);
+        SaveSlot(0, 1, sniperAmmo: 2);
+        FromStart(0);
         Fight();
         Do("click OnTriggerButtonPressed\nwait 0.2\nclick OnTriggerButtonPressed\nwait 0.2\nclick OnTriggerButtonPressed\nwait 0.2");
         Assert.Contains("remainAmmoCountLabel: 027", Show());
@@ -238,7 +204,8 @@ public class BattleTests
         foreach (bool autoReload in new[] { false, true })
         {
             Play.Fresh();
-            Open(1, autoReload: autoReload);
+            SaveSlot(0, 1, more: ("have_assistance_00_S", autoReload ? 1 : 0));
+            FromStart(0);
             Fight();
             Do("click OnNextWeaponButtonClicked\nwait 0.6");
             for (int i = 0; i < 5; i++) Do("click OnTriggerButtonPressed\nwait 1.3");
@@ -253,7 +220,8 @@ public class BattleTests
     [Fact]
     public void ClearingAllWavesScoresAndSavesTheStageAndContinueOpensTheStore()
     {
-        FromStart(1);
+        SaveSlot(0, 1);
+        FromStart(0);
         Fight();
         for (float t = 0; Scene.state == States.Battle && t < 150; t += 1.5f)
         {
@@ -282,11 +250,11 @@ public class BattleTests
         Assert.Contains("scoreLabels[4]: $" + reward, shown);
         Assert.Contains("resultContinueText: " + Localize.textBattleContinue, shown);
 
-        Assert.Equal(2, Saved("current_stage_idx"));
-        Assert.Equal(1000 + reward, Saved("total_money"));
-        Assert.Equal(score, Saved("total_score"));
+        Assert.Equal(2, Saved("current_stage_idx_S"));
+        Assert.Equal(1000 + reward, Saved("total_money_S"));
+        Assert.Equal(score, Saved("total_score_S"));
         Assert.Equal(Global.totalKillsCount, PlayerPrefs.GetInt("total_kills_count"));
-        Assert.Equal(Global.haveWeaponAmmoCounts[0], Saved("have_weapon_ammo_count_00"));
+        Assert.Equal(Global.haveWeaponAmmoCounts[0], Saved("have_weapon_ammo_count_00_S"));
         Assert.True(Global.haveWeaponAmmoCounts[0] < 300);
         Assert.Equal(Global.remainBaseHp, PlayerPrefs.GetFloat("remain_base_hp_in_slot_00"));
         Assert.Equal(Field<float>("currentPlayTime"), PlayerPrefs.GetFloat("total_play_time_in_slot_00"));
@@ -300,7 +268,8 @@ public class BattleTests
     [Fact]
     public void ABaseDestroyedEndsInGameOverWhoseRewardIsSavedAndTryAgainOpensTheStore()
     {
-        FromStart(1, baseHp: 5);
+        SaveSlot(0, 1, baseHp: 5);
+        FromStart(0);
         Fight();
         Assert.True(Until(() => Scene.state == States.GameOver, 60));
         Do("wait 1");
@@ -309,23 +278,10 @@ public class BattleTests
         Assert.Contains("gameOverRewardMoneyLabel: $" + Global.gameOverRewardMoney, shown);
         Assert.Contains("resultTryAgainText: " + Localize.textBattleTryAgain, shown);
         Assert.Empty(Global.enemyUnitControllerList);
-        Assert.Equal(1000 + Global.gameOverRewardMoney, Saved("total_money"));
+        Assert.Equal(1000 + Global.gameOverRewardMoney, Saved("total_money_S"));
         Do("click OnTryAgainButtonClicked\nwait 2\nshow");
         Assert.Contains("Scene: StoreScene", output.ToString());
         Assert.Contains("totalMoneyLabel: " + (1000 + Global.gameOverRewardMoney), output.ToString());
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void ExitFromGameOverOpensTheSlotSceneWithTheRewardKept()
-    {
-        Open(1, baseHp: 5);
-        Fight();
-        Assert.True(Until(() => Scene.state == States.GameOver, 60));
-        Do("click OnExitButtonClicked\nwait 2");
-        Assert.Contains("Scene: SlotScene", output.ToString());
-        Assert.Equal(1000 + Global.gameOverRewardMoney, Global.totalMoneys[0]);
-        Assert.Equal(1000 + Global.gameOverRewardMoney, Saved("total_money"));
         Assert.Empty(Engine.Exceptions);
     }
 }

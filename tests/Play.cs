@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Play.RemoveSaved]
 
 /// <summary>Runs the game in this process from a scene, with saved data of the test's own, and
 /// gives what it printed; fails on any exception the run printed.</summary>
@@ -29,15 +32,31 @@ public static class Play
         return output.ToString();
     }
 
-    /// <summary>Starts from nothing saved.</summary>
+    /// <summary>Starts from nothing saved, with Global as a new process has it.</summary>
     public static void Fresh()
     {
-        string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
-        Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", path);
+        Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".txt"));
+        File.Delete(PlayerPrefs.FilePath);
         Engine.Reset();
-        // The game's tables start as a new process has them: loading appends to them.
+        // The game's tables start as a new process has them: loading appends to them. A field
+        // declared "= false" keeps what it had, so a page visit and a test's paid purchase are undone.
         typeof(Global).TypeInitializer.Invoke(null, null);
+        Global.LikeFacebookPage = false;
+        IABAndroid.PayNextPurchase = false;
     }
+
+    /// <summary>Removes the saved file when each test ends.</summary>
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public class RemoveSavedAttribute : BeforeAfterTestAttribute
+    {
+        public override void After(MethodInfo test) { File.Delete(PlayerPrefs.FilePath); }
+    }
+
+    /// <summary>A key saved in slot 0, "_S" standing for the slot's suffix.</summary>
+    public static int Saved(string key) { return PlayerPrefs.GetInt(key.Replace("_S", "_in_slot_00")); }
+
+    /// <summary>The output from the last scene shown on.</summary>
+    public static string Last(string output) { return output.Substring(output.LastIndexOf("Scene: ")); }
 
     /// <summary>Boots through InitializeScene and LoadingScene to the title screen.</summary>
     public static string Boot(string commands)

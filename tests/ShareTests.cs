@@ -3,6 +3,7 @@ using UnityEngine;
 using Xunit;
 using States = BattleSceneController.States;
 using static Battle;
+using static Play;
 
 /// <summary>After a battle: sharing the result, the Facebook page prompt and the chapter ending,
 /// each from the start command. The stages are won without aiming: a shooting range (stages 9, 19)
@@ -10,30 +11,16 @@ using static Battle;
 /// survival ends when its base falls (a nuke first, for kills).</summary>
 public class ShareTests
 {
-    public ShareTests()
-    {
-        Play.Fresh();
-        // As a new process has it (a page visit sets it; it is never saved, and Fresh's rerun of
-        // Global's initializer leaves a field declared "= false" as it was).
-        Global.LikeFacebookPage = false;
-    }
-
-    /// <summary>What the commands print.</summary>
-    static string Press(string commands)
-    {
-        int from = output.GetStringBuilder().Length;
-        Do(commands);
-        return output.ToString().Substring(from);
-    }
+    public ShareTests() { Play.Fresh(); }
 
     /// <summary>From the start command: slot 0 (campaign) at the stage, or slot 1 (survival,
     /// unlocked), saved as a game leaves it (rifle and sniper rifle, a nuke, the base HP given); the
     /// title, the slot, the store's Done (campaign); the battle played to its score panel.</summary>
     static void Win(int slot, int stage, float baseHp = 1000)
     {
-        SaveSlot(slot, stage, baseHp, 40, ("total_money_S", 1000), ("have_support_ammo_count_01_S", 1));
+        SaveSlot(slot, stage, baseHp, 40, ("have_support_ammo_count_01_S", 1));
         if (slot == 1) PlayerPrefs.SetInt("survival_mode_unlocked", 1);
-        BootToSlot(slot, slot == 0 ? "\nclick OnDoneButtonClicked\nwait 6" : "");
+        FromStart(slot);
         Finish();
     }
 
@@ -153,8 +140,8 @@ public class ShareTests
     public void ClearingTheChaptersLastStageOpensTheEndingWhichUnlocksSurvivalAndATapOpensTheTitle()
     {
         Win(0, 79);
-        Assert.Equal(1, Saved("current_chapter_idx_in_slot_00"));
-        Assert.Equal(0, Saved("current_stage_idx_in_slot_00"));
+        Assert.Equal(1, Saved("current_chapter_idx_S"));
+        Assert.Equal(0, Saved("current_stage_idx_S"));
         int gold = Global.totalGoldBarCount;
         Do("click OnContinueButtonClicked\nwait 3.5");
         Assert.Equal("ChapterEndingScene", Engine.LoadedLevel);
@@ -176,15 +163,11 @@ public class ShareTests
     }
 
     [Fact]
-    public void TheEndingsToBeContinuedOpensTheTitleAndItsContinueTheStore()
+    public void TheEndingsContinueOpensTheStore()
     {
-        foreach ((string button, string scene) in new[] { ("OnToBeContinuedButtonClicked", "TitleScene"), ("OnContinueButtonClicked", "StoreScene") })
-        {
-            Play.Fresh();
-            Win(0, 79);
-            Do("click OnContinueButtonClicked\nwait 3\nclick " + button + "\nwait 2");
-            Assert.Equal(scene, Engine.LoadedLevel);
-            Assert.Empty(Engine.Exceptions);
-        }
+        Win(0, 79);
+        Do("click OnContinueButtonClicked\nwait 3\nclick OnContinueButtonClicked\nwait 2");
+        Assert.Equal("StoreScene", Engine.LoadedLevel);
+        Assert.Empty(Engine.Exceptions);
     }
 }

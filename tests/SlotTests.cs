@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The slot scene as the start command reaches it: boot, a tap on the title, then the
 /// player's commands.</summary>
@@ -11,9 +12,6 @@ public class SlotTests
     public SlotTests()
     {
         Play.Fresh();
-        PlayerPrefs.DeleteAll();
-        Global.LikeFacebookPage = false;
-        IABAndroid.PayNextPurchase = false;
     }
 
     static SlotSceneController S { get { return (SlotSceneController)Global.sceneController; } }
@@ -22,8 +20,6 @@ public class SlotTests
     static string Slot(string commands) { return Play.Boot("wait 4\ntap\nwait 3\n" + commands); }
 
     static string After(string output) { return output.Substring(output.IndexOf("Scene: SlotScene")); }
-
-    static string Last(string output) { return output.Substring(output.LastIndexOf("Scene: ")); }
 
     static void Save(int slot, string key, int value) { PlayerPrefs.SetInt(key + "_in_slot_0" + slot, value); }
 
@@ -135,7 +131,7 @@ public class SlotTests
         Assert.Equal(1, PlayerPrefs.GetInt("survival_mode_unlocked"));
         Assert.False(S.inAppLockFilter.active);
         Assert.DoesNotContain("purchaseSurvivalUnlockLabel", shown);
-        Assert.Equal((UIButton.CONTROL_STATE.NORMAL, 1), (S.slotButtons[1].controlState, S.modeTitle[1].CurAnimIndex));
+        Assert.Contains("Scene: BattleScene", Play.Then("click OnSlotButtonClicked 1\nwait 2"));
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The store between campaign stages, opened as the start command does: boot, a tap on
 /// the title, a saved campaign slot continued in the slot scene.</summary>
@@ -12,7 +13,6 @@ public class StoreTests
     static StoreSceneController S { get { return (StoreSceneController)Global.sceneController; } }
 
     static void Set(string key, int value) { PlayerPrefs.SetInt(key + "_in_slot_00", value); }
-    static int Saved(string key) { return PlayerPrefs.GetInt(key + "_in_slot_00"); }
 
     /// <summary>A campaign slot at stage 2 (which goes through the store): Rifle and Sniper Rifle
     /// owned and equipped, 1 bombing, 3 mines, 1 TNT, base level 1 of 6 at 700 HP.</summary>
@@ -49,7 +49,6 @@ public class StoreTests
     }
 
     /// <summary>What the last command printed from its last "Scene:" line on (the last show).</summary>
-    static string Last(string output) { return output.Substring(output.LastIndexOf("Scene: ")); }
 
     static bool Shown(GameObject panel) { return panel.transform.localPosition.x == 0; }
 
@@ -86,11 +85,11 @@ public class StoreTests
         });
         Assert.True(Shown(S.gamblePanel));
         Assert.Contains("remainCoinsLabel: 0", Last(output));
-        Assert.Equal(0, Saved("total_spin_coin_count"));
+        Assert.Equal(0, Saved("total_spin_coin_count_S"));
 
         output = Last(Play.Then("tap\nwait 1.5\nshow"));
         Assert.Contains("earnedSpinItemLabel: " + Global.spinItemNames[1] + " " + Localize.textStoreGambleEarnedComment, output);
-        Assert.Equal(100 + Global.spinItemAmounts[1], Saved("total_money"));
+        Assert.Equal(100 + Global.spinItemAmounts[1], Saved("total_money_S"));
 
         Play.Then("click OnSpinResultContinueButton_Clicked\nwait 0.1");
         Assert.True(Shown(S.storePanel));
@@ -118,21 +117,21 @@ public class StoreTests
         string output = Open("click OnWeaponCategoryButtonClicked 2\nclick OnWeaponBuyButtonClicked\nclick OnAmmoBuyButtonClicked\nshow", money: 10000);
         Assert.Contains("weaponNameLabel: Shotgun", Last(output));
         Assert.Contains("ammoCountLabel: 24", Last(output));
-        Assert.Equal(1, Saved("have_weapon_02_00"));
-        Assert.Equal(24, Saved("have_weapon_ammo_count_02"));
-        Assert.Equal(10000 - 2000 - 60, Saved("total_money"));
+        Assert.Equal(1, Saved("have_weapon_02_00_S"));
+        Assert.Equal(24, Saved("have_weapon_ammo_count_02_S"));
+        Assert.Equal(10000 - 2000 - 60, Saved("total_money_S"));
 
         Play.Then("click OnUnEquipButtonClicked");
-        Assert.Equal(-1, Saved("equip_weapon_level_02"));
+        Assert.Equal(-1, Saved("equip_weapon_level_02_S"));
         Play.Then("click OnEquipButtonClicked\nclick OnShowUpgradePanelButtonClicked");
-        Assert.Equal(0, Saved("equip_weapon_level_02"));
+        Assert.Equal(0, Saved("equip_weapon_level_02_S"));
         Assert.True(Shown(S.upgradePanel));
         Assert.Equal("Shotgun II", S.upgradeNameLabel.Text);
 
         Play.Then("click OnUpgradePanelUpgradeButtonClicked");
-        Assert.Equal(1, Saved("have_weapon_02_01"));
-        Assert.Equal(1, Saved("equip_weapon_level_02"));
-        Assert.Equal(10000 - 2000 - 60 - 4000, Saved("total_money"));
+        Assert.Equal(1, Saved("have_weapon_02_01_S"));
+        Assert.Equal(1, Saved("equip_weapon_level_02_S"));
+        Assert.Equal(10000 - 2000 - 60 - 4000, Saved("total_money_S"));
         Assert.False(Shown(S.upgradePanel));
     }
 
@@ -142,10 +141,10 @@ public class StoreTests
         int reward = 0;
         Open("click OnTabButtonClicked 1\nclick OnBuySupportAmmoButtonClicked 0\nclick OnBuyTrapAmmoButtonClicked 1\nclick OnBuyAssistanceButtonClicked 0\nwait 0.5",
             money: 1000, gold: 40, loaded: () => reward = Global.achievementRewardAmountList[(int)Global.AchievementTypes.AutoReloadBought]);
-        Assert.Equal(2, Saved("have_support_ammo_count_00"));
-        Assert.Equal(2, Saved("have_trap_ammo_count_01"));
-        Assert.Equal(1000 - 500, Saved("total_money"));
-        Assert.Equal(1, Saved("have_assistance_00"));
+        Assert.Equal(2, Saved("have_support_ammo_count_00_S"));
+        Assert.Equal(2, Saved("have_trap_ammo_count_01_S"));
+        Assert.Equal(1000 - 500, Saved("total_money_S"));
+        Assert.Equal(1, Saved("have_assistance_00_S"));
         Assert.Equal(1, PlayerPrefs.GetInt("is_achieved_" + ((int)Global.AchievementTypes.AutoReloadBought).ToString("D2")));
         Assert.Equal(40 - 5 - 30 + reward, PlayerPrefs.GetInt("total_gold_bar_count"));
         Assert.Contains("goldAmountLabel: + " + reward, Last(Play.Then("show")));
@@ -156,8 +155,8 @@ public class StoreTests
     {
         string shown = Last(Open("click OnTabButtonClicked 2\nclick OnBuyMaintainAmmoButtonClicked 0\nclick OnBuyMaintainAmmoButtonClicked 1\nshow", money: 5000));
         Assert.Equal(800f, PlayerPrefs.GetFloat("remain_base_hp_in_slot_00"));
-        Assert.Equal(1, Saved("base_hp_level"));
-        Assert.Equal(5000 - 200 - 1500, Saved("total_money"));
+        Assert.Equal(1, Saved("base_hp_level_S"));
+        Assert.Equal(5000 - 200 - 1500, Saved("total_money_S"));
         Assert.Contains("baseHpLabel: 800/1300", shown);
         Assert.Equal("2", Cards(shown, "ammoCountLabel")[1]);
     }
@@ -172,7 +171,7 @@ public class StoreTests
         IABAndroid.PayNextPurchase = true;
         Play.Then("click OnBuyInAppItemButtonClicked 1\nclick OnBuyInAppItemButtonClicked 0");
         Assert.Equal(5 + 20, PlayerPrefs.GetInt("total_gold_bar_count"));
-        Assert.Equal(5000, Saved("total_money"));
+        Assert.Equal(5000, Saved("total_money_S"));
         Assert.False(S.inAppLockFilter.active);
     }
 
@@ -210,12 +209,12 @@ public class StoreTests
             Array.Clear(Global.spinItemCounts, 0, Global.spinItemCounts.Length);
             Global.spinItemCounts[(int)Global.SpinItemTypes.TryAgain] = 1;
         });
-        Assert.Equal(1, Saved("total_spin_coin_count"));
+        Assert.Equal(1, Saved("total_spin_coin_count_S"));
         Assert.Contains("remainCoinsLabel: 1", Last(Play.Then("show")));
         Play.Then("click OnSpinResultContinueButton_Clicked\nwait 0.1");
         Assert.True(Shown(S.gamblePanel));
         Assert.False(S.spinResultPanel.active);
-        Assert.Equal(0, Saved("total_spin_coin_count"));
+        Assert.Equal(0, Saved("total_spin_coin_count_S"));
     }
 
     [Fact]
@@ -223,13 +222,13 @@ public class StoreTests
     {
         // Rocket Launcher: 30 gold bars.
         Open("click OnWeaponCategoryButtonClicked 5\nclick OnWeaponBuyButtonClicked", money: 50000, gold: 29);
-        Assert.Equal(0, Saved("have_weapon_05_00"));
+        Assert.Equal(0, Saved("have_weapon_05_00_S"));
         Assert.Equal(29, PlayerPrefs.GetInt("total_gold_bar_count"));
 
         Open("click OnWeaponCategoryButtonClicked 5\nclick OnWeaponBuyButtonClicked", money: 50000, gold: 31);
-        Assert.Equal(1, Saved("have_weapon_05_00"));
+        Assert.Equal(1, Saved("have_weapon_05_00_S"));
         Assert.Equal(1, PlayerPrefs.GetInt("total_gold_bar_count"));
-        Assert.Equal(50000, Saved("total_money"));
+        Assert.Equal(50000, Saved("total_money_S"));
     }
 
     [Fact]
@@ -247,7 +246,7 @@ public class StoreTests
         // Nuke stock max is 1; the second buy is refused by its disabled button.
         string output = Open("click OnTabButtonClicked 1\nclick OnBuySupportAmmoButtonClicked 1\nclick OnBuySupportAmmoButtonClicked 1\nclick OnBuyAssistanceButtonClicked 1", gold: 100);
         Assert.Contains("Not clickable: buyButton", output);
-        Assert.Equal(1, Saved("have_support_ammo_count_01"));
+        Assert.Equal(1, Saved("have_support_ammo_count_01_S"));
         int gold = PlayerPrefs.GetInt("total_gold_bar_count");
 
         string shown = Last(Play.Then("back\nwait 3\n" + Continue + "click OnTabButtonClicked 1\nshow"));
@@ -264,8 +263,8 @@ public class StoreTests
         Set("base_hp_level", 4);
         Play.Boot("wait 6");
         string output = Play.Then(ToStore + "click OnTabButtonClicked 2\nclick OnBuyMaintainAmmoButtonClicked 1\nclick OnBuyMaintainAmmoButtonClicked 1\nshow");
-        Assert.Equal(5, Saved("base_hp_level"));
-        Assert.Equal(20000 - Global.baseHpUpgradePrices[4], Saved("total_money"));
+        Assert.Equal(5, Saved("base_hp_level_S"));
+        Assert.Equal(20000 - Global.baseHpUpgradePrices[4], Saved("total_money_S"));
         Assert.Equal(1, PlayerPrefs.GetInt("is_achieved_" + ((int)Global.AchievementTypes.FullUpgradeBase).ToString("D2")));
         Assert.Contains("Not clickable: buyButton", output);
         Assert.Equal(Localize.textStoreMax, Cards(Last(output), "ammoUnitCountLabel")[1]);
