@@ -22,25 +22,17 @@ public class SpriteRoot : MonoBehaviour
 
 public class AutoSpriteBase : SpriteRoot { }
 
-/// <summary>An animated sprite; it remembers the animation last played, by index or by name.</summary>
+/// <summary>An animated sprite; playing an animation starts it at its first frame.</summary>
 public class PackedSprite : AutoSpriteBase
 {
     public float width, height;
-    [SerializeField] string curAnimName;
-    [SerializeField] int curAnimIndex = -1;
     [SerializeField] int curFrame;
-    [SerializeField] bool animating;
 
-    /// <summary>Name of the animation last played by name, or null if it was played by index.</summary>
-    public string CurAnimName { get { return curAnimName; } }
-    /// <summary>Index of the animation last played by index, or -1 if it was played by name.</summary>
-    public int CurAnimIndex { get { return curAnimIndex; } }
     public int CurFrame { get { return curFrame; } }
-    public bool IsAnimating { get { return animating; } }
 
-    public void PlayAnim(int index) { curAnimIndex = index; curAnimName = null; curFrame = 0; animating = true; }
-    public void PlayAnim(string name) { curAnimName = name; curAnimIndex = -1; curFrame = 0; animating = true; }
-    public void StopAnim() { animating = false; }
+    public void PlayAnim(int index) { curFrame = 0; }
+    public void PlayAnim(string name) { curFrame = 0; }
+    public void StopAnim() { }
     public void SetCurFrame(int index) { curFrame = index; }
 
     /// <summary>Sizes come from the sprite's data (width, height); there is no texture to measure.</summary>
@@ -109,8 +101,6 @@ public class UIButton : AutoSpriteControlBase
     public enum CONTROL_STATE { NORMAL, DISABLED }
 
     [SerializeField] CONTROL_STATE state = CONTROL_STATE.NORMAL;
-
-    public CONTROL_STATE controlState { get { return state; } }
 
     public void SetControlState(CONTROL_STATE s) { state = s; }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
         public bool enabled = true;
-        public bool isTrigger;
 
         /// <summary>The world box; empty for a disabled collider or an inactive object.</summary>
         public Bounds bounds
@@ -107,8 +106,6 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         public float speed = 1f;
-        public string name { get { return clip.name; } }
-        public float length { get { return clip.length; } }
     }
 
     public class Animation : Behaviour
@@ -151,7 +148,6 @@ namespace UnityEngine
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public void Stop() { playing = null; }
-        public bool isPlaying { get { return playing != null; } }
     }
 
     public class AudioClip : Object

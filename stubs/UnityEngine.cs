@@ -43,7 +43,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf = true, inScene, persistent;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -91,7 +90,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return this.tag == tag; }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -163,8 +161,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == (object)this)) c.done = true;
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -229,8 +225,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
@@ -272,8 +266,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform Find(string name) { return FindChild(name); }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
@@ -578,7 +570,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject g = new GameObject(source.name) { tag = source.tag, layer = source.layer, activeSelf = source.activeSelf };
+            GameObject g = new GameObject(source.name) { tag = source.tag, activeSelf = source.activeSelf };
             map[source] = g;
             map[source.transform] = g.transform;
             foreach (Component c in source.components.Skip(1))
