@@ -52,8 +52,8 @@ public static class Play
         public override void After(MethodInfo test) { File.Delete(PlayerPrefs.FilePath); }
     }
 
-    /// <summary>A key saved in slot 0, "_S" standing for the slot's suffix.</summary>
-    public static int Saved(string key) { return PlayerPrefs.GetInt(key.Replace("_S", "_in_slot_00")); }
+    /// <summary>A saved key, "_S" in it standing for the slot's suffix.</summary>
+    public static int Saved(string key, int slot = 0) { return PlayerPrefs.GetInt(key.Replace("_S", "_in_slot_0" + slot)); }
 
     /// <summary>The output from the last scene shown on.</summary>
     public static string Last(string output) { return output.Substring(output.LastIndexOf("Scene: ")); }

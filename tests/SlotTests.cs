@@ -23,7 +23,6 @@ public class SlotTests
 
     static void Save(int slot, string key, int value) { PlayerPrefs.SetInt(key + "_in_slot_0" + slot, value); }
 
-    static int Saved(int slot, string key) { return PlayerPrefs.GetInt(key + "_in_slot_0" + slot); }
 
     // ---- Jobs ----
 
@@ -50,13 +49,13 @@ public class SlotTests
         string output = Slot("show\nclick OnSlotButtonClicked 0\nwait 2");
         Assert.Contains("newGameTexts[0]: " + Localize.textSlotNewGame, output);
         Assert.Contains("Scene: BattleScene", output);
-        Assert.Equal(0, Saved(0, "current_chapter_idx"));
-        Assert.Equal(0, Saved(0, "current_stage_idx"));
-        Assert.Equal(new[] { 1, 1, 0 }, new[] { "00_00", "01_00", "02_00" }.Select(w => Saved(0, "have_weapon_" + w)));
-        Assert.Equal(-1, Saved(0, "equip_weapon_level_02"));
-        Assert.Equal(Global.weaponMaxAmmoCounts[1, 0], Saved(0, "have_weapon_ammo_count_01"));
-        Assert.Equal(Global.supportMaxAmmoCounts[0], Saved(0, "have_support_ammo_count_00"));
-        Assert.Equal(Global.trapInitialCounts[1], Saved(0, "have_trap_ammo_count_01"));
+        Assert.Equal(0, Saved("current_chapter_idx_S"));
+        Assert.Equal(0, Saved("current_stage_idx_S"));
+        Assert.Equal(new[] { 1, 1, 0 }, new[] { "00_00", "01_00", "02_00" }.Select(w => Saved("have_weapon_" + w + "_S")));
+        Assert.Equal(-1, Saved("equip_weapon_level_02_S"));
+        Assert.Equal(Global.weaponMaxAmmoCounts[1, 0], Saved("have_weapon_ammo_count_01_S"));
+        Assert.Equal(Global.supportMaxAmmoCounts[0], Saved("have_support_ammo_count_00_S"));
+        Assert.Equal(Global.trapInitialCounts[1], Saved("have_trap_ammo_count_01_S"));
         Assert.Equal(Global.maxBaseHps[0], PlayerPrefs.GetFloat("remain_base_hp_in_slot_00"));
     }
 
@@ -80,10 +79,10 @@ public class SlotTests
         PlayerPrefs.SetInt("survival_mode_unlocked", 1);
         string output = Slot("click OnSlotButtonClicked 1\nwait 2");
         Assert.Contains("Scene: BattleScene", output);
-        Assert.Equal(Global.initialSurvivalMoney, Saved(1, "total_money"));
-        Assert.Equal(1, Saved(1, "have_weapon_05_02"));
-        Assert.Equal(0, Saved(1, "have_support_ammo_count_00"));
-        Assert.Equal(Global.trapInitialCounts[0], Saved(1, "have_trap_ammo_count_00"));
+        Assert.Equal(Global.initialSurvivalMoney, Saved("total_money_S", 1));
+        Assert.Equal(1, Saved("have_weapon_05_02_S", 1));
+        Assert.Equal(0, Saved("have_support_ammo_count_00_S", 1));
+        Assert.Equal(Global.trapInitialCounts[0], Saved("have_trap_ammo_count_00_S", 1));
     }
 
     [Fact]
@@ -100,7 +99,7 @@ public class SlotTests
         Assert.DoesNotContain("askDeleteText", deleted);
         Assert.Contains("newGameTexts[0]: " + Localize.textSlotNewGame, deleted);
         Assert.False(PlayerPrefs.HasKey("current_stage_idx_in_slot_00"));
-        Assert.Equal(1234, Saved(0, "total_money")); // only the stage key goes
+        Assert.Equal(1234, Saved("total_money_S")); // only the stage key goes
     }
 
     [Fact]
