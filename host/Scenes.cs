@@ -30,12 +30,6 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>Prefabs handed out by Resources.Load.</summary>
-    public static Object LoadPrefab(string path)
-    {
-        return BattleResource(path);
-    }
-
     /// <summary>The Global object and the SoundManager, which DontDestroyOnLoad keeps.</summary>
     static void Kept()
     {
@@ -87,6 +81,29 @@ public static partial class Scenes
     static IEnumerable<FieldInfo> Fields(object owner)
     {
         return owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => !f.IsInitOnly);
+    }
+
+    /// <summary>A prefab kept out of the scene: an object with the component (a sprite or text with
+    /// its renderer), made more of by the action given.</summary>
+    static GameObject Prefab(Type type, string name, Action<GameObject> more = null)
+    {
+        GameObject made = null;
+        Engine.Author(() =>
+        {
+            made = ((Component)Blank(type, name)).gameObject;
+            more?.Invoke(made);
+        });
+        return made;
+    }
+
+    /// <summary>Sets a prefab field (or array of them) in place of the blank scene objects Fill gave it.</summary>
+    static void SetPrefab(MonoBehaviour owner, string field, object prefab)
+    {
+        FieldInfo f = owner.GetType().GetField(field);
+        object old = f.GetValue(owner);
+        if (old is GameObject[] blanks) foreach (GameObject g in blanks) Object.Destroy(g);
+        else if (old is Object blank) Object.Destroy(blank);
+        f.SetValue(owner, prefab);
     }
 
     /// <summary>Gives each empty public field a blank object of its type; an array gets the length

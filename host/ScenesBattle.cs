@@ -6,7 +6,6 @@
 // hands out (StageBackgrounds/..., Units/<UnitType>), each built out of the scene.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -137,18 +136,18 @@ public static partial class Scenes
         // The prefabs of the controller's fields.
         GameObject fireball = BattleWarhead<FireballWarheadController>("FireballWarhead", false, Global.DamageTypes.Burst, 1.5f, 0, w =>
             w.fireballBillboard = BattleBillboard(BattleChild(w.gameObject, "Billboard", Vector3.zero), false));
-        BattleSetPrefab(b, "fireballWarheadPrefab", fireball);
-        BattleSetPrefab(b, "grenadeWarheadPrefab", BattleWarhead<WarheadController>("GrenadeWarhead", true, Global.DamageTypes.Burst, 1, 12));
-        BattleSetPrefab(b, "rocketLauncherWarheadPrefab", BattleWarhead<WarheadController>("RocketLauncherWarhead", false, Global.DamageTypes.Burst, 1, 16));
-        BattleSetPrefab(b, "bombingWarheadPrefab", BattleWarhead<BombingWarheadController>("BombingWarhead", true, Global.DamageTypes.Burst, 1.5f, 14));
-        BattleSetPrefab(b, "nukeWarheadPrefab", BattleWarhead<NukeWarheadController>("NukeWarhead", false, Global.DamageTypes.Nuke, 3, 0));
-        BattleSetPrefab(b, "stoneWarheadPrefab", BattleWarhead<WarheadController>("StoneWarhead", true, Global.DamageTypes.Burst, 1.5f, 0));
-        BattleSetPrefab(b, "scorpionWarheadPrefab", BattleWarhead<WarheadController>("ScorpionWarhead", true, Global.DamageTypes.Burst, 1.5f, 0));
-        BattleSetPrefab(b, "bombermanWarheadPrefab", BattleWarhead<WarheadController>("BombermanWarhead", true, Global.DamageTypes.Burst, 1.5f, 0));
-        BattleSetPrefab(b, "starShellWarheadPrefab", BattleWarhead<StarShellWarheadController>("StarShellWarhead", false, Global.DamageTypes.Burst, 1, 0, w =>
+        SetPrefab(b, "fireballWarheadPrefab", fireball);
+        SetPrefab(b, "grenadeWarheadPrefab", BattleWarhead<WarheadController>("GrenadeWarhead", true, Global.DamageTypes.Burst, 1, 12));
+        SetPrefab(b, "rocketLauncherWarheadPrefab", BattleWarhead<WarheadController>("RocketLauncherWarhead", false, Global.DamageTypes.Burst, 1, 16));
+        SetPrefab(b, "bombingWarheadPrefab", BattleWarhead<BombingWarheadController>("BombingWarhead", true, Global.DamageTypes.Burst, 1.5f, 14));
+        SetPrefab(b, "nukeWarheadPrefab", BattleWarhead<NukeWarheadController>("NukeWarhead", false, Global.DamageTypes.Nuke, 3, 0));
+        SetPrefab(b, "stoneWarheadPrefab", BattleWarhead<WarheadController>("StoneWarhead", true, Global.DamageTypes.Burst, 1.5f, 0));
+        SetPrefab(b, "scorpionWarheadPrefab", BattleWarhead<WarheadController>("ScorpionWarhead", true, Global.DamageTypes.Burst, 1.5f, 0));
+        SetPrefab(b, "bombermanWarheadPrefab", BattleWarhead<WarheadController>("BombermanWarhead", true, Global.DamageTypes.Burst, 1.5f, 0));
+        SetPrefab(b, "starShellWarheadPrefab", BattleWarhead<StarShellWarheadController>("StarShellWarhead", false, Global.DamageTypes.Burst, 1, 0, w =>
             w.starShellBillboard = BattleBillboard(BattleChild(w.gameObject, "Billboard", Vector3.zero), false)));
 
-        BattleSetPrefab(b, "barrelPrefab", BattleMade("Barrel", go =>
+        SetPrefab(b, "barrelPrefab", BattleMade("Barrel", go =>
         {
             BarrelController barrel = go.AddComponent<BarrelController>();
             barrel.useGravity = true;
@@ -156,14 +155,14 @@ public static partial class Scenes
             barrel.damageCollider = BattleBox(BattleChild(go, "Blast", Vector3.zero), new Vector3(0, 1.5f, 0), new Vector3(20, 6, 20));
             barrel.modelAxisTransform = BattleChild(go, "ModelAxis", new Vector3(0, 1.5f, 0)).transform;
         }));
-        BattleSetPrefab(b, "coinItemPrefab", BattleMade("CoinItem", go =>
+        SetPrefab(b, "coinItemPrefab", BattleMade("CoinItem", go =>
         {
             go.AddComponent<ItemController>().useGravity = true;
             BattleBox(go, new Vector3(0, 1.5f, 0), new Vector3(3, 3, 3));
         }));
-        BattleSetPrefab(b, "tntPrefab", BattleTrap<TntController>("Tnt", 24));
-        BattleSetPrefab(b, "minePrefab", BattleTrap<MineController>("Mine", 12));
-        BattleSetPrefab(b, "mineFieldPrefab", BattleMade("MineField", go =>
+        SetPrefab(b, "tntPrefab", BattleTrap<TntController>("Tnt", 24));
+        SetPrefab(b, "minePrefab", BattleTrap<MineController>("Mine", 12));
+        SetPrefab(b, "mineFieldPrefab", BattleMade("MineField", go =>
         {
             MineFieldController mines = go.AddComponent<MineFieldController>();
             mines.detectCollider = BattleBox(BattleChild(go, "Detect", Vector3.zero), new Vector3(0, 2, 0), new Vector3(10, 4, 10));
@@ -172,37 +171,37 @@ public static partial class Scenes
         }));
         foreach ((string field, Global.TargetBoardTypes type) in new[] { ("normalTargetBoardPrefab", Global.TargetBoardTypes.Normal),
             ("bonusTargetBoardPrefab", Global.TargetBoardTypes.Bonus), ("dangerTargetBoardPrefab", Global.TargetBoardTypes.Danger) })
-            BattleSetPrefab(b, field, BattleMade(type + "TargetBoard", go =>
+            SetPrefab(b, field, BattleMade(type + "TargetBoard", go =>
             {
                 go.AddComponent<TargetBoardController>().targetBoardType = type;
                 BattleBox(go, new Vector3(0, 2, 0), new Vector3(4, 4, 0.5f));
             }));
         foreach ((string field, Global.FleshTypes type) in new[] { ("fleshHand00Prefab", Global.FleshTypes.Hand00), ("fleshHand01Prefab", Global.FleshTypes.Hand01),
             ("fleshLeg00Prefab", Global.FleshTypes.Leg00), ("fleshLeg01Prefab", Global.FleshTypes.Leg01) })
-            BattleSetPrefab(b, field, BattleMade("Flesh" + type, go => go.AddComponent<FleshController>().fleshType = type));
+            SetPrefab(b, field, BattleMade("Flesh" + type, go => go.AddComponent<FleshController>().fleshType = type));
         // The effects: the sprite-sheet ones (those DeployEffect starts) play once and go back to
         // the pool; the others stay where they were put.
         foreach (string field in new[] { "groundExplosionSmallEffectPrefab", "rocketGroundExplosionEffectPrefab", "tntGroundExplosionEffectPrefab",
             "barrelExplosionEffectPrefab", "explosionSmallEffectPrefab", "grenadeExplosionEffectPrefab", "rocketExplosionEffectPrefab",
             "grenadeLauncherShotSmokeEffectPrefab", "rocketLauncherShotSmokeEffectPrefab" })
-            BattleSetPrefab(b, field, BattleMade(field.Replace("Prefab", ""), go => BattleBillboard(go, true)));
+            SetPrefab(b, field, BattleMade(field.Replace("Prefab", ""), go => BattleBillboard(go, true)));
         foreach (string field in new[] { "nukeExplosionPrefab", "bulletSparkEffectPrefab", "burstEffectPrefab", "rocketLauncherShotEffectPrefab",
             "bloodSplatEffectPrefab", "bloodGroundEffectPrefab", "groundBulletSpatterEffectPrefab", "wizardDieFlameEffectPrefab",
             "explosionParticlePrefab", "groundExplosionParticlePrefab", "targetBoardSpatterParticlePrefab", "wallSpatterParticlePrefab",
             "rocketBoosterEffectPrefab", "spiderBornParticlePrefab", "wizardDieParticleEffectPrefab", "dustOneShotParticleEffectPrefab" })
-            BattleSetPrefab(b, field, BattleMade(field.Replace("Prefab", ""), go => go.AddComponent<EffectController>()));
-        BattleSetPrefab(b, "flashBangEffectPrefab", BattleMade("FlashBangEffect", null));
+            SetPrefab(b, field, BattleMade(field.Replace("Prefab", ""), go => go.AddComponent<EffectController>()));
+        SetPrefab(b, "flashBangEffectPrefab", BattleMade("FlashBangEffect", null));
         // The executers of the support buttons (bombing, nuke) and of the star shell.
-        BattleSetPrefab(b, "supportExecuterPrefabs", new[] {
+        SetPrefab(b, "supportExecuterPrefabs", new[] {
             BattleExecuter<BombingExecuterController>("BombingExecuter", Global.ExecuterTypes.Bombing),
             BattleExecuter<NukeExecuterController>("NukeExecuter", Global.ExecuterTypes.Nuke) });
-        BattleSetPrefab(b, "starShellExecuterPrefab", BattleExecuter<StarShellExecuterController>("StarShellExecuter", Global.ExecuterTypes.StarShell));
+        SetPrefab(b, "starShellExecuterPrefab", BattleExecuter<StarShellExecuterController>("StarShellExecuter", Global.ExecuterTypes.StarShell));
         // The UI pieces made by the code.
-        BattleSetPrefab(b, "trapInstallButtonPrefab", BattleMade("TrapInstallButton", go => { go.AddComponent<Renderer>(); go.AddComponent<UIButton>(); }));
-        BattleSetPrefab(b, "trapMarkPrefabs", new[] { BattleSprite("MineMark"), BattleSprite("TntMark") });
-        BattleSetPrefab(b, "clayResultMarkPrefab", BattleSprite("ClayResultMark"));
-        BattleSetPrefab(b, "newTextTagPrefab", BattleSprite("NewTextTag"));
-        BattleSetPrefab(b, "miniMapUnitIconPrefab", BattleSprite("MiniMapUnitIcon"));
+        SetPrefab(b, "trapInstallButtonPrefab", BattleMade("TrapInstallButton", go => { go.AddComponent<Renderer>(); go.AddComponent<UIButton>(); }));
+        SetPrefab(b, "trapMarkPrefabs", new[] { Prefab(typeof(PackedSprite), "MineMark"), Prefab(typeof(PackedSprite), "TntMark") });
+        SetPrefab(b, "clayResultMarkPrefab", Prefab(typeof(PackedSprite), "ClayResultMark"));
+        SetPrefab(b, "newTextTagPrefab", Prefab(typeof(PackedSprite), "NewTextTag"));
+        SetPrefab(b, "miniMapUnitIconPrefab", Prefab(typeof(PackedSprite), "MiniMapUnitIcon"));
         BattleBonus(b);
         BattleShare(b);
         BattleModes(b);
@@ -210,7 +209,7 @@ public static partial class Scenes
     }
 
     /// <summary>The prefabs Resources.Load hands out: the stage backgrounds and the units.</summary>
-    static Object BattleResource(string path)
+    public static Object LoadPrefab(string path)
     {
         switch (path)
         {
@@ -354,11 +353,6 @@ public static partial class Scenes
         return button;
     }
 
-    static GameObject BattleSprite(string name)
-    {
-        return BattleMade(name, go => { go.AddComponent<Renderer>(); go.AddComponent<PackedSprite>(); });
-    }
-
     /// <summary>A stage background: its root with the obstacles under a "StageObstacleRoot" child.</summary>
     static GameObject BattleBackground(string name, Action<GameObject> obstacles)
     {
@@ -413,15 +407,5 @@ public static partial class Scenes
         c.center = center;
         c.size = size;
         return c;
-    }
-
-    /// <summary>Sets a prefab field (or array of them) in place of the blank scene objects Fill gave it.</summary>
-    static void BattleSetPrefab(BattleSceneController b, string field, object prefab)
-    {
-        FieldInfo f = typeof(BattleSceneController).GetField(field);
-        object old = f.GetValue(b);
-        if (old is GameObject[] blanks) foreach (GameObject g in blanks) Object.Destroy(g);
-        else if (old is GameObject blank) Object.Destroy(blank);
-        f.SetValue(b, prefab);
     }
 }

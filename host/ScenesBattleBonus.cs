@@ -9,7 +9,7 @@ public static partial class Scenes
     {
         foreach ((string field, Global.FlyingTargetTypes type) in new[] { ("normalFlyingTargetPrefab", Global.FlyingTargetTypes.Normal),
             ("bonusFlyingTargetPrefab", Global.FlyingTargetTypes.Bonus) })
-            BattleSetPrefab(b, field, BattleMade(type + "FlyingTarget", go =>
+            SetPrefab(b, field, BattleMade(type + "FlyingTarget", go =>
             {
                 FlyingTargetController clay = go.AddComponent<FlyingTargetController>();
                 clay.flyingTargetType = type;

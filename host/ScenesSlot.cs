@@ -20,20 +20,13 @@ public static partial class Scenes
         Under(slot.facebookPageLinkPanel, slot.facebookPageLinkVisitText, slot.facebookPageLinkCancelText, slot.facebookPageLinkDescriptionText);
         Under(slot.achievementPanel, slot.achievementScrollList, slot.achievementBackButton);
 
-        slot.achievementListItemContainerPrefab = SlotPrefab<UIListItemContainer>("AchievementListItemContainer");
-        slot.achievementBackgroundPrefab = SlotPrefab<PackedSprite>("AchievementBackground");
-        slot.achievementLockPrefab = SlotPrefab<PackedSprite>("AchievementLock");
-        slot.achievementTitleLabelPrefab = SlotPrefab<SpriteText>("AchievementTitleLabel");
-        slot.achievementDescriptionLabelPrefab = SlotPrefab<SpriteText>("AchievementDescriptionLabel");
-        slot.achievementProgressLabelPrefab = SlotPrefab<SpriteText>("AchievementProgressLabel");
-        slot.achievementGoldIconPrefab = SlotPrefab<PackedSprite>("AchievementGoldIcon");
-        slot.achievementGoldValueLabelPrefab = SlotPrefab<SpriteText>("AchievementGoldValueLabel");
-    }
-
-    /// <summary>A prefab kept out of the scene: an object with the component T (and a renderer for
-    /// a sprite or text).</summary>
-    static GameObject SlotPrefab<T>(string name) where T : Component
-    {
-        return Engine.Author(() => Blank(typeof(T), name))[0];
+        slot.achievementListItemContainerPrefab = Prefab(typeof(UIListItemContainer), "AchievementListItemContainer");
+        slot.achievementBackgroundPrefab = Prefab(typeof(PackedSprite), "AchievementBackground");
+        slot.achievementLockPrefab = Prefab(typeof(PackedSprite), "AchievementLock");
+        slot.achievementTitleLabelPrefab = Prefab(typeof(SpriteText), "AchievementTitleLabel");
+        slot.achievementDescriptionLabelPrefab = Prefab(typeof(SpriteText), "AchievementDescriptionLabel");
+        slot.achievementProgressLabelPrefab = Prefab(typeof(SpriteText), "AchievementProgressLabel");
+        slot.achievementGoldIconPrefab = Prefab(typeof(PackedSprite), "AchievementGoldIcon");
+        slot.achievementGoldValueLabelPrefab = Prefab(typeof(SpriteText), "AchievementGoldValueLabel");
     }
 }

@@ -3,9 +3,7 @@
 // lock), the spin strip's mover and touch band seen by the UI camera, and the prefabs the store and
 // its spin items instantiate, kept out of the scene.
 using System;
-using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public static partial class Scenes
 {
@@ -25,16 +23,16 @@ public static partial class Scenes
             ("levelLabelPrefab", typeof(SpriteText)), ("ammoCountLabelPrefab", typeof(SpriteText)),
             ("maxAmmoCountLabelPrefab", typeof(SpriteText)), ("ammoUnitCountLabelPrefab", typeof(SpriteText)),
             ("commentLabelPrefab", typeof(SpriteText)) })
-            StoreSetPrefab(s, field, StorePrefab(type, field.Replace("Prefab", "")));
+            SetPrefab(s, field, Prefab(type, field.Replace("Prefab", "")));
 
         // A spin item: its sprite's width is the strip's step and its height widens the touch band.
-        StoreSetPrefab(s, "spinItemPrefab", StorePrefab(typeof(PackedSprite), "spinItem", go =>
+        SetPrefab(s, "spinItemPrefab", Prefab(typeof(PackedSprite), "spinItem", go =>
         {
             PackedSprite sprite = go.GetComponent<PackedSprite>();
             sprite.width = sprite.height = 100;
             SpinItem item = go.AddComponent<SpinItem>();
-            item.spinItemPicturesPrefab = StorePrefab(typeof(PackedSprite), "spinItemPictures");
-            item.spinItemLabelPrefab = StorePrefab(typeof(SpriteText), "spinItemLabel");
+            item.spinItemPicturesPrefab = Prefab(typeof(PackedSprite), "spinItemPictures");
+            item.spinItemLabelPrefab = Prefab(typeof(SpriteText), "spinItemLabel");
         }));
 
         // The UI camera looks at the panels from 300 units back, so the touch band around the strip
@@ -80,26 +78,5 @@ public static partial class Scenes
 
         Under(s.alertPanel, s.equipAlertText, s.okText);
         Under(s.inAppLockFilter, s.inAppPurchaseMsgLabel);
-    }
-
-    /// <summary>A prefab kept out of the scene: an object with the component (a sprite or text with
-    /// its renderer), made more of by the action given.</summary>
-    static GameObject StorePrefab(Type type, string name, Action<GameObject> more = null)
-    {
-        GameObject made = null;
-        Engine.Author(() =>
-        {
-            made = ((Component)Blank(type, name)).gameObject;
-            more?.Invoke(made);
-        });
-        return made;
-    }
-
-    /// <summary>Sets the controller's prefab field in place of the blank scene object Fill gave it.</summary>
-    static void StoreSetPrefab(StoreSceneController s, string field, GameObject prefab)
-    {
-        FieldInfo f = typeof(StoreSceneController).GetField(field);
-        Object.Destroy((Object)f.GetValue(s));
-        f.SetValue(s, prefab);
     }
 }

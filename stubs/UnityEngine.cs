@@ -241,7 +241,6 @@ namespace UnityEngine
             else rotation = Quaternion.Euler(eulerAngles) * rotation;
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
