@@ -507,13 +507,11 @@ public partial class BattleSceneController : SceneController
 			
 			Global.currentStageInfo.waveInfoList = new List<WaveInfo>();
 			
-			// The outer index i is never used inside the loop. Each pass therefore appends stages
-			// 20 to 79 of the current chapter again, so the survival list holds those waves
-			// chapterInfoList.Count times over. That chapter must have at least 80 stages, or the
-			// indexer throws.
+			// Each pass appends stages 20 to 79 of chapter i, so the survival list pools the waves
+			// of every chapter. Each chapter must have at least 80 stages, or the indexer throws.
 			for(int i = 0; i < Global.chapterInfoList.Count; i++)
 			{
-				List<StageInfo> stageInfoList = Global.chapterInfoList[Global.currentChapterIdxs[Global.currentSlotIdx]].stageInfoList;
+				List<StageInfo> stageInfoList = Global.chapterInfoList[i].stageInfoList;
 				
 				// Only stages 20 to 79 are pooled into the survival round. Stages 0 to 19 and
 				// anything past 79 never take part.

@@ -146,11 +146,11 @@ public class BattleModesTests
         FromStart(1);
         Assert.Equal(States.BoobyTrap, Scene.state);
         Assert.Contains("bestRecordLabel: BEST RECORD : 0 Kills", Show());
-        // The waves are those of stages 20 to 79, once for each chapter, shuffled.
-        List<WaveInfo> pool = Global.chapterInfoList[0].stageInfoList.Skip(20).Take(60).SelectMany(st => st.waveInfoList).ToList();
+        // The waves are those of stages 20 to 79 of each chapter, shuffled.
+        List<WaveInfo> pool = Global.chapterInfoList.SelectMany(c => c.stageInfoList.Skip(20).Take(60)).SelectMany(st => st.waveInfoList).ToList();
         List<WaveInfo> waves = Global.currentStageInfo.waveInfoList;
-        Assert.Equal(pool.Count * Global.chapterInfoList.Count, waves.Count);
-        Assert.True(waves.All(pool.Contains) && !waves.Take(pool.Count).SequenceEqual(pool));
+        Assert.Equal(pool.Count, waves.Count);
+        Assert.True(waves.All(pool.Contains) && !waves.SequenceEqual(pool));
 
         Fight();
         Assert.True(Until(() => ShootNearest() && Global.enemyUnitControllerList.Count(e => e.isDead) > 0, 30));

@@ -38,9 +38,11 @@ public static class Play
         Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".txt"));
         File.Delete(PlayerPrefs.FilePath);
         Engine.Reset();
-        // The game's tables start as a new process has them: loading appends to them. A field
-        // declared "= false" keeps what it had, so a page visit and a test's paid purchase are undone.
-        typeof(Global).TypeInitializer.Invoke(null, null);
+        // The game's tables start as a new process has them: loading appends to them. Global's
+        // other fields keep what they had, so a page visit and a test's paid purchase are undone.
+        Global.chapterInfoList.Clear();
+        Localize.textTipList.Clear();
+        Localize.textUnitCommentList.Clear();
         Global.LikeFacebookPage = false;
         IABAndroid.PayNextPurchase = false;
     }
