@@ -63,6 +63,7 @@ public static partial class Scenes
     {
         TitleSceneController title = Controller<TitleSceneController>();
         Under(title.askQuitPanel, title.askQuitText, title.yesAnswerLabel, title.noAnswerLabel);
+        Bind(title.startButton, title, "OnStartButtonClicked");
     }
 
     /// <summary>Binds the control to the script's handler, as the scene file does.</summary>

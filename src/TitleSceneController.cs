@@ -101,15 +101,17 @@ public class TitleSceneController : SceneController
 		touchToStartText.Hide(false);
 		
         // Waits from the next frame on, so a press in the frame the prompt appears is not taken;
-        // any tap starts the slot scene, not only the start button.
+        // any tap starts the slot scene, not only the start button, but not one while the quit
+        // panel is open. The buttons are disabled then, so the start button cannot start it again.
         while (true)
         {
             yield return null;
-            if (Input.GetMouseButtonDown(0))
+            if (Input.GetMouseButtonDown(0) && !askQuitPanel.active)
             {
                 break;
             }
         }
+        EnableAllButtons(false);
         StartCoroutine(ToSlotScene());
     }
 
@@ -131,7 +133,8 @@ public class TitleSceneController : SceneController
     public void OnStartButtonClicked()
     {
         // Buttons are disabled first so repeated clicks during the fade cannot start a second
-        // scene load.
+        // scene load, and the tap loop is stopped for the same reason.
+        StopAllCoroutines();
         EnableAllButtons(false);
         Global.soundManager.PlayFxSound(Global.soundManager.buttonCompleted);
         StartCoroutine(ToSlotScene());

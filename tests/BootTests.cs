@@ -82,7 +82,9 @@ public class BootTests
         Assert.False(title.title.IsHidden());
         Assert.DoesNotContain("touchToStartText", Play.Then("show"));
         Assert.Contains("touchToStartText: " + Localize.textTitleTouchToStart, Play.Then("wait 2\nshow"));
-        Assert.Contains("Scene: SlotScene", Play.Then("tap\nwait 2"));
+        // The tap's fade has disabled the start button: it starts no second one.
+        Assert.Contains("Not clickable: startButton", Play.Then("tap\nclick OnStartButtonClicked"));
+        Assert.Contains("Scene: SlotScene", Play.Then("wait 2"));
     }
 
     [Fact]
@@ -94,6 +96,10 @@ public class BootTests
         output = Play.Boot("wait 1\nback\nclick OnQuitNoButtonClicked\nshow");
         Assert.DoesNotContain("askQuitText", output);
         Assert.Equal(1f, Time.timeScale);
+        // A tap on the open panel (its No button) does not start the game.
+        output = Play.Boot("wait 5\nback\ntap\nclick OnQuitNoButtonClicked\nwait 3\nshow");
+        Assert.DoesNotContain("Scene: SlotScene", output);
+        Assert.Contains("touchToStartText", Play.Last(output));
         output = Play.Boot("wait 1\nback\nclick OnQuitYesButtonClicked\nwait 5");
         Assert.True(Engine.QuitRequested);
         Assert.Contains("Application.Quit", output);
