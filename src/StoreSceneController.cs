@@ -1356,11 +1356,8 @@ public class StoreSceneController : SceneController
                         Global.currentBaseHpLevel++;
 
                         // also recover
-                        if (Global.currentSlotIdx == 1)
-                        {
-                            Global.remainBaseHp = Global.maxBaseHps[Global.currentBaseHpLevel];
-                            PlayerPrefs.SetFloat("remain_base_hp_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.remainBaseHp);
-                        }
+                        Global.remainBaseHp = Global.maxBaseHps[Global.currentBaseHpLevel];
+                        PlayerPrefs.SetFloat("remain_base_hp_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.remainBaseHp);
 
                         PlayerPrefs.SetInt("base_hp_level_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.currentBaseHpLevel);
                         PlayerPrefs.SetInt("total_money_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.totalMoneys[Global.currentSlotIdx]);

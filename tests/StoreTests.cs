@@ -153,11 +153,14 @@ public class StoreTests
     [Fact]
     public void MaintenanceRepairsTheBaseAndUpgradesItsLevel()
     {
-        string shown = Last(Open("click OnTabButtonClicked 2\nclick OnBuyMaintainAmmoButtonClicked 0\nclick OnBuyMaintainAmmoButtonClicked 1\nshow", money: 5000));
+        Open("click OnTabButtonClicked 2\nclick OnBuyMaintainAmmoButtonClicked 0", money: 5000);
         Assert.Equal(800f, PlayerPrefs.GetFloat("remain_base_hp_in_slot_00"));
+        // The upgrade also recovers the base to its new maximum.
+        string shown = Last(Play.Then("click OnBuyMaintainAmmoButtonClicked 1\nshow"));
+        Assert.Equal(1300f, PlayerPrefs.GetFloat("remain_base_hp_in_slot_00"));
         Assert.Equal(1, Saved("base_hp_level_S"));
         Assert.Equal(5000 - 200 - 1500, Saved("total_money_S"));
-        Assert.Contains("baseHpLabel: 800/1300", shown);
+        Assert.Contains("baseHpLabel: 1300/1300", shown);
         Assert.Equal("2", Cards(shown, "ammoCountLabel")[1]);
     }
 
