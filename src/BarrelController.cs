@@ -25,9 +25,10 @@ public class BarrelController : EntityController{
 	}
 	
 	public override bool OnHit(float damage, Global.DamageTypes damageType, Vector3 damageOriginPosition, bool isCritical){
-		// Every hit starts another BurstState; nothing here prevents a second burst during the
-		// flight.
-		StartCoroutine(BurstState());
+		// The damage collider is on from the burst on, so a later hit does not burst it again.
+		if(!damageCollider.enabled){
+			StartCoroutine(BurstState());
+		}
 		return false;
 	}
 		

@@ -13,6 +13,7 @@ public class TargetBoardController : EntityController
 	public float actionTime;
 	public int loopCount;
 	public bool doMove;
+	protected bool isTriggered;
 	
 	protected override void Start ()
 	{
@@ -26,6 +27,7 @@ public class TargetBoardController : EntityController
 		Global.targetBoardControllerList.Add(this);
 		
 		doMove = false;
+		isTriggered = false;
 		
 		StartCoroutine(AppearState());
 	}
@@ -39,6 +41,11 @@ public class TargetBoardController : EntityController
 	}
 
 	public override bool OnHit(float damage, Global.DamageTypes damageType, Vector3 damageOriginPosition, bool isCritical){
+		// Only the first hit counts; a board that is already crashing down takes no other.
+		if(isTriggered){
+			return false;
+		}
+		isTriggered = true;
 		// Stops the appear/active/disappear coroutines so a hit board cannot later run WorkOut a
 		// second time through DisappearState.
 		StopAllCoroutines();

@@ -271,6 +271,11 @@ public class BattleSupportTests
         AimAt(barrel.transform.position + new Vector3(5, 0, 0));
         Do("click OnTriggerButtonPressed");
         Assert.True(Until(() => barrel.damageCollider.enabled, 2));
+        // Another blast in its flight sets it off no more.
+        Func<int> blasts = () => All<EffectController>().Count(e => e.effectType == Global.EffectTypes.BarrelExplosion);
+        int blasted = blasts();
+        barrel.OnHit(1, Global.DamageTypes.Burst, barrel.transform.position, false);
+        Assert.Equal(blasted, blasts());
         Do("wait 0.5");
         Assert.True(barrel.transform.position.y > 10);
         Assert.Empty(Engine.Exceptions);
