@@ -122,9 +122,8 @@ public partial class BattleSceneController : SceneController
 				PlayerPrefs.SetInt("have_trap_ammo_count_" + string.Format("{0:D2}", idx) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveTrapAmmoCounts[idx]);
 			
 			// 획득한 코인을 저장
-			Global.totalSpinTokenCounts[Global.currentSlotIdx] = gainedCoinCountInCurrentStage;
-			// This assigns the stage's coins rather than adding them, so the saved total only ever
-			// holds the latest stage's count.
+			// The stage's coins are added to the tokens not yet spent on the store's wheel.
+			Global.totalSpinTokenCounts[Global.currentSlotIdx] += gainedCoinCountInCurrentStage;
 			PlayerPrefs.SetInt("total_spin_coin_count_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.totalSpinTokenCounts[Global.currentSlotIdx]);
 		}		
 		
@@ -205,7 +204,7 @@ public partial class BattleSceneController : SceneController
 			PlayerPrefs.SetInt("total_gold_bar_count", Global.totalGoldBarCount);
 
 			// Each branch fills the five result slots differently. An empty string keeps a slot
-			// blank, and scoreLabels[2] is never revealed in this mode.
+			// blank, and scoreLabels[2] and [3] are never revealed in this mode.
 			scoreTexts[0].Text = "Hits";
 			scoreTexts[1].Text = "2X";
 			scoreTexts[2].Text = string.Empty;
@@ -235,11 +234,11 @@ public partial class BattleSceneController : SceneController
 			rewardGoldBarCount += bonusTargetHitCount * Global.flyingTargetRewardGoldBarCount[(int)Global.FlyingTargetTypes.Bonus];
 			rewardGoldBarCount = Mathf.Clamp(rewardGoldBarCount, 0, rewardGoldBarCount);
 
-			scoreLabels[3].Text = rewardGoldBarCount.ToString();
-			scoreLabels[3].Hide(false);
-			iTween.Stop(scoreLabels[3].gameObject);
-			iTween.MoveFrom(scoreLabels[3].gameObject, iTween.Hash("x", 0, "islocal", true, "time", 0.5f));
-			iTween.FadeFrom(scoreLabels[3].gameObject, iTween.Hash("alpha", 0, "time", 0.5f));
+			scoreLabels[4].Text = rewardGoldBarCount.ToString();
+			scoreLabels[4].Hide(false);
+			iTween.Stop(scoreLabels[4].gameObject);
+			iTween.MoveFrom(scoreLabels[4].gameObject, iTween.Hash("x", 0, "islocal", true, "time", 0.5f));
+			iTween.FadeFrom(scoreLabels[4].gameObject, iTween.Hash("alpha", 0, "time", 0.5f));
 			yield return new WaitForSeconds(0.5f);
 		}
 		else if (Global.currentStageInfo.stageType == Global.StageTypes.ShootingRange)

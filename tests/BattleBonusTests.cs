@@ -49,7 +49,8 @@ public class BattleBonusTests
     [Fact]
     public void TrapShootingFromTheSlotBurstsTheClaysHitAndScoresTheirGoldBars()
     {
-        string shown = Rounds(14);
+        // Two tokens are left from a wheel not played to its end.
+        string shown = Rounds(14, ("total_spin_coin_count_S", 2));
         Assert.DoesNotContain("Scene: StoreScene", shown);
         int bursts = 0;
 
@@ -84,11 +85,12 @@ public class BattleBonusTests
         Assert.True(normal > 0 && bonus > 0);
         int gold = normal * Global.flyingTargetRewardGoldBarCount[0] + bonus * Global.flyingTargetRewardGoldBarCount[1];
         shown = Show();
-        foreach (string label in new[] { "scoreLabels[0]: " + normal, "scoreLabels[1]: " + bonus, "scoreLabels[3]: " + gold,
+        foreach (string label in new[] { "scoreLabels[0]: " + normal, "scoreLabels[1]: " + bonus, "scoreLabels[4]: " + gold,
             "resultContinueText: " + Localize.textBattleContinue })
             Assert.Contains(label, shown);
         Assert.Equal(gold, PlayerPrefs.GetInt("total_gold_bar_count"));
         Assert.Equal(15, Saved("current_stage_idx_S"));
+        Assert.Equal(2, Saved("total_spin_coin_count_S"));
 
         Do("click OnContinueButtonClicked\nwait 2");
         Assert.Contains("Scene: StoreScene", output.ToString());
@@ -121,6 +123,13 @@ public class BattleBonusTests
 
         // The rifle at each standing normal or bonus board no other hides, and one danger board (a miss
         // may hit one behind). One hit falls and counts once for its type (or is up anew next round).
+        // Two hits in one frame count a board once.
+        Assert.True(Until(() => Global.targetBoardControllerList.Any(o => o.doMove), 5));
+        TargetBoardController twice = Global.targetBoardControllerList.First(o => o.doMove);
+        int counted = Count((int)twice.targetBoardType);
+        twice.OnHit(1, Global.DamageTypes.Bullet, Hero.position, false);
+        twice.OnHit(1, Global.DamageTypes.Bullet, Hero.position, false);
+        Assert.Equal(counted + 1, Count((int)twice.targetBoardType));
         Func<TargetBoardController, Vector3> centre = o => o.GetComponent<Collider>().bounds.center;
         Func<TargetBoardController, bool> clear = o => Clear(centre(o), Global.targetBoardControllerList.Where(x => x != o).Select(x => x.GetComponent<Collider>().bounds), 0.5f);
         while (Scene.state == States.ShootingRange)
