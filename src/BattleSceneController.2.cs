@@ -562,7 +562,7 @@ public partial class BattleSceneController :  SceneController{
 				// Achievements are only checked in the Battle state, so calls made in the tutorial
 				// still add to the saved totals but never unlock anything.
 				if(state == States.Battle){
-					if(Global.totalSupportCallCounts[0] >= MaxTouchInputCount){
+					if(Global.totalSupportCallCounts[0] >= 20){
 						CheckAchievement(Global.AchievementTypes.TotalBombingCount20);
 					}
 					if(Global.totalSupportCallCounts[1] >= 10){

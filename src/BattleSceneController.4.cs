@@ -149,9 +149,7 @@ public partial class BattleSceneController : SceneController {
 		
 		switch (shakeType) {
 		case Global.ShakeTypes.Small:
-			// Small shakes use ComboWaitTime as the z amount, so changing that value also changes
-			// this shake.
-			iTween.ShakePosition(mainCamera.gameObject, iTween.Hash("z", ComboWaitTime, "time", 0.2f));
+			iTween.ShakePosition(mainCamera.gameObject, iTween.Hash("z", 1.5f, "time", 0.2f));
 			break;
 		case Global.ShakeTypes.Big:
 			iTween.ShakePosition(mainCamera.gameObject, iTween.Hash("z", 2, "time", 0.3f));

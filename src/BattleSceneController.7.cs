@@ -241,11 +241,10 @@ public partial class BattleSceneController : SceneController {
 					// 테스트로 웨이브를 랜덤하게 다시 섞는다.
 					int tempFirstIdx = 0;
 					while(tempFirstIdx < Global.currentStageInfo.waveInfoList.Count) {
-						// The int overload of Random.Range excludes its upper bound, so the last
-						// index is never chosen as a swap target unless tempFirstIdx already
-						// equals it.
+						// The int overload of Random.Range excludes its upper bound, so the count
+						// itself is the bound that lets the last index be chosen too.
 						int tempSecondIdx = Random.Range(
-							tempFirstIdx, Global.currentStageInfo.waveInfoList.Count-1
+							tempFirstIdx, Global.currentStageInfo.waveInfoList.Count
 						);
 						
 						WaveInfo tempWave = Global.currentStageInfo.waveInfoList[tempFirstIdx];

@@ -108,14 +108,14 @@ public class BillboardEffect : EffectController
                     thisGameObject.SetActiveRecursively(false);
                     targetRenderer.enabled = false;
                 }
-                else
+                else if (onAnimEnd == EndActions.WorkOut)
                 {
                     WorkOut();
                 }
 			}else{
-				// Looping wraps modulo frameCount then re-adds the start, which equals a proper
-				// wrap only when startFrameIdx is 0.
-				currentFrameIdx = currentFrameIdx % frameCount + startFrameIdx;
+				// Looping wraps the frames past the start modulo frameCount, e.g. start 2 with 5
+				// frames goes from 6 back to 2.
+				currentFrameIdx = (currentFrameIdx - startFrameIdx) % frameCount + startFrameIdx;
 			}
 		}
 

@@ -60,7 +60,10 @@ public class EnemyController : UnitController
         base.Awake();
 
         // Defaults to the unit's own transform, so frontSpot is never null after Awake.
-        frontSpot = thisTransform;
+        if (frontSpot == null)
+        {
+            frontSpot = thisTransform;
+        }
     }
 
     /// <summary>

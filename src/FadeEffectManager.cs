@@ -16,8 +16,6 @@ public class FadeEffectManager : MonoBehaviour {
 	
 	void OnGUI()
 	{
-		// Runs on every GUI event, so alpha changes several times per frame.
-		alpha += fadeDir * fadeSpeed * Time.deltaTime;
 		StopState();
 		Color tmp = GUI.color;
 		tmp.a = alpha;
@@ -77,6 +75,8 @@ public class FadeEffectManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		// Once a frame: OnGUI runs on every GUI event, several times a frame.
+		alpha += fadeDir * fadeSpeed * Time.deltaTime;
 		// The flags are one-shot requests; fadeIn and fadeOut clear them.
 		if(m_bFadOut)
 		{

@@ -27,10 +27,7 @@ public class WizardController : EnemyController
         base.Deploy(position, rotation);
 
         // Only level 2 and above summon, and only on the first attack after each deploy.
-        if (level >= 2)
-        {
-            haveToSummon = true;
-        }
+        haveToSummon = level >= 2;
     }
 
     void OnFireballShot()
