@@ -221,11 +221,10 @@ public class HeroController : MonoBehaviour {
 				weaponType == Global.WeaponTypes.GrenadeLauncher ? Global.WarheadTypes.GrenadeWarhead : Global.WarheadTypes.RocketLauncherWarhead,
 				Global.CampTypes.Player, thisTransform.position + direction * MuzzleDistance, Quaternion.LookRotation(direction));
 		} else {
-			List<EntityController> hitEntities = new List<EntityController>();
 			int slugCount = (weaponType == Global.WeaponTypes.ShotGun) ? Global.shotGunSlugCount : 1;
 			int killCount = 0;
 			for (int slug = 0; slug < slugCount; ++slug) {
-				killCount += Shoot(thisTransform.position, SpreadDirection(), Global.weaponDamages[weaponIdx, level], weaponType == Global.WeaponTypes.SniperRifle, hitEntities);
+				killCount += Shoot(thisTransform.position, SpreadDirection(), Global.weaponDamages[weaponIdx, level], weaponType == Global.WeaponTypes.SniperRifle);
 			}
 			if (weaponType == Global.WeaponTypes.SniperRifle && killCount >= 3) {
 				Global.sceneController.CheckAchievement(Global.AchievementTypes.SniperRifleMultiShotKills3PerOnce);
@@ -244,11 +243,9 @@ public class HeroController : MonoBehaviour {
 
 	/// <summary>
 	/// Casts one bullet and returns how many enemies it killed. The first collider met takes the
-	/// hit; a piercing (sniper) bullet goes on through enemies until something else stops it. Things
-	/// other than enemies are hit once per round (hitEntities), so shotgun slugs cannot count a
-	/// target board or set off a barrel twice.
+	/// hit; a piercing (sniper) bullet goes on through enemies until something else stops it.
 	/// </summary>
-	private int Shoot(Vector3 origin, Vector3 direction, float damage, bool isPiercing, List<EntityController> hitEntities) {
+	private int Shoot(Vector3 origin, Vector3 direction, float damage, bool isPiercing) {
 		List<ShotHit> shotHits = new List<ShotHit>();
 		foreach (UnitController enemy in Global.enemyUnitControllerList) {
 			// An enemy is met at its nearest collider; the shot is critical if it crosses the head.
@@ -310,10 +307,7 @@ public class HeroController : MonoBehaviour {
 					continue;
 				}
 			} else if (shotHit.entity != null) {
-				if (!hitEntities.Contains(shotHit.entity)) {
-					hitEntities.Add(shotHit.entity);
-					shotHit.entity.OnHit(damage, Global.DamageTypes.Bullet, origin, false);
-				}
+				shotHit.entity.OnHit(damage, Global.DamageTypes.Bullet, origin, false);
 				Global.sceneController.DeployEffect((shotHit.entity is TargetBoardController) ? Global.EffectTypes.TargetBoardSpatter : Global.EffectTypes.BulletSpark, hitPosition, Quaternion.identity);
 			} else {
 				Global.sceneController.DeployEffect(shotHit.obstacle.CompareTag("Floor") ? Global.EffectTypes.GroundBulletSpatter : Global.EffectTypes.WallSpatter, hitPosition, Quaternion.identity);
