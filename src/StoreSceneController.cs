@@ -279,9 +279,9 @@ public class StoreSceneController : SceneController
 
 		//////////////////////////////////////////////////
 		// Load picture and item counts from local
-		for (int k = 0; k < 6; k++)
+		for (int k = 0; k < (int)Global.WeaponTypes.Count; k++)
 		{
-			for (int l = 0; l < 3; l++)
+			for (int l = 0; l < Global.MaxWeaponLevelCount; l++)
 			{	
 				// Ownership is stored one key per weapon type, level and save slot, with each
 				// number padded to two digits. For example, type 2, level 1 in slot 0 reads
@@ -304,12 +304,12 @@ public class StoreSceneController : SceneController
 			Global.haveWeaponAmmoCounts[k] = PlayerPrefs.GetInt("have_weapon_ammo_count_" + string.Format("{0:D2}", k) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
 		}
 
-		for (int k = 0; k < 2; k++)
+		for (int k = 0; k < (int)Global.SupportTypes.Count; k++)
 		{
 			Global.haveSupportAmmoCounts[k] = PlayerPrefs.GetInt("have_support_ammo_count_" + string.Format("{0:D2}", k) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
 		}
 
-        for (int k = 0; k < 2; k++)
+        for (int k = 0; k < (int)Global.TrapTypes.Count; k++)
         {
             Global.haveTrapAmmoCounts[k] = PlayerPrefs.GetInt("have_trap_ammo_count_" + string.Format("{0:D2}", k) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
         }
@@ -323,7 +323,7 @@ public class StoreSceneController : SceneController
 
         ///////////////////////////////////////////////////
         // Setup for Layout
-        for (int k = 0; k < 4; k++)
+        for (int k = 0; k < (int)TabTypes.Count; k++)
         {
             // The tab index is stored in button.data so OnTabButtonClicked can cast it back to
             // TabTypes. Button order must therefore match the TabTypes values.
@@ -340,7 +340,7 @@ public class StoreSceneController : SceneController
         // The trap cards are created before the support cards in the same scroll list. Each card's
         // item.data holds its enum, and each per-card list gets one entry per k, so list index k
         // matches type k.
-        for (int k = 0; k < 2; k++)
+        for (int k = 0; k < (int)Global.TrapTypes.Count; k++)
         {
             UIListItem item = (UIListItem)supportScrollList.CreateItem(scrollItemSupportPrefab);
             // The boxed enum in item.data follows the card. The buy button carries its own int
@@ -351,7 +351,7 @@ public class StoreSceneController : SceneController
             name.RenderCamera = uiCamera;
             name.Text = Global.trapNames[k];
             name.transform.parent = item.transform;
-            name.transform.transform.localPosition = new Vector3(0, 61, -1);
+            name.transform.localPosition = new Vector3(0, 61, -1);
 
             // The scene's existing picture sprite is moved under the card rather than copied. Each
             // picture can therefore belong to only one card.
@@ -408,7 +408,7 @@ public class StoreSceneController : SceneController
             trapAmmoUnitCountLabelList.Add(ammoUnitCountLabel);
         }
 
-        for (int k = 0; k < 2; k++)
+        for (int k = 0; k < (int)Global.SupportTypes.Count; k++)
         {
             UIListItem item = (UIListItem)supportScrollList.CreateItem(scrollItemSupportPrefab);
             item.data = (Global.SupportTypes)k;
@@ -417,7 +417,7 @@ public class StoreSceneController : SceneController
 			name.RenderCamera = uiCamera;
             name.Text = Global.supportNames[k];
             name.transform.parent = item.transform;
-            name.transform.transform.localPosition = new Vector3(0, 61, -1);
+            name.transform.localPosition = new Vector3(0, 61, -1);
 
             supportPictureSprites[k].transform.parent = item.transform;
             supportPictureSprites[k].transform.localPosition = new Vector3(0, 24, -1);
@@ -474,7 +474,7 @@ public class StoreSceneController : SceneController
             supportBuyTextLabelList.Add(buyTextLabel);
         }
 
-        for (int k = 0; k < 2; k++)
+        for (int k = 0; k < (int)Global.AssistanceTypes.Count; k++)
         {
             UIListItem item = (UIListItem)supportScrollList.CreateItem(scrollItemEtcPrefab);
             item.data = (Global.AssistanceTypes)k;
@@ -483,7 +483,7 @@ public class StoreSceneController : SceneController
 			name.RenderCamera = uiCamera;
             name.Text = Global.assistanceNames[k];
             name.transform.parent = item.transform;
-            name.transform.transform.localPosition = new Vector3(0, 61, -1);
+            name.transform.localPosition = new Vector3(0, 61, -1);
 
             assistancePictureSprites[k].transform.parent = item.transform;
             assistancePictureSprites[k].transform.localPosition = new Vector3(0, 24, -1);
@@ -528,7 +528,7 @@ public class StoreSceneController : SceneController
             assistanceBuyTextLabelList.Add(buyTextLabel);
         }
 
-        for (int k = 0; k < 2; k++)
+        for (int k = 0; k < (int)Global.MaintainTypes.Count; k++)
         {
             UIListItem item = (UIListItem)maintainScrollList.CreateItem(scrollItemEtcPrefab);
             item.data = (Global.MaintainTypes)k;
@@ -537,7 +537,7 @@ public class StoreSceneController : SceneController
             name.Text = Global.maintainNames[k];
 			name.RenderCamera = uiCamera;
             name.transform.parent = item.transform;
-            name.transform.transform.localPosition = new Vector3(0, 61, -1);
+            name.transform.localPosition = new Vector3(0, 61, -1);
 
             maintainPictureSprites[k].transform.parent = item.transform;
             maintainPictureSprites[k].transform.localPosition = new Vector3(0, 24, -1);
@@ -581,7 +581,7 @@ public class StoreSceneController : SceneController
             commentLabel.transform.parent = item.transform;
             commentLabel.transform.localPosition = new Vector3(-39, -10, -2);
 
-            GameObject coinIcon = (GameObject)((GameObject)Instantiate(coinIconSmallPrefab, Vector3.zero, Quaternion.identity));
+            GameObject coinIcon = (GameObject)Instantiate(coinIconSmallPrefab, Vector3.zero, Quaternion.identity);
             coinIcon.transform.parent = item.transform;
             coinIcon.transform.localPosition = new Vector3(-46, -55.5f, -1);
             coinIcon.GetComponent<PackedSprite>().renderCamera = uiCamera;
@@ -623,7 +623,7 @@ public class StoreSceneController : SceneController
 			name.RenderCamera = uiCamera;
 			name.Text = Global.inAppItemNames[k];
 			name.transform.parent = item.transform;
-			name.transform.transform.localPosition = new Vector3(0, 61, -1);
+			name.transform.localPosition = new Vector3(0, 61, -1);
 
             inAppItemPictureSprites[k].transform.parent = item.transform;
             inAppItemPictureSprites[k].transform.localPosition = new Vector3(0, 24, -1);
@@ -684,7 +684,7 @@ public class StoreSceneController : SceneController
 
         nextLevelWeaponPictures.enabled = true;
 
-        for (int k = 0; k < 6; k++)
+        for (int k = 0; k < (int)Global.WeaponTypes.Count; k++)
         {
             UIButton button = weaponCategoryButtons[k];
             // Data holds the WeaponTypes enum. OnWeaponCategoryButtonClicked checks for this type
@@ -714,7 +714,7 @@ public class StoreSceneController : SceneController
         //////////////////////////////////////////////////
         // Gamble setup
         // get reward information
-        for (int k = 0; k < 8; k++)
+        for (int k = 0; k < (int)Global.SpinItemTypes.Count; k++)
         {
             // This builds a weighted pool: each spin type appears as many times as its count. For
             // example, counts of 3 Money and 1 Nuke give a four-entry list with a 3-in-4 chance of
@@ -760,14 +760,14 @@ public class StoreSceneController : SceneController
         firstSpinItem.RenderCamera = uiCamera;
         // Item k shows the pool entry at k, wrapping around. Item Index and pool position
         // therefore agree, and findSpinItemType depends on that.
-        firstSpinItem.Type = spinItemTypeList[getNextSpinItemType(0)];
+        firstSpinItem.Type = spinItemTypeList[wrapSpinItemIndex(0)];
         firstSpinItem.Index = 0;
         spinItemQueue.Enqueue(firstSpinItem);
         // Exactly spinItemQueueSize items are created as the mover's only children. resetSpinMover
         // reads them back by child index 0..size-1.
         for (int k = 1; k < spinItemQueueSize; k++)
         {
-            Global.SpinItemTypes tempType = spinItemTypeList[getNextSpinItemType(k)];
+            Global.SpinItemTypes spinItemType = spinItemTypeList[wrapSpinItemIndex(k)];
 
             GameObject spinItemGameObject = (GameObject)Instantiate(spinItemPrefab, Vector3.zero, Quaternion.identity);
             spinItemGameObject.GetComponent<PackedSprite>().renderCamera = uiCamera;
@@ -777,7 +777,7 @@ public class StoreSceneController : SceneController
 
             SpinItem spinItem = spinItemGameObject.GetComponent<SpinItem>();
             spinItem.RenderCamera = uiCamera;
-            spinItem.Type = tempType;
+            spinItem.Type = spinItemType;
             spinItem.Index = k;
 
             spinItemQueue.Enqueue(spinItem);
@@ -919,8 +919,8 @@ public class StoreSceneController : SceneController
             yield return null;
         }
 
-        // Type 0 and TryAgain show the bare name. Every other type gets the "earned" suffix.
-        if (((int)earnedSpinItemType == 0) || (earnedSpinItemType == Global.SpinItemTypes.TryAgain))
+        // LosingTicket and TryAgain show the bare name. Every other type gets the "earned" suffix.
+        if ((earnedSpinItemType == Global.SpinItemTypes.LosingTicket) || (earnedSpinItemType == Global.SpinItemTypes.TryAgain))
         {
             earnedSpinItemLabel.Text = Global.spinItemNames[(int)earnedSpinItemType];
         }
@@ -1097,7 +1097,7 @@ public class StoreSceneController : SceneController
 
 		// Levels 0..5 are shown as 1..6 against a fixed "/6".
 		maintainAmmoCountLabelList[1].Text = (Global.currentBaseHpLevel + 1).ToString();
-        maintainMaxAmmoCountLabelList[1].Text = "/" + 6.ToString();
+        maintainMaxAmmoCountLabelList[1].Text = "/" + Global.BaseLevelCount.ToString();
         // This indexes the price of the next upgrade by the current level. At level 5 it still
         // reads index 5, so the prices array needs six entries even though the button is disabled
         // there.
@@ -1117,7 +1117,7 @@ public class StoreSceneController : SceneController
         maintainAmmoUnitCountLabelList[1].Text = upgradeAmmoUnitCountLabelText;
 
 
-		for (int k = 0; k < 2; k++)
+		for (int k = 0; k < (int)Global.SupportTypes.Count; k++)
 		{
 			SpriteText ammoCountLabel = supportAmmoCountLabelList[k];
 			SpriteText maxAmmoCountLabel = supportMaxAmmoCountLabelList[k];
@@ -1146,7 +1146,7 @@ public class StoreSceneController : SceneController
 			}
 		}
 
-        for (int k = 0; k < 2; k++)
+        for (int k = 0; k < (int)Global.AssistanceTypes.Count; k++)
         {
             // Assistances are one-time buys: once owned, the price and buy controls are hidden.
             if (Global.haveAssistances[k])
@@ -1167,7 +1167,7 @@ public class StoreSceneController : SceneController
 
         /////////////////////////////////////////////////////////
         // Write labels for trap's ammo
-        for (int k = 0; k < 2; k++)
+        for (int k = 0; k < (int)Global.TrapTypes.Count; k++)
         {
             UIButton buyAmmoButton = trapAmmoBuyButtonList[k];
             SpriteText ammoUnitCountLabel = trapAmmoUnitCountLabelList[k];
@@ -1204,8 +1204,7 @@ public class StoreSceneController : SceneController
 	{
         UIButton button = (UIButton)obj;
         // The int stored at setup is unboxed and then cast, since button.data is an object.
-        TabTypes selectedTabType = (TabTypes)(int)button.data;
-        ShowTab(selectedTabType);
+        ShowTab((TabTypes)(int)button.data);
 
         Global.soundManager.PlayFxSound(Global.soundManager.menuSound);
 	}
@@ -1289,9 +1288,8 @@ public class StoreSceneController : SceneController
 			PlayerPrefs.SetInt("have_assistance_" + string.Format("{0:D2}", (int)selectedType) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveAssistances[(int)selectedType] ? 1 : 0);
 			PlayerPrefs.SetInt("total_gold_bar_count", Global.totalGoldBarCount);
 
-            // Index 0 is compared as an int and index 1 by enum name. Both pick the achievement
-            // for the type just bought.
-            if ((int)selectedType == 0)
+            // Each branch picks the achievement for the type just bought.
+            if (selectedType == Global.AssistanceTypes.AutoReload)
             {
                 CheckAchievement(Global.AchievementTypes.AutoReloadBought);
             }
@@ -1435,7 +1433,7 @@ public class StoreSceneController : SceneController
         bool isAnyWeaponEquipped = false;
         // At least one weapon type must have an equipped level above -1 before battle can start.
         // Otherwise the alert panel is shown.
-        for (int k = 0; k < 6; k++)
+        for (int k = 0; k < (int)Global.WeaponTypes.Count; k++)
         {
             if (Global.equippedWeaponLevels[k] > -1)
             {
@@ -1524,7 +1522,7 @@ public class StoreSceneController : SceneController
     /// This returns the highest Index in the queue. A recycled item goes one step past it, so the
     /// strip stays in a single line.
     /// </summary>
-    private int maxIndeX()
+    private int getMaxSpinItemIndex()
     {
         int maxIndex = 0;
 
@@ -1543,7 +1541,7 @@ public class StoreSceneController : SceneController
     /// Indices beyond the pool wrap around. For example, with a 12-entry pool, index 14 maps to
     /// entry 2. An empty pool would divide by zero, so the pool must hold at least one entry.
     /// </summary>
-    private int getNextSpinItemType(int index)
+    private int wrapSpinItemIndex(int index)
     {
         return (index < spinItemTypeList.Count) ? index : (index % spinItemTypeList.Count);
     }
@@ -1567,8 +1565,8 @@ public class StoreSceneController : SceneController
             for (temp = 0; temp < (absLength - spacingBetweenItems * 3); temp += spacingBetweenItems)
             {
                 SpinItem spinItem = spinItemQueue.Dequeue();
-                spinItem.Index = maxIndeX() + 1;
-                spinItem.Type = spinItemTypeList[getNextSpinItemType(spinItem.Index)];
+                spinItem.Index = getMaxSpinItemIndex() + 1;
+                spinItem.Type = spinItemTypeList[wrapSpinItemIndex(spinItem.Index)];
                 // The item's position comes from its Index, so the recycled item lands one width
                 // after the current last item.
                 spinItem.gameObject.transform.localPosition = new Vector3(spinItem.Index * spacingBetweenItems, 0.0f);
@@ -1596,7 +1594,7 @@ public class StoreSceneController : SceneController
         spinItemQueue = new Queue<SpinItem>();
         for (int k = 0; k < spinItemQueueSize; k++)
         { 
-            Global.SpinItemTypes spinItemType = spinItemTypeList[getNextSpinItemType(k)];
+            Global.SpinItemTypes spinItemType = spinItemTypeList[wrapSpinItemIndex(k)];
 
             // This depends on the first spinItemQueueSize children of the mover being the spin
             // items, in creation order.
@@ -1620,11 +1618,11 @@ public class StoreSceneController : SceneController
 
         // The float modulo keeps the index inside the pool for long runs. The int cast then
         // truncates the fraction, matching the Floor used for the snap position.
-        float SpinItemIndex = (selectedSpinItem + 0.5f) % spinItemTypeList.Count;
+        float spinItemIndex = (selectedSpinItem + 0.5f) % spinItemTypeList.Count;
 
         spinMoverPlacePosition = -(Mathf.Floor(selectedSpinItem + 0.5f) * spacingBetweenItems);
 
-        return spinItemTypeList[(int)SpinItemIndex];
+        return spinItemTypeList[(int)spinItemIndex];
     }
 
     /// <summary>
@@ -1651,13 +1649,12 @@ public class StoreSceneController : SceneController
     private void moveWeaponCategoryActiveBar()
     {
         // The bar is only moved in y, to line up with the selected category button.
-        UIButton tempUIButton = weaponCategoryButtons[(int)currentWeaponType];
-        weaponCategoryActiveBar.transform.localPosition = new Vector3(weaponCategoryActiveBar.transform.localPosition.x, tempUIButton.transform.localPosition.y, weaponCategoryActiveBar.transform.localPosition.z);
+        weaponCategoryActiveBar.transform.localPosition = new Vector3(weaponCategoryActiveBar.transform.localPosition.x, weaponCategoryButtons[(int)currentWeaponType].transform.localPosition.y, weaponCategoryActiveBar.transform.localPosition.z);
     }
 
     private void refreshWeaponCategoryPictures()
     {
-        for (int k = 0; k < 6; k++)
+        for (int k = 0; k < (int)Global.WeaponTypes.Count; k++)
         {
             int highestLevel = -1;
             // The highest owned level wins, even when lower levels are not owned.
@@ -1675,7 +1672,7 @@ public class StoreSceneController : SceneController
                 // Frame 1 is shown when nothing is owned. Otherwise the frame is highestLevel*2
                 // when equipped, or highestLevel*2+1 when not. For example, level 2 unequipped
                 // plays 5.
-                weaponCategoryPictures[k].PlayAnim((int)1);
+                weaponCategoryPictures[k].PlayAnim(1);
                 continue;
             }
 
@@ -1713,7 +1710,7 @@ public class StoreSceneController : SceneController
             currentLevelWeaponPictures.StopAnim();
             // The animation name is the type number followed by the level. For example, type 3,
             // level 0 gives "30". Types 10 and up would produce names that clash with other pairs.
-            currentLevelWeaponPictures.PlayAnim((string)(((int)currentWeaponType).ToString() + 0));
+            currentLevelWeaponPictures.PlayAnim(((int)currentWeaponType).ToString() + 0);
             // With nothing owned, the board shows level 0 as the item for sale, and the next-level
             // panel is hidden.
             refreashWeaponInformationBoard(currentWeaponType, 0);
@@ -1725,7 +1722,7 @@ public class StoreSceneController : SceneController
         else
         {
             currentLevelWeaponPictures.StopAnim();
-            currentLevelWeaponPictures.PlayAnim((string)(((int)currentWeaponType).ToString() + currentWeaponLevel));
+            currentLevelWeaponPictures.PlayAnim(((int)currentWeaponType).ToString() + currentWeaponLevel);
 
             currentLevelWeaponPanel.transform.localPosition = new Vector3(0, 0, currentLevelWeaponPanel.transform.localPosition.z);
             refreashWeaponInformationBoard(currentWeaponType, currentWeaponLevel);
@@ -1745,7 +1742,7 @@ public class StoreSceneController : SceneController
                 int nextLevel = currentWeaponLevel + 1;
 
                 nextLevelWeaponPictures.StopAnim();
-                nextLevelWeaponPictures.PlayAnim((string)(((int)currentWeaponType).ToString() + nextLevel));
+                nextLevelWeaponPictures.PlayAnim(((int)currentWeaponType).ToString() + nextLevel);
 
                 hideTransform(nextLevelWeaponPanel.transform, false);
                 refreshWeaponUpgradePanel(currentWeaponType, nextLevel);
@@ -1759,42 +1756,42 @@ public class StoreSceneController : SceneController
         refreshWeaponCategoryPictures();
     }
 
-    private void refreashWeaponInformationBoard(Global.WeaponTypes currentWeaponType, int weaponLevel)
+    private void refreashWeaponInformationBoard(Global.WeaponTypes weaponType, int weaponLevel)
     {
         // The board switches between the owned view and the buy view by whether this level is
         // owned.
-        bool active = Global.haveWeapons[(int)currentWeaponType, weaponLevel];
+        bool active = Global.haveWeapons[(int)weaponType, weaponLevel];
 
-        weaponNameLabel.Text = Global.weaponNames[(int)currentWeaponType, weaponLevel];
+        weaponNameLabel.Text = Global.weaponNames[(int)weaponType, weaponLevel];
 
-        damageRatingLabel.Text = Global.weaponDamageRatings[(int)currentWeaponType, weaponLevel].ToString();
-        accuracyRatingLabel.Text = Global.weaponAccuracyRatings[(int)currentWeaponType, weaponLevel].ToString();
-        capacityRatingLabel.Text = Global.weaponCapacityRatings[(int)currentWeaponType, weaponLevel].ToString();
+        damageRatingLabel.Text = Global.weaponDamageRatings[(int)weaponType, weaponLevel].ToString();
+        accuracyRatingLabel.Text = Global.weaponAccuracyRatings[(int)weaponType, weaponLevel].ToString();
+        capacityRatingLabel.Text = Global.weaponCapacityRatings[(int)weaponType, weaponLevel].ToString();
 
         hideTransform(haveWeaponPanel.transform, !active);
         hideTransform(haveNotWeaponPanel.transform, active);
 
         if (active)
         {
-            ammoCountLabel.Text = Global.haveWeaponAmmoCounts[(int)currentWeaponType].ToString();
-            maxAmmoCountLabel.Text = string.Format("/ {0}", Global.weaponMaxAmmoCounts[(int)currentWeaponType, weaponLevel]);
-            ammoPriceLabel.Text = Global.weaponAmmoPrices[(int)currentWeaponType].ToString();
-            ammoBuyLabel.Text = string.Format("+{0}", Global.weaponAmmoUnitCounts[(int)currentWeaponType]);
+            ammoCountLabel.Text = Global.haveWeaponAmmoCounts[(int)weaponType].ToString();
+            maxAmmoCountLabel.Text = string.Format("/ {0}", Global.weaponMaxAmmoCounts[(int)weaponType, weaponLevel]);
+            ammoPriceLabel.Text = Global.weaponAmmoPrices[(int)weaponType].ToString();
+            ammoBuyLabel.Text = string.Format("+{0}", Global.weaponAmmoUnitCounts[(int)weaponType]);
 
             // MAX is shown only when the count exactly equals the cap for the current level.
-            if (Global.haveWeaponAmmoCounts[(int)this.currentWeaponType] == Global.weaponMaxAmmoCounts[(int)this.currentWeaponType, currentWeaponLevel])
+            if (Global.haveWeaponAmmoCounts[(int)currentWeaponType] == Global.weaponMaxAmmoCounts[(int)currentWeaponType, currentWeaponLevel])
             {
                 ammoBuyLabel.Text = Localize.textStoreMax;
             }
 
             // The ammo buy panel is always hidden for Rifle.
-            hideTransform(ammoBuyPanel.transform, currentWeaponType == Global.WeaponTypes.Rifle);
+            hideTransform(ammoBuyPanel.transform, weaponType == Global.WeaponTypes.Rifle);
         }
         else
         {
             weaponCurrencyIcon.StopAnim();
-            weaponCurrencyIcon.PlayAnim((int)Global.weaponBuyCurrencyTypes[(int)this.currentWeaponType, weaponLevel]);
-            weaponPriceLabel.Text = Global.weaponPrices[(int)currentWeaponType, weaponLevel].ToString();
+            weaponCurrencyIcon.PlayAnim((int)Global.weaponBuyCurrencyTypes[(int)currentWeaponType, weaponLevel]);
+            weaponPriceLabel.Text = Global.weaponPrices[(int)weaponType, weaponLevel].ToString();
         }
     }
 
@@ -1824,7 +1821,7 @@ public class StoreSceneController : SceneController
     private void refreshWeaponUpgradePanel(Global.WeaponTypes weaponType, int level)
     {
         upgradeWeaponPictures.StopAnim();
-        upgradeWeaponPictures.PlayAnim((string)(((int)weaponType).ToString() + level));
+        upgradeWeaponPictures.PlayAnim(((int)weaponType).ToString() + level);
         upgradeNameLabel.Text = Global.weaponNames[(int)weaponType, level];
 
         upgradeDamageRatingLabel.Text = Global.weaponDamageRatings[(int)weaponType, level].ToString();
@@ -1868,8 +1865,7 @@ public class StoreSceneController : SceneController
             Debug.LogError("button.data is not Global.WeaponTypes type.");
         }
 
-        Global.WeaponTypes weaponType = (Global.WeaponTypes)(int)button.Data;
-        currentWeaponType = weaponType;
+        currentWeaponType = (Global.WeaponTypes)(int)button.Data;
 
         moveWeaponCategoryActiveBar();
 
