@@ -40,9 +40,9 @@ public class AndroidManager : MonoBehaviour {
                     _instance = new GameObject("AndroidManager").AddComponent<AndroidManager>();
                 }
 
-                using (var unity = new AndroidJavaClass("java.util.Locale"))
+                using (var localeClass = new AndroidJavaClass("java.util.Locale"))
                 {
-                    using (var locale = unity.CallStatic<AndroidJavaObject>("getDefault"))
+                    using (var locale = localeClass.CallStatic<AndroidJavaObject>("getDefault"))
                     {
                         _instance.SetLanguageType(locale.Call<string>("getLanguage"));
                     }

@@ -63,7 +63,7 @@ public class SlotSceneController : SceneController
 	/// Sized for the 23 achievements built in Start. Index i is the same as
 	/// (int)Global.AchievementTypes.
 	/// </summary>
-	private PackedSprite[]		achievementAchievedPackedSprites = new PackedSprite[23];
+	private PackedSprite[]		achievementAchievedPackedSprites = new PackedSprite[(int)Global.AchievementTypes.Count];
 	public GameObject			achievementTitleLabelPrefab;
 	public GameObject			achievementDescriptionLabelPrefab;
 	public GameObject			achievementProgressLabelPrefab;
@@ -71,7 +71,7 @@ public class SlotSceneController : SceneController
 	/// An entry stays null wherever achievementToDoAmountList[i] == 1, so every access has to apply
 	/// the same test.
 	/// </summary>
-	private SpriteText[]		achievementProgressSpriteTextes = new SpriteText[23];
+	private SpriteText[]		achievementProgressSpriteTextes = new SpriteText[(int)Global.AchievementTypes.Count];
 	public GameObject			achievementGoldIconPrefab;
 	public GameObject			achievementGoldValueLabelPrefab;
 	public GameObject			achievementLockPrefab;
@@ -101,8 +101,8 @@ public class SlotSceneController : SceneController
 		lockFilterButton.SetActiveRecursively(false);
 
 		// One list row per achievement. Row i carries the enum value i as its data, so the enum
-		// order, the Global achievement lists and this count of 23 must agree.
-		for(int i=0; i<23; ++i)
+		// order and the Global achievement lists must agree.
+		for(int i=0; i<(int)Global.AchievementTypes.Count; ++i)
 		{
 
 			UIListItemContainer				container				= ((GameObject)Instantiate(achievementListItemContainerPrefab, Vector3.zero, Quaternion.identity)).GetComponent<UIListItemContainer>();
@@ -181,7 +181,7 @@ public class SlotSceneController : SceneController
 		
 		// The button's data holds the slot index, which OnSlotButtonClicked and
 		// OnDeleteButtonClicked cast back to int.
-		for(int i=0; i<2; ++i)
+		for(int i=0; i<(int)Global.SlotTypes.Count; ++i)
 		{
 			UIButton		button	= slotButtons[i];
 			button.data				= i;
@@ -226,7 +226,7 @@ public class SlotSceneController : SceneController
 
 		// Achievemnt
 
-		if(!Global.isAchieved[0] && Global.LikeFacebookPage)
+		if(!Global.isAchieved[(int)Global.AchievementTypes.LikeFacebookPage] && Global.LikeFacebookPage)
 		{
 			// Grants the page-like reward once Global.LikeFacebookPage is set, as long as
 			// isAchieved[0] is still false.
@@ -278,12 +278,12 @@ public class SlotSceneController : SceneController
 		Debug.Log("Total Gold Bar Count : " + Global.totalGoldBarCount);
 		totalGoldBarCountLabel.Text	= "" + Global.totalGoldBarCount;
 		
-		for(int i=0; i<2; ++i)
+		for(int i=0; i<(int)Global.SlotTypes.Count; ++i)
 		{
 			slotGemLightSelecteds[i].Hide(true);
 		}
 		
-		for(int i=0; i<2; ++i)
+		for(int i=0; i<(int)Global.SlotTypes.Count; ++i)
 		{
 			slotInformationPanels[i].SetActiveRecursively(true);
 
@@ -320,7 +320,7 @@ public class SlotSceneController : SceneController
 				deleteButtons[i].Hide(false);
 				deleteButtonLabels[i].Hide(false);
 				
-				if(i == 0)
+				if(i == (int)Global.SlotTypes.Campaign)
 				{
 					// A story slot past chapter 0 is shown as all missions completed.
 					// OnSlotButtonClicked refuses to load it.
@@ -385,7 +385,7 @@ public class SlotSceneController : SceneController
 			{
 				modeTitle[i].transform.localPosition	= modeTitleMiddleTransforms[i].transform.localPosition;
 				
-				if(i == 1)
+				if(i == (int)Global.SlotTypes.Survival)
 				{
 					// The stored 0 or 1 also serves as the animation index for the survival title.
 					int		isSurvivalWarmUpMode		= PlayerPrefs.GetInt("survival_mode_unlocked", 0);
@@ -437,7 +437,7 @@ public class SlotSceneController : SceneController
 		// afterwards. Any refresh therefore closes an open achievement list.
 		achievementPanel.SetActiveRecursively(true);
 		
-		for(int i=0; i<23; ++i)
+		for(int i=0; i<(int)Global.AchievementTypes.Count; ++i)
 		{
 			achievementAchievedPackedSprites[i].StopAnim();
 			achievementAchievedPackedSprites[i].PlayAnim(Global.isAchieved[i] ? "UnLock" : "Lock");
@@ -489,7 +489,7 @@ public class SlotSceneController : SceneController
 		
 		UIButton			button		= (UIButton)obj;
 		selectedSlotIdx					= (int)button.data;
-		Global.currentSlotIdx			= (int)selectedSlotIdx;
+		Global.currentSlotIdx			= selectedSlotIdx;
 
 		// Records the slot even when the load below is then refused.
 		PlayerPrefs.SetInt("last_played_slot_idx", selectedSlotIdx);
@@ -497,7 +497,7 @@ public class SlotSceneController : SceneController
 		if(PlayerPrefs.HasKey("current_stage_idx_in_slot_" + string.Format("{0:D2}", selectedSlotIdx)))
 		{
 			// A finished story slot is refused with an error sound, and input is unlocked again.
-			if((Global.currentSlotIdx == 0) && (Global.currentChapterIdxs[Global.currentSlotIdx] > 0))
+			if((Global.currentSlotIdx == (int)Global.SlotTypes.Campaign) && (Global.currentChapterIdxs[Global.currentSlotIdx] > 0))
 			{
 				lockFilterButton.SetActiveRecursively(false);
 				Global.soundManager.PlayFxSound(Global.soundManager.buttonErrorSound);
@@ -514,9 +514,9 @@ public class SlotSceneController : SceneController
 			
 			// Reads 6 weapons with 3 levels each, plus the equipped level and ammo per weapon. The
 			// 2 supports, 2 traps and 2 assistances use the same key pattern.
-			for(int i=0; i<6; ++i)								// Weapons of player.
+			for(int i=0; i<(int)Global.WeaponTypes.Count; ++i)								// Weapons of player.
 			{
-				for(int j=0; j<3; ++j)
+				for(int j=0; j<Global.MaxWeaponLevelCount; ++j)
 				{
 					if(PlayerPrefs.GetInt("have_weapon_" + string.Format("{0:D2}", i) + "_" + string.Format("{0:D2}", j) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx)) != 0)
 						Global.haveWeapons[i, j]					= true;
@@ -528,17 +528,17 @@ public class SlotSceneController : SceneController
 				Global.haveWeaponAmmoCounts[i]						= PlayerPrefs.GetInt("have_weapon_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
 			}
 			
-			for(int i=0; i<2; ++i)										// Supports of player.
+			for(int i=0; i<(int)Global.SupportTypes.Count; ++i)										// Supports of player.
 			{
 				Global.haveSupportAmmoCounts[i]		= PlayerPrefs.GetInt("have_support_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
 			}
 			
-			for(int i=0; i<2; ++i)											// Traps of player.
+			for(int i=0; i<(int)Global.TrapTypes.Count; ++i)											// Traps of player.
 			{
 				Global.haveTrapAmmoCounts[i]		= PlayerPrefs.GetInt("have_trap_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
 			}
 			
-			for(int i=0; i<2; ++i)								// Have assistances.
+			for(int i=0; i<(int)Global.AssistanceTypes.Count; ++i)								// Have assistances.
 			{
 				Global.haveAssistances[i]			= (PlayerPrefs.GetInt("have_assistance_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx)) == 0 ? false : true);
 			}
@@ -559,7 +559,7 @@ public class SlotSceneController : SceneController
 		{
 			// An empty survival slot starts a new run. Money starts at initialSurvivalMoney, every
 			// weapon level is owned, supports start at 0 and traps start at their initial counts.
-			if(selectedSlotIdx == 1)		// Survival
+			if(selectedSlotIdx == (int)Global.SlotTypes.Survival)		// Survival
 			{
 				lockFilterButton.SetActiveRecursively(true);
 				Global.soundManager.PlayFxSound(Global.soundManager.buttonCompleted);
@@ -584,7 +584,7 @@ public class SlotSceneController : SceneController
 				
 				// Each pass of the inner loop overwrites the previous one, so the highest level of
 				// each weapon ends up equipped with that level's maximum ammo.
-				for(int i=0; i<6; ++i)
+				for(int i=0; i<(int)Global.WeaponTypes.Count; ++i)
 				{
 					for(int j=0; j<Global.weaponLevelCounts[i]; ++j)
 					{
@@ -595,29 +595,29 @@ public class SlotSceneController : SceneController
 					
 					PlayerPrefs.SetInt("have_weapon_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveWeaponAmmoCounts[i]);
 					
-					for(int j=0; j<3; ++j)
+					for(int j=0; j<Global.MaxWeaponLevelCount; ++j)
 					{
 						// 무기 정보 저장.
 						PlayerPrefs.SetInt("have_weapon_" + string.Format("{0:D2}", i) + "_" + string.Format("{0:D2}", j) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), (Global.haveWeapons[i, j] ? 1 : 0));
-						PlayerPrefs.SetInt("equip_weapon_level_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), (int)Global.equippedWeaponLevels[i]);
+						PlayerPrefs.SetInt("equip_weapon_level_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.equippedWeaponLevels[i]);
 					}
 				}
 				
 				// Survival starts with no support calls.
-				for(int i=0; i<2; ++i)
+				for(int i=0; i<(int)Global.SupportTypes.Count; ++i)
 				{
 					Global.haveSupportAmmoCounts[i]		= 0;
 					PlayerPrefs.SetInt("have_support_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveSupportAmmoCounts[i]);
 					
 				}
 				
-				for(int i=0; i<2; ++i)
+				for(int i=0; i<(int)Global.TrapTypes.Count; ++i)
 				{
 					Global.haveTrapAmmoCounts[i]		= Global.trapInitialCounts[i];
 					PlayerPrefs.SetInt("have_trap_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveTrapAmmoCounts[i]);
 				}
 				
-				for(int i=0; i<2; ++i)
+				for(int i=0; i<(int)Global.AssistanceTypes.Count; ++i)
 				{
 					Global.haveAssistances[i]			= false;
 					PlayerPrefs.SetInt("have_assistance_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), (Global.haveAssistances[i] ? 1 : 0));
@@ -669,9 +669,9 @@ public class SlotSceneController : SceneController
 				PlayerPrefs.SetInt("current_weapon_type_in_slot_" + string.Format("{0:D2}", selectedSlotIdx), (int)Global.currentWeaponType);
 				PlayerPrefs.SetInt("best_kills_count_in_slot_" + string.Format("{0:D2}", selectedSlotIdx), Global.bestKillsCount[selectedSlotIdx]);
 				
-				for(int i=0; i<6; ++i)
+				for(int i=0; i<(int)Global.WeaponTypes.Count; ++i)
 				{
-					for(int j=0; j<3; ++j)
+					for(int j=0; j<Global.MaxWeaponLevelCount; ++j)
 					{
 						Global.haveWeapons[i, j]					= false;
 					}
@@ -695,7 +695,7 @@ public class SlotSceneController : SceneController
 					
 					PlayerPrefs.SetInt("have_weapon_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveWeaponAmmoCounts[i]);
 					
-					for(int j=0; j<3; ++j)
+					for(int j=0; j<Global.MaxWeaponLevelCount; ++j)
 					{
 						// 무기 정보 저장.
 						PlayerPrefs.SetInt("have_weapon_" + string.Format("{0:D2}", i) + "_" + string.Format("{0:D2}", j)	+ "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveWeapons[i, j] ? 1 : 0);
@@ -703,21 +703,21 @@ public class SlotSceneController : SceneController
 					}
 				}
 				
-				for(int i=0; i<2; ++i)
+				for(int i=0; i<(int)Global.SupportTypes.Count; ++i)
 				{
 					Global.haveSupportAmmoCounts[i]		= Global.supportMaxAmmoCounts[i];
 					PlayerPrefs.SetInt("have_support_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveSupportAmmoCounts[i]);
 					
 				}
 				
-				for(int i=0; i<2; ++i)
+				for(int i=0; i<(int)Global.TrapTypes.Count; ++i)
 				{
 					Global.haveTrapAmmoCounts[i]		= Global.trapInitialCounts[i];
 					
 					PlayerPrefs.SetInt("have_trap_ammo_count_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveTrapAmmoCounts[i]);
 				}
 				
-				for(int i=0; i<2; ++i)
+				for(int i=0; i<(int)Global.AssistanceTypes.Count; ++i)
 				{
 					Global.haveAssistances[i]			= false;
 					PlayerPrefs.SetInt("have_assistance_" + string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), (Global.haveAssistances[i] ? 1 : 0));
@@ -784,7 +784,7 @@ public class SlotSceneController : SceneController
 		
 		// Survival, trap-shooting stages and the very first stage go straight to battle. Every
 		// other story stage goes through the store first.
-		if(Global.currentSlotIdx == 1)
+		if(Global.currentSlotIdx == (int)Global.SlotTypes.Survival)
 		{
 			Application.LoadLevel("BattleScene");
 		}
@@ -933,7 +933,7 @@ public class SlotSceneController : SceneController
 	public void OnFacebookLinkButtonClicked()
 	{
 		// Once the page-like reward is earned, the page opens directly without the offer panel.
-		if(Global.isAchieved[0])
+		if(Global.isAchieved[(int)Global.AchievementTypes.LikeFacebookPage])
 		{
 			GoToFacebookPage();
 		}
@@ -966,13 +966,13 @@ public class SlotSceneController : SceneController
 	}
 
 	
-	protected override void OnApplicationPause(bool x)
+	protected override void OnApplicationPause(bool pauseStatus)
 	{
-		base.OnApplicationPause(x);
+		base.OnApplicationPause(pauseStatus);
 		
 		// On return from the page after Visit was pressed, the achievement is checked. The flag is
 		// then cleared so that later resumes do not check it again.
-		if(x == false)
+		if(pauseStatus == false)
 		{
 			if(facebookPangeLinkClicked == true)
 			{
