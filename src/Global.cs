@@ -192,8 +192,8 @@ public class Global : MonoBehaviour
 	public static int totalKillsCount				= 0;
 	public static int totalHeadShotCount			= 0;
 	public static int totalDefenseLineSuccessCounts	= 0;
-	public static int[] totalSupportCallCounts		= new int[SupportLevelCount];
-	public static int[] totalTrapKillsCounts		= new int[SupportLevelCount];
+	public static int[] totalSupportCallCounts		= new int[(int)SupportTypes.Count];
+	public static int[] totalTrapKillsCounts		= new int[(int)TrapTypes.Count];
 
 	public static int bgmVolume;
 	public static int fxVolume;
@@ -215,9 +215,9 @@ public class Global : MonoBehaviour
 	public static int firstDefenseLineSuccessReward;
 	public static int secondDefenseLineSuccessReward;
 
-	public static DifficultyTypes[] currentDifficultyTypes			= new DifficultyTypes[2];
-	public static int[] currentChapterIdxs							= new int[2];
-	public static int[] currentStageIdxs							= new int[2];
+	public static DifficultyTypes[] currentDifficultyTypes			= new DifficultyTypes[(int)SlotTypes.Count];
+	public static int[] currentChapterIdxs							= new int[(int)SlotTypes.Count];
+	public static int[] currentStageIdxs							= new int[(int)SlotTypes.Count];
 	public static int missionAllClearedLevel						= -1;
 	public static int currentTipIdx;
 
@@ -226,12 +226,12 @@ public class Global : MonoBehaviour
 
 	public static LanguageTypes currentLanguageType					= LanguageTypes.EN;
 
-	public static float[] totalPlayTimes							= new float[2];
+	public static float[] totalPlayTimes							= new float[(int)SlotTypes.Count];
 	public static float bestSurvivalTime;
-	public static int[] bestKillsCount								= new int[2];
-	public static int[] totalMoneys									= new int[2];
-	public static int[] totalScores									= new int[2];
-	public static int[] totalSpinTokenCounts						= new int[2];
+	public static int[] bestKillsCount								= new int[(int)SlotTypes.Count];
+	public static int[] totalMoneys									= new int[(int)SlotTypes.Count];
+	public static int[] totalScores									= new int[(int)SlotTypes.Count];
+	public static int[] totalSpinTokenCounts						= new int[(int)SlotTypes.Count];
 	public static int totalGoldBarCount;
 	public static WeaponTypes nextWeaponType;
 	public static WeaponTypes currentWeaponType;

@@ -660,7 +660,7 @@ public class LoadingSceneController : SceneController {
         // The saved flags are read for a fixed 23 indices, independent of how many achievements
         // the JSON lists. Keys are zero-padded to two digits, for example index 3 reads
         // "is_achieved_03". A missing key reads as 0, which means not achieved.
-        for (int idx = 0; idx < 23; idx++) {
+        for (int idx = 0; idx < (int)Global.AchievementTypes.Count; idx++) {
             Global.isAchieved[idx] = PlayerPrefs.GetInt("is_achieved_" + string.Format("{0:D2}", idx)) == 1 ? true : false;
         }
 

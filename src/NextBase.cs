@@ -21,11 +21,11 @@ public class NextBase : MonoBehaviour{
 		// state의 string을 받아 method명을 유추해 생성한다.
 		string methodName = state.ToString() + "State";
 		// 생성한 method는 non-public instance이기에 BindingFlags로 설정
-		BindingFlags bindingTiming = BindingFlags.NonPublic | BindingFlags.Instance;
+		BindingFlags bindingFlags = BindingFlags.NonPublic | BindingFlags.Instance;
 
 		// MethodInfo.Invoke()의 결과값이 Object type이라 IEnumerator type으로 cast한다.
 		StartCoroutine((IEnumerator)GetType()
-									.GetMethod(methodName, bindingTiming)
+									.GetMethod(methodName, bindingFlags)
 								// GetMethod는 method를 가져올 뿐이므로 다음과 같은 실행 문장을 반드시 추가해줘야 한다.
 								.Invoke(this, null));
 	}

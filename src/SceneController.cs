@@ -38,11 +38,11 @@ public class SceneController : MonoBehaviour
     {
     }
 
-    protected virtual void OnApplicationPause(bool x)
+    protected virtual void OnApplicationPause(bool pauseStatus)
     {
-        if (x != true)
+        if (pauseStatus != true)
         {
-            AndroidManager.Instance.Activity.Call("ShowToast", "Screen Adjustment");
+            AndroidManager.Instance.Activity.Call("ShowToast", Global.ScreenAdjustmentText);
             Screen.SetResolution(800, 480, true);
 
             if (PlayerPrefs.GetInt("like_facebook_page", 0) == 1)
