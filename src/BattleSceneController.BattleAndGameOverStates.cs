@@ -126,7 +126,7 @@ public partial class BattleSceneController : SceneController {
 				remainStarShellCoolTime -= Time.deltaTime;
 				// Gauge has frames 0 to 7 proportional to the remaining fraction. Example: 3
 				// seconds left of a 12 second cooldown gives (int)(3*8/12) = 2.
-				starShellCoolTimeGauge.SetCurFrame((int)(remainStarShellCoolTime*8/Global.starShellCoolTime));
+				starShellCoolTimeGauge.SetCurFrame((int)(remainStarShellCoolTime*CoolTimeGaugeStep/Global.starShellCoolTime));
 				if(remainStarShellCoolTime <= 0) {
 					starShellButton.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 					starShellCoolTimeGauge.StopAnim();
@@ -151,12 +151,12 @@ public partial class BattleSceneController : SceneController {
 			#endregion
 			
 			#region 서포트 쿨 타임 관련.
-			for(int supportType = 0; supportType < 2; ++supportType) {
+			for(int supportType = 0; supportType < (int)Global.SupportTypes.Count; ++supportType) {
 				if(remainSupportCoolTimes[supportType] > 0) {
 					remainSupportCoolTimes[supportType] -= Time.deltaTime;
 					// Same 8-frame gauge mapping as the star shell cooldown, per support type 0
 					// and 1.
-					supportCoolTimeGauges[supportType].SetCurFrame((int)(remainSupportCoolTimes[supportType]*8/Global.supportCoolTimes[supportType]));
+					supportCoolTimeGauges[supportType].SetCurFrame((int)(remainSupportCoolTimes[supportType]*CoolTimeGaugeStep/Global.supportCoolTimes[supportType]));
 					if(remainSupportCoolTimes[supportType] <= 0) {
 						supportButtons[supportType].SetControlState(UIButton.CONTROL_STATE.NORMAL);
 						supportCoolTimeGauges[supportType].StopAnim();
@@ -170,7 +170,7 @@ public partial class BattleSceneController : SceneController {
 			// Base loss is checked before defense lines and spawning so nothing more happens in
 			// the frame that ends the round.
 			if(Global.remainBaseHp <= 0) {
-				if(Global.currentSlotIdx == 1) {
+				if(Global.currentSlotIdx == (int)Global.SlotTypes.Survival) {
 					// 타임어택 모드에서는 기본 포탑 하나만 남을 때 게임오버가 아닌 넘어감.
 					yield return null;
 					state = States.Score;
@@ -201,7 +201,7 @@ public partial class BattleSceneController : SceneController {
 									"alpha", 0,
 									"amount", 1,
 									"easetype", iTween.EaseType.linear,
-									"time", ComboWaitTime
+									"time", 1.5f
 								)
 							);
 							
@@ -223,7 +223,7 @@ public partial class BattleSceneController : SceneController {
 									"alpha", 0,
 									"amount", 1,
 									"easetype", iTween.EaseType.linear,
-									"time", ComboWaitTime
+									"time", 1.5f
 								)
 							);
 							
@@ -237,7 +237,7 @@ public partial class BattleSceneController : SceneController {
 			// Reaching the end of the wave list reshuffles and restarts it in slot 1; other slots
 			// end the round once no enemies remain.
 			if(currentWaveIdx >= totalWaveCount) {
-				if(Global.currentSlotIdx == 1) {
+				if(Global.currentSlotIdx == (int)Global.SlotTypes.Survival) {
 					// 테스트로 웨이브를 랜덤하게 다시 섞는다.
 					int tempFirstIdx = 0;
 					while(tempFirstIdx < Global.currentStageInfo.waveInfoList.Count) {
@@ -256,7 +256,7 @@ public partial class BattleSceneController : SceneController {
 					}
 					currentWaveIdx = 0;
 				} else if(enemyControllerList.Count == 0) {
-					yield return new WaitForSeconds(ComboWaitTime);
+					yield return new WaitForSeconds(1.5f);
 					state = States.Score;
 					break;
 				}
@@ -376,14 +376,14 @@ public partial class BattleSceneController : SceneController {
 							float randomPositionValue = Random.Range(
 								unitAppearStartPositionZ, unitAppearEndPositionZ
 							);
-							float zPosition = zFuncUnitSpawnLeftPoint(randomPositionValue);
+							float spawnPositionX = zFuncUnitSpawnLeftPoint(randomPositionValue);
 							DeployUnit(
 								unitTypeInCurrentWave, unitLevelInCurrentWave,
 								Global.CampTypes.Enemy, isElite,
 								new Vector3(
 									unitTypeInCurrentWave == Global.UnitTypes.Ghoul ?
-									Random.Range(zPosition, zPosition + 60) :
-									zPosition,
+									Random.Range(spawnPositionX, spawnPositionX + 60) :
+									spawnPositionX,
 									0,
 									randomPositionValue
 								),
@@ -413,7 +413,7 @@ public partial class BattleSceneController : SceneController {
 							currentWaveIdx++;
 							remainUnitSpawnTime = unitAppearIntervalInCurrentWave;
 							// Coin drops are never placed in slot 1.
-							if(Global.currentSlotIdx != 1 &&
+							if(Global.currentSlotIdx != (int)Global.SlotTypes.Survival &&
 							   Random.Range(0f, 1f) <= Global.coinAppearRatePerWave) {
 								Global.sceneController.DeployItem(
 									Global.ItemTypes.Coin,
@@ -439,7 +439,7 @@ public partial class BattleSceneController : SceneController {
 										"alpha", 0,
 										"amount", 1,
 										"easetype", iTween.EaseType.linear,
-										"time", ComboWaitTime
+										"time", 1.5f
 									)
 								);
 							}
@@ -475,9 +475,9 @@ public partial class BattleSceneController : SceneController {
 	private float zFunc(Vector3 f, Vector3 b, float z) {
 		// Slope is x change per z change; the forward and backward points must differ in z or this
 		// divides by zero. Example: f=(10,0,100), b=(0,0,0), z=50 gives 0.1*(50-100)+10 = 5.
-		float x = (f.x - b.x)/(f.z - b.z);
+		float slope = (f.x - b.x)/(f.z - b.z);
 		
-		return x*(z - f.z) + f.x;
+		return slope*(z - f.z) + f.x;
 	}
 
     protected System.Collections.IEnumerator GameOverState() {

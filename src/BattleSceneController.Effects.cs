@@ -14,9 +14,9 @@ public partial class BattleSceneController : SceneController {
 		int i = 0;
 		// Takes the first pooled controller whose type matches; the loop breaks right after
 		// RemoveAt, so the list is never enumerated again after it changes.
-		foreach (EffectController myComponent in Global.nomineeEffectControllerList) {
-			if (effectType == myComponent.effectType) {
-				effectController = myComponent;
+		foreach (EffectController nomineeObj in Global.nomineeEffectControllerList) {
+			if (effectType == nomineeObj.effectType) {
+				effectController = nomineeObj;
 				// Removing the entry means one pooled controller serves only one deploy until it
 				// is put back in the list.
 				Global.nomineeEffectControllerList.RemoveAt (i);
@@ -51,19 +51,19 @@ public partial class BattleSceneController : SceneController {
 				break;
 			case Global.EffectTypes.GroundExplosionSmall:
 				effectObject = (GameObject)Instantiate (groundExplosionSmallEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.RocketGroundExplosion:
 				effectObject = (GameObject)Instantiate (rocketGroundExplosionEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.TntGroundExplosion:
 				effectObject = (GameObject)Instantiate (tntGroundExplosionEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.BarrelExplosion:
 				effectObject = (GameObject)Instantiate (barrelExplosionEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.GroundBulletSpatter:
 				effectObject = (GameObject)Instantiate (groundBulletSpatterEffectPrefab, position, rotation);
@@ -73,15 +73,15 @@ public partial class BattleSceneController : SceneController {
 				break;
 			case Global.EffectTypes.ExplosionSmall:
 				effectObject = (GameObject)Instantiate (explosionSmallEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.GrenadeExplosion:
 				effectObject = (GameObject)Instantiate (grenadeExplosionEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.RocketExplosion:
 				effectObject = (GameObject)Instantiate (rocketExplosionEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.FlashBang:
 				// No reference is kept, so no EffectController is found and Deploy is not called
@@ -90,11 +90,11 @@ public partial class BattleSceneController : SceneController {
 				break;
 			case Global.EffectTypes.GrenadeLauncherShotSmoke:
 				effectObject = (GameObject)Instantiate (grenadeLauncherShotSmokeEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.RocketLauncherShotSmoke:
 				effectObject = (GameObject)Instantiate (rocketLauncherShotSmokeEffectPrefab, position, rotation);
-				((BillboardEffect)effectObject.GetComponent<BillboardEffect> ()).StartAnim ();
+				effectObject.GetComponent<BillboardEffect> ().StartAnim ();
 				break;
 			case Global.EffectTypes.ExplosionParticle:
 				effectObject = (GameObject)Instantiate (explosionParticlePrefab, position, rotation);

@@ -8,19 +8,18 @@ public partial class BattleSceneController : SceneController
         if (state != States.BoobyTrap)
             return;
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < TrapRowCount; i++)
         {
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < TrapColumnCount; j++)
             {
                 // Only cells marked in trapInstallMap are placed; the type map is read only for
                 // those cells, so stale types in unmarked cells are ignored.
                 if (trapInstallMap[i, j] == false)
                     continue;
 
-                // Grid cell (i, j) maps to world X = i * MaxTouchInputCount - 40 and Z = backward
-                // spawn Z + j * MaxTouchInputCount + 10, so the same constant sets both X and Z
-                // spacing; changing it moves every trap.
-                Vector3 spawnPos = new Vector3(i * MaxTouchInputCount - 40, 0, unitSpawnBackwardPointTransform.position.z + j * MaxTouchInputCount + 10f);
+                // Grid cell (i, j) maps to world X = i * 20 - 40 and Z = backward
+                // spawn Z + j * 20 + 10.
+                Vector3 spawnPos = new Vector3(i * 20 - 40, 0, unitSpawnBackwardPointTransform.position.z + j * 20 + 10f);
                 switch (trapInstallTypeMap[i, j])
                 {
                     case Global.TrapTypes.Mine:
@@ -34,8 +33,8 @@ public partial class BattleSceneController : SceneController
                         break;
                 }
 
-            }//for (int j = 0; j < 4; j++)
-        }//for (int i = 0; i < 6; i++)
+            }//for (int j = 0; j < TrapColumnCount; j++)
+        }//for (int i = 0; i < TrapRowCount; i++)
 
         // Switching to Ready after the loops means the handler runs once; the state check at the
         // top rejects a second click.
@@ -104,7 +103,7 @@ public partial class BattleSceneController : SceneController
     {
         if (isChapterCleared)
             StartCoroutine(ToChapterEndingScene());
-        else if (Global.currentSlotIdx == 1)
+        else if (Global.currentSlotIdx == (int)Global.SlotTypes.Survival)
             StartCoroutine(ToSlotScene());
         else if (CheckFacebookPageLink())
             OpenFacebookPageLinkPanel();
@@ -157,13 +156,13 @@ public partial class BattleSceneController : SceneController
             lockFilterButton.SetActiveRecursively(true);
 
             // 함정깔기씬에서 뒤로가기를 눌렀을 경우는 바로 나가기
-            if (Global.currentSlotIdx == 1)
+            if (Global.currentSlotIdx == (int)Global.SlotTypes.Survival)
                 StartCoroutine(ToSlotScene());
             else
                 StartCoroutine(ToStoreScene());
         }
 
-        if (pausePanel.gameObject.active == true)
+        if (pausePanel.active == true)
         {
             OnResumeButtonClicked();
             // OnResumeButtonClicked already saves the sensitivity, so it is saved twice on this
@@ -187,7 +186,7 @@ public partial class BattleSceneController : SceneController
                     iTween.Stop(earnedCoinText.gameObject);
                     // Stopping the running tween first lets each new coin restart the fade from
                     // full alpha instead of stacking tweens.
-                    iTween.FadeFrom(earnedCoinText.gameObject, iTween.Hash("alpha", 0, "amount", 1, "easetype", iTween.EaseType.linear, "time", ComboWaitTime));
+                    iTween.FadeFrom(earnedCoinText.gameObject, iTween.Hash("alpha", 0, "amount", 1, "easetype", iTween.EaseType.linear, "time", 1.5f));
                     gainedCoinCountInCurrentStage++;
                 }
                 break;
@@ -302,7 +301,7 @@ public partial class BattleSceneController : SceneController
         iTween.Stop(multiHitBackground, true);
         multiHitBackground.transform.localScale = new Vector3(1, 1, 1);
 
-        iTween.PunchScale(multiHitBackground, iTween.Hash("amount", new Vector3(WeaponMenuMoveTime, WeaponMenuMoveTime, 0), "time", 0.5f));
+        iTween.PunchScale(multiHitBackground, iTween.Hash("amount", new Vector3(0.4f, 0.4f, 0), "time", 0.5f));
         iTween.FadeFrom(multiHitBackground, iTween.Hash("alpha", 0, "amount", 1, "includechildren", true, "delay", 0.5f, "time", 0.6f));
     }
     
@@ -314,7 +313,7 @@ public partial class BattleSceneController : SceneController
         iTween.Stop(criticalHitBackground, true);
         criticalHitBackground.transform.localScale = new Vector3(1, 1, 1);
 
-        iTween.PunchScale(criticalHitBackground, iTween.Hash("amount", new Vector3(WeaponMenuMoveTime, WeaponMenuMoveTime, 0), "time", 0.5f));
+        iTween.PunchScale(criticalHitBackground, iTween.Hash("amount", new Vector3(0.4f, 0.4f, 0), "time", 0.5f));
         iTween.FadeFrom(criticalHitBackground, iTween.Hash("alpha", 0, "amount", 1, "includechildren", true, "delay", 0.5f, "time", 0.6f));
     }
 
@@ -350,9 +349,9 @@ public partial class BattleSceneController : SceneController
 
         iTween.Stop(comboCountLabels[currentComboMsgIdx].gameObject);
         comboCountLabels[currentComboMsgIdx].transform.localPosition = new Vector3(2, comboCountLabels[currentComboMsgIdx].transform.localPosition.y, comboCountLabels[currentComboMsgIdx].transform.localPosition.z);
-        // The label starts scaled by ComboWaitTime and collapses to zero height after 1.2 s, so it
+        // The label starts scaled by 1.5 and collapses to zero height after 1.2 s, so it
         // disappears unless a new kill restarts it.
-        comboCountLabels[currentComboMsgIdx].transform.localScale = new Vector3(ComboWaitTime, ComboWaitTime, 1);
+        comboCountLabels[currentComboMsgIdx].transform.localScale = new Vector3(1.5f, 1.5f, 1);
         comboCountLabels[currentComboMsgIdx].Text = comboCount.ToString();
         iTween.MoveTo(comboCountLabels[currentComboMsgIdx].gameObject, iTween.Hash("x", initialComboCountLabelLocalPositionX, "islocal", true, "time", 0.1f));
         iTween.ScaleTo(comboCountLabels[currentComboMsgIdx].gameObject, iTween.Hash("y", 0, "easetype", iTween.EaseType.linear, "delay", 1.2f, "time", 0.2f));
@@ -398,7 +397,7 @@ public partial class BattleSceneController : SceneController
         iTween.FadeFrom(nukeFlash, iTween.Hash("alpha", 1, "amount", 0, "time", 1));
         // The fade-in runs over 1 s and the fade-out starts after 2.5 s; the 5 s wait gives both
         // time to finish before the flash is hidden.
-        iTween.FadeTo(nukeFlash, iTween.Hash("alpha", 0, "delay", 2.5f, "time", ComboWaitTime));
+        iTween.FadeTo(nukeFlash, iTween.Hash("alpha", 0, "delay", 2.5f, "time", 1.5f));
 
         yield return new WaitForSeconds(5.0f);
 
@@ -469,9 +468,9 @@ public partial class BattleSceneController : SceneController
         // 선택한 칸에만 표시
         int nPlaceIndex_mine = 0;
         int nPlaceIndex_tnt = 0;
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < TrapRowCount; i++)
         {
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < TrapColumnCount; j++)
             {
                 if (trapInstallMap[i, j] == false)
                     continue;
@@ -492,14 +491,14 @@ public partial class BattleSceneController : SceneController
                     sign.transform.position = trapInstallButtons[i, j].transform.position + new Vector3(0, 0, -1f);
                     ++nPlaceIndex_tnt;
                 }
-            }//for (int j = 0; j < 4; j++)
-        }//for (int i = 0; i < 6; i++)
+            }//for (int j = 0; j < TrapColumnCount; j++)
+        }//for (int i = 0; i < TrapRowCount; i++)
     }//public void RefreshTrapAmmoInfos()
 
     public void RefreshSupportAmmoInfos()
     {
         // 레이블 수량 갱신
-        for (int i = 0; i < 2; ++i)
+        for (int i = 0; i < (int)Global.SupportTypes.Count; ++i)
         {
             supportCountLabels[i].Text = Global.haveSupportAmmoCounts[i].ToString();
 
@@ -509,7 +508,7 @@ public partial class BattleSceneController : SceneController
                 supportCountLabels[i].SetColor(new Color32(255, 0, 0, 255));
             else
                 supportCountLabels[i].SetColor(new Color32(255, 255, 255, 255));
-        }//for(int i=0; i<2; ++i)
+        }//for(int i=0; i<(int)Global.SupportTypes.Count; ++i)
     }//public void RefreshSupportAmmoInfos()
 
     public void RefreshBaseHpInfos()

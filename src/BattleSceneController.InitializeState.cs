@@ -185,7 +185,7 @@ public partial class BattleSceneController : SceneController {
 			heroController.cameraRightLimitAngle = Global.battleCameraRightLimitAngles[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
 			heroController.cameraUpLimitAngle = Global.battleCameraUpLimitAngles[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
 			heroController.cameraDownLimitAngle = Global.battleCameraDownLimitAngles[Global.currentStageIdxs[Global.currentSlotIdx] % 2];
-			if ( Global.haveAssistances[1] == true ) {
+			if ( Global.haveAssistances[( int )Global.AssistanceTypes.NightVision] == true ) {
 				gogglePanel.SetActiveRecursively( true );
 				leftGoggleFrame.Hide( false );
 				rightGoggleFrame.Hide( false );
@@ -454,15 +454,15 @@ public partial class BattleSceneController : SceneController {
 			if ( Global.currentStageIdxs[Global.currentSlotIdx] == 0 ) {
 				chapterNameLabel.Hide( false );
 				iTween.FadeFrom( chapterNameLabel.gameObject, iTween.Hash( "alpha", 1, "amount", 0, "time", 0.7f ) );
-				// The fade-out starts after ComboWaitTime, while the coroutine waits a fixed 2.5
-				// s. Changing ComboWaitTime changes how long the label stays visible, not how long
+				// The fade-out starts after 1.5 s, while the coroutine waits a fixed 2.5
+				// s. Changing that delay changes how long the label stays visible, not how long
 				// this wait lasts.
-				iTween.FadeTo( chapterNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", ComboWaitTime, "time", 0.7f ) );
+				iTween.FadeTo( chapterNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", 1.5f, "time", 0.7f ) );
 				yield return new WaitForSeconds( 2.5f );
 			}
 			stageNameLabel.Hide( false );
 			iTween.FadeFrom( stageNameLabel.gameObject, iTween.Hash( "alpha", 1, "amount", 0, "time", 0.7f ) );
-			iTween.FadeTo( stageNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", ComboWaitTime, "time", 0.7f ) );
+			iTween.FadeTo( stageNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", 1.5f, "time", 0.7f ) );
 			yield return new WaitForSeconds( 2.5f );
 			
 			trapPanel.SetActiveRecursively( false );
@@ -496,12 +496,12 @@ public partial class BattleSceneController : SceneController {
 			if ( Global.currentStageIdxs[Global.currentSlotIdx] == 0 ) {
 				chapterNameLabel.Hide( false );
 				iTween.FadeFrom( chapterNameLabel.gameObject, iTween.Hash( "alpha", 1, "amount", 0, "time", 0.7f ) );
-				iTween.FadeTo( chapterNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", ComboWaitTime, "time", 0.7f ) );
+				iTween.FadeTo( chapterNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", 1.5f, "time", 0.7f ) );
 				yield return new WaitForSeconds( 2.5f );
 			}
 			stageNameLabel.Hide( false );
 			iTween.FadeFrom( stageNameLabel.gameObject, iTween.Hash( "alpha", 1, "amount", 0, "time", 0.7f ) );
-			iTween.FadeTo( stageNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", ComboWaitTime, "time", 0.7f ) );
+			iTween.FadeTo( stageNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", 1.5f, "time", 0.7f ) );
 			yield return new WaitForSeconds( 2.5f );
 			
 			trapPanel.SetActiveRecursively( false );
@@ -536,12 +536,12 @@ public partial class BattleSceneController : SceneController {
 				if ( Global.currentStageIdxs[Global.currentSlotIdx] == 0 ) {
 					chapterNameLabel.Hide( false );
 					iTween.FadeFrom( chapterNameLabel.gameObject, iTween.Hash( "alpha", 1, "amount", 0, "time", 0.7f ) );
-					iTween.FadeTo( chapterNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", ComboWaitTime, "time", 0.7f ) );
+					iTween.FadeTo( chapterNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", 1.5f, "time", 0.7f ) );
 					yield return new WaitForSeconds( 2.5f );
 				}
 				stageNameLabel.Hide( false );
 				iTween.FadeFrom( stageNameLabel.gameObject, iTween.Hash( "alpha", 1, "amount", 0, "time", 0.7f ) );
-				iTween.FadeTo( stageNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", ComboWaitTime, "time", 0.7f ) );
+				iTween.FadeTo( stageNameLabel.gameObject, iTween.Hash( "alpha", 0, "delay", 1.5f, "time", 0.7f ) );
 				yield return new WaitForSeconds( 2.5f );
 			}
 			trapPanel.SetActiveRecursively( true );

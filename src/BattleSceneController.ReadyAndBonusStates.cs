@@ -27,7 +27,7 @@ public partial class BattleSceneController : SceneController
 			// Slot 1 always goes straight to Battle. The tutorial runs only for the first stage of
 			// the first chapter, on Easy or Normal, and only if the tutorial flag is not yet
 			// saved.
-			if (Global.currentSlotIdx == 1)
+			if (Global.currentSlotIdx == (int)Global.SlotTypes.Survival)
 			{
 				state = States.Battle;
 			}
@@ -81,19 +81,19 @@ public partial class BattleSceneController : SceneController
 			currentPlayTime += Time.deltaTime;
 			yield return null;
 		}
-		if (Global.currentSlotIdx == 0 && Global.currentChapterIdxs[Global.currentSlotIdx] == 0 && Global.currentStageIdxs[Global.currentSlotIdx] == 0)
+		if (Global.currentSlotIdx == (int)Global.SlotTypes.Campaign && Global.currentChapterIdxs[Global.currentSlotIdx] == 0 && Global.currentStageIdxs[Global.currentSlotIdx] == 0)
 		{
 			heroController.transform.rotation = Quaternion.Euler(lookAroundStartAngle);
 		}
 		fieldGrid.SetActiveRecursively(false);
 		iTween.Stop(leftTrapPanel);
-		iTween.MoveTo(leftTrapPanel, iTween.Hash("x", -20, "islocal", true, "easetype", iTween.EaseType.linear, "time", 1.0f));
+		iTween.MoveTo(leftTrapPanel, iTween.Hash("x", -20, "islocal", true, "easetype", iTween.EaseType.linear, "time", PanelMoveTime));
 		iTween.Stop(rightTrapPanel);
-		iTween.MoveTo(rightTrapPanel, iTween.Hash("x", MaxTouchInputCount, "islocal", true, "easetype", iTween.EaseType.linear, "time", 1.0f));
+		iTween.MoveTo(rightTrapPanel, iTween.Hash("x", 20, "islocal", true, "easetype", iTween.EaseType.linear, "time", PanelMoveTime));
 		iTween.Stop(topTrapPanel);
-		iTween.MoveTo(topTrapPanel, iTween.Hash("y", MaxTouchInputCount, "islocal", true, "easetype", iTween.EaseType.linear, "time", 1.0f));
+		iTween.MoveTo(topTrapPanel, iTween.Hash("y", 20, "islocal", true, "easetype", iTween.EaseType.linear, "time", PanelMoveTime));
 		iTween.Stop(bottomTrapPanel);
-		iTween.MoveTo(bottomTrapPanel, iTween.Hash("y", -20, "islocal", true, "easetype", iTween.EaseType.linear, "time", 1.0f));
+		iTween.MoveTo(bottomTrapPanel, iTween.Hash("y", -20, "islocal", true, "easetype", iTween.EaseType.linear, "time", PanelMoveTime));
 		iTween.MoveTo(mainCamera.gameObject, iTween.Hash("position", gunCameraTransform.localPosition, "islocal", true, "easetype", iTween.EaseType.linear, "time", 1.0f));
 		iTween.RotateTo(mainCamera.gameObject, iTween.Hash("rotation", Vector3.zero, "islocal", true, "easetype", iTween.EaseType.linear, "time", 1.0f));
 		gunCamera.enabled = true;
@@ -269,8 +269,8 @@ public partial class BattleSceneController : SceneController
 			readyText.Hide(false); 
 			readyText.transform.localScale = new Vector3(1, 1, 1);
 			iTween.FadeFrom(readyText.gameObject, iTween.Hash("alpha", 1, "amount", 0, "time", 0.7f));
-			iTween.ScaleTo(readyText.gameObject, iTween.Hash("x", 2, "y", 2, "delay", ComboWaitTime, "time", 1));
-			iTween.FadeTo(readyText.gameObject, iTween.Hash("alpha", 0, "delay", ComboWaitTime, "time", 0.5f));
+			iTween.ScaleTo(readyText.gameObject, iTween.Hash("x", 2, "y", 2, "delay", 1.5f, "time", 1));
+			iTween.FadeTo(readyText.gameObject, iTween.Hash("alpha", 0, "delay", 1.5f, "time", 0.5f));
 			yield return new WaitForSeconds(2.0f);
 			for (int shotIdx = 0; shotIdx < roundInfo.numberOfTimes; ++shotIdx)
 			{
@@ -287,7 +287,7 @@ public partial class BattleSceneController : SceneController
 				if (isLeftFirst == true)
 				{
 					isHighShooter = UnityEngine.Random.Range(0, 2) > 0 ? true : false;
-					leftFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter == true ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), isHighShooter == true ? UnityEngine.Random.Range(15, 30) : MaxTouchInputCount, 0.0f));
+					leftFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter == true ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), isHighShooter == true ? UnityEngine.Random.Range(15, 30) : 20, 0.0f));
 					Global.soundManager.PlayFxSound(Global.soundManager.clayShotSound);
 					// With more than one target at once, a second clay comes from the opposite
 					// side after roundInfo.interval seconds, using the same target type.
@@ -308,7 +308,7 @@ public partial class BattleSceneController : SceneController
 					{
 						yield return new WaitForSeconds(roundInfo.interval);
 						isHighShooter = UnityEngine.Random.Range(0, 2) > 0 ? true : false;
-						leftFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter == true ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), isHighShooter == true ? UnityEngine.Random.Range(15, 30) : MaxTouchInputCount, 0.0f));
+						leftFlyingTargetShooters[isHighShooter ? 0 : 1].Shot(targetType, new Vector3(isHighShooter == true ? UnityEngine.Random.Range(-30, -25) : UnityEngine.Random.Range(-35, -30), isHighShooter == true ? UnityEngine.Random.Range(15, 30) : 20, 0.0f));
 						Global.soundManager.PlayFxSound(Global.soundManager.clayShotSound);
 					}
 				}
@@ -427,8 +427,8 @@ public partial class BattleSceneController : SceneController
 			readyText.Hide(false);
 			readyText.transform.localScale = new Vector3(1, 1, 1);
 			iTween.FadeFrom(readyText.gameObject, iTween.Hash("alpha", 1, "amount", 0, "time", 0.7f));
-			iTween.ScaleTo(readyText.gameObject, iTween.Hash("x", 2, "y", 2, "delay", ComboWaitTime, "time", 1));
-			iTween.FadeTo(readyText.gameObject, iTween.Hash("alpha", 0, "delay", ComboWaitTime, "time", 0.5f));
+			iTween.ScaleTo(readyText.gameObject, iTween.Hash("x", 2, "y", 2, "delay", 1.5f, "time", 1));
+			iTween.FadeTo(readyText.gameObject, iTween.Hash("alpha", 0, "delay", 1.5f, "time", 0.5f));
 			yield return new WaitForSeconds(2.0f);
 			dontShoot = false;
 			for(int idx = 0; idx < Global.targetBoardControllerList.Count; ++idx)
@@ -487,7 +487,7 @@ public partial class BattleSceneController : SceneController
 		iTween.FadeTo(tutorialText.gameObject, iTween.Hash("alpha", 0, "ignoretimescale", true, "delay", 4, "time", 1.0f));
 		tutorialArrows[0].Hide(false);
 		// Seven ghouls spawn, each at a random depth, with a random wait of 0.5 seconds up to
-		// ComboWaitTime between them.
+		// 1.5 seconds between them.
 		for(int cnt = 0; cnt < 7; ++cnt)
 		{
 			// The aim arrow hides once the magazine is below full, which is when the player has
@@ -498,7 +498,7 @@ public partial class BattleSceneController : SceneController
 			}
 			float randomZPosition = UnityEngine.Random.Range(unitSpawnBackwardPointTransform.position.z, unitSpawnForwardPointTransform.position.z);
 			DeployUnit(Global.UnitTypes.Ghoul, 0, Global.CampTypes.Enemy, false, new Vector3(zFuncUnitSpawnLeftPoint(randomZPosition) + UnityEngine.Random.Range(0, 50), 0.0f, randomZPosition), unitSpawnForwardPointTransform.rotation);
-			yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, ComboWaitTime));
+			yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 1.5f));
 		}
 		while (true)
 		{

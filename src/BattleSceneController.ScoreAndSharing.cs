@@ -38,7 +38,7 @@ public partial class BattleSceneController : SceneController
 	{
 		Debug.Log("BattleScene Score : Enter");
 		
-		for (int typeIdx = 0; typeIdx < 2; ++typeIdx)
+		for (int typeIdx = 0; typeIdx < (int)Global.TrapTypes.Count; ++typeIdx)
 			PlayerPrefs.SetInt("total_trap_" + string.Format("{0:D2}", typeIdx) + "_kills_count", Global.totalTrapKillsCounts[typeIdx]);
 
 		PlayerPrefs.SetInt("total_kills_count", Global.totalKillsCount);
@@ -79,10 +79,9 @@ public partial class BattleSceneController : SceneController
 			Global.currentStageIdxs[Global.currentSlotIdx]++;
 			
 			// 업적 
-			if (Global.currentStageIdxs[Global.currentSlotIdx] == MaxTouchInputCount)
+			if (Global.currentStageIdxs[Global.currentSlotIdx] == 20)
 			{
-				// The check uses MaxTouchInputCount, which is 20, so it fires on the twentieth
-				// cleared mission. Changing that touch constant would move this achievement too.
+				// This fires on the twentieth cleared mission.
 				CheckAchievement(Global.AchievementTypes.CompleteMission20);
 			}
 			// Indices are per chapter and reset to 0 when a chapter ends, so 20 and 70 are only
@@ -114,11 +113,11 @@ public partial class BattleSceneController : SceneController
 			// 무기탄창의 탄을 저장
 			PlayerPrefs.SetFloat("remain_base_hp_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.remainBaseHp);
 			
-			for (int idx = 0; idx < 6; ++idx)
+			for (int idx = 0; idx < (int)Global.WeaponTypes.Count; ++idx)
 				PlayerPrefs.SetInt("have_weapon_ammo_count_" + string.Format("{0:D2}", idx) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveWeaponAmmoCounts[idx]);
-			for (int idx = 0; idx < 2; ++idx)
+			for (int idx = 0; idx < (int)Global.SupportTypes.Count; ++idx)
 				PlayerPrefs.SetInt("have_support_ammo_count_" + string.Format("{0:D2}", idx) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveSupportAmmoCounts[idx]);
-			for (int idx = 0; idx < 2; ++idx)
+			for (int idx = 0; idx < (int)Global.TrapTypes.Count; ++idx)
 				PlayerPrefs.SetInt("have_trap_ammo_count_" + string.Format("{0:D2}", idx) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx), Global.haveTrapAmmoCounts[idx]);
 			
 			// 획득한 코인을 저장
@@ -292,7 +291,7 @@ public partial class BattleSceneController : SceneController
 			int rewardMoney = 0;
 			// The loop covers unit types 0..9 and unitLevelCount levels, so
 			// killsCountsInCurrentStage must be at least 10 by unitLevelCount.
-			for (int unitType = 0; unitType < 10; unitType++)
+			for (int unitType = 0; unitType < (int)Global.UnitTypes.Count; unitType++)
 				for (int unitLevel = 0; unitLevel < Global.unitLevelCount; unitLevel++)
 				{
 					rewardMoney += Global.unitKillRewardMoneys[unitType] * killsCountsInCurrentStage[unitType, unitLevel];
@@ -562,7 +561,7 @@ public partial class BattleSceneController : SceneController
 	public override void ShowSNSPostUpdate(Global.SNSType snsType)
 	{
 		// 캠페인
-		if (Global.currentSlotIdx == 0)
+		if (Global.currentSlotIdx == (int)Global.SlotTypes.Campaign)
 		{
 			if (snsType == Global.SNSType.Facebook)
 			{
@@ -574,7 +573,7 @@ public partial class BattleSceneController : SceneController
 			}
 		}
 		// 서바이벌 모드
-		else if (Global.currentSlotIdx == 1)
+		else if (Global.currentSlotIdx == (int)Global.SlotTypes.Survival)
 		{
 			if (snsType == Global.SNSType.Facebook)
 			{
@@ -634,9 +633,9 @@ public partial class BattleSceneController : SceneController
 	/// Returning to the app after the page visit is taken as the like and checks the achievement.
 	/// The cancel path never sets the flag, so it does not trigger this.
 	/// </summary>
-	protected override void OnApplicationPause(bool x)
+	protected override void OnApplicationPause(bool pauseStatus)
 	{
-		if (x == false)
+		if (pauseStatus == false)
 		{
 			if (facebookPangeLinkClicked)
 			{
@@ -645,7 +644,7 @@ public partial class BattleSceneController : SceneController
 			}
 		}
 		
-		base.OnApplicationPause(x);
+		base.OnApplicationPause(pauseStatus);
 	}
 	
 	public void OnFacebookPageLinkVisitButtonClicked()

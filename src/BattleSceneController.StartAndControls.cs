@@ -150,8 +150,8 @@ public partial class BattleSceneController :  SceneController{
 		
 			// The trap grid is 6 rows by 4 columns, and only day stages build it.
 			// trapInstallButtons must have at least these bounds.
-			for(int rowIdx = 0 ; rowIdx < 6 ; rowIdx++){
-				for(int colIdx = 0 ; colIdx < 4 ; colIdx++){
+			for(int rowIdx = 0 ; rowIdx < TrapRowCount ; rowIdx++){
+				for(int colIdx = 0 ; colIdx < TrapColumnCount ; colIdx++){
 					UIButton button = ((GameObject)Instantiate(trapInstallButtonPrefab, Vector3.zero, Quaternion.identity)).GetComponent("UIButton") as UIButton;
 					button.renderCamera = uiCamera;
 					button.transform.parent = fieldGrid.transform;
@@ -161,7 +161,7 @@ public partial class BattleSceneController :  SceneController{
 					button.transform.localPosition = new Vector3(1.95f * colIdx - 3f, -1.95f * rowIdx + 4.45f, -1f);
 					// The cell index is kept in the button's data so the one shared click handler
 					// can tell which cell was pressed.
-					button.data = (rowIdx * 4) + colIdx;
+					button.data = (rowIdx * TrapColumnCount) + colIdx;
 					button.AddValueChangedDelegate(OnTrapInstallButtonClicked);
 					trapInstallButtons[rowIdx, colIdx] = button;
 				}
@@ -191,7 +191,7 @@ public partial class BattleSceneController :  SceneController{
 		// Every child there is expected to carry a Collider.
 		Transform stageObstacleRoot = stageBackground.transform.FindChild("StageObstacleRoot");
 		if(stageObstacleRoot != null){
-			foreach(Transform child in stageObstacleRoot.transform){
+			foreach(Transform child in stageObstacleRoot){
 				Global.stageObstacleColliderList.Add(child.GetComponent("Collider") as Collider);
 			}
 		}
@@ -462,8 +462,8 @@ public partial class BattleSceneController :  SceneController{
 		// Grid buttons carry data = row * 4 + column, so dividing and taking the remainder by 4
 		// recovers the cell; data 13 gives row 3, column 1. This must match the four-column layout
 		// built in Start.
-		int rowIdx = (int)button.data / 4;
-		int colIdx = (int)button.data % 4;
+		int rowIdx = (int)button.data / TrapColumnCount;
+		int colIdx = (int)button.data % TrapColumnCount;
 		
 		Debug.Log("col : " + colIdx.ToString() + " row : " + rowIdx.ToString());
 		

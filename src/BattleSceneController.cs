@@ -352,7 +352,7 @@ public partial class BattleSceneController : SceneController
 	/// Index 0 counts installed mines and index 1 counts installed TNT. This matches the two
 	/// entries of haveTrapAmmoCounts.
 	/// </summary>
-	protected int[] trapInstalledCounts = new int[2]; // mine, tnt
+	protected int[] trapInstalledCounts = new int[(int)Global.TrapTypes.Count]; // mine, tnt
 	
 	protected ArrayList stageWaveInfoList = new ArrayList();
 	
@@ -369,13 +369,13 @@ public partial class BattleSceneController : SceneController
 	/// The first dimension is sized for the ten unit types used throughout this class, and the
 	/// second for each unit level.
 	/// </summary>
-	protected int[,] killsCountsInCurrentStage = new int[10, Global.unitLevelCount];
+	protected int[,] killsCountsInCurrentStage = new int[(int)Global.UnitTypes.Count, Global.unitLevelCount];
 	protected int gainedCoinCountInCurrentStage = 0;
 	protected int normalTargetHitCount = 0;
 	protected int bonusTargetHitCount = 0;
 	protected int dangerTargetHitCount = 0;
 	
-	protected float[] remainSupportCoolTimes = new float[2];
+	protected float[] remainSupportCoolTimes = new float[(int)Global.SupportTypes.Count];
 	
 	protected float remainStarShellCoolTime = 0.0f;
 	
@@ -414,9 +414,9 @@ public partial class BattleSceneController : SceneController
 	
 	protected Vector3 lookAroundStartAngle = new Vector3(0f, 20f, 0f);
 	
-	protected bool[] appearedUnits = new bool[10];
-	protected bool[] appearedUnitsInCurrentStage = new bool[10];
-	protected bool[] newUnitsInCurrentStage = new bool[10];
+	protected bool[] appearedUnits = new bool[(int)Global.UnitTypes.Count];
+	protected bool[] appearedUnitsInCurrentStage = new bool[(int)Global.UnitTypes.Count];
+	protected bool[] newUnitsInCurrentStage = new bool[(int)Global.UnitTypes.Count];
 	
 	/// <summary>
 	/// Both values scale by Global.ppiRate when the field is initialised, so ppiRate must already
@@ -472,7 +472,7 @@ public partial class BattleSceneController : SceneController
 			enemyButton.AddValueChangedDelegate(OnEnemyButtonClicked);
 		}
 		
-		for(int i = 0; i < 2; i++)
+		for(int i = 0; i < (int)Global.SupportTypes.Count; i++)
 		{
 			UIButton supportButton = supportButtons[i];
 			supportButton.data = i;
@@ -489,7 +489,7 @@ public partial class BattleSceneController : SceneController
 		// Slot index 1 is the endless survival mode, which builds its own stage instead of reading
 		// the saved weapons, supplies and base health for the slot. Every other slot loads its
 		// stage from the chapter and stage index saved for that slot.
-		if(Global.currentSlotIdx == 1)
+		if(Global.currentSlotIdx == (int)Global.SlotTypes.Survival)
 		{
 			currentRecordLabel.Hide(false);
 			bestRecordLabel.Hide(false);
@@ -543,7 +543,7 @@ public partial class BattleSceneController : SceneController
 			
 			// In survival every one of the ten enemy types counts as present in this round, and
 			// none is tagged as new.
-			for(int i = 0; i < 10; i++)
+			for(int i = 0; i < (int)Global.UnitTypes.Count; i++)
 			{
 				appearedUnitsInCurrentStage[i] = true;
 				newUnitsInCurrentStage[i] = false;
@@ -551,9 +551,9 @@ public partial class BattleSceneController : SceneController
 		}
 		else
 		{
-			for(int i = 0; i < 6; i++)
+			for(int i = 0; i < (int)Global.WeaponTypes.Count; i++)
 			{
-				for(int j = 0; j < 3; ++j)
+				for(int j = 0; j < Global.MaxWeaponLevelCount; ++j)
 				{
 					// Any nonzero stored value counts as owned. A key that is missing reads as 0,
 					// so a weapon never saved counts as not owned. The key embeds the weapon
@@ -575,13 +575,13 @@ public partial class BattleSceneController : SceneController
 					string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
 			}
 			
-			for(int i = 0; i < 2; i++)
+			for(int i = 0; i < (int)Global.SupportTypes.Count; i++)
 			{
 				Global.haveSupportAmmoCounts[i] = PlayerPrefs.GetInt("have_support_ammo_count_" + 
 					string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
 			}
 			
-			for(int i = 0; i < 2; i++)
+			for(int i = 0; i < (int)Global.TrapTypes.Count; i++)
 			{
 				Global.haveTrapAmmoCounts[i] = PlayerPrefs.GetInt("have_trap_ammo_count_" + 
 					string.Format("{0:D2}", i) + "_in_slot_" + string.Format("{0:D2}", Global.currentSlotIdx));
@@ -643,7 +643,7 @@ public partial class BattleSceneController : SceneController
 		// Buttons for enemies never met stay hidden. An enemy met before but absent from this
 		// stage shows in state 1, and one present in this stage shows in state 0. Only types in
 		// this stage that are met for the first time get a "new" tag.
-		for(int i = 0; i < 10; i++)
+		for(int i = 0; i < (int)Global.UnitTypes.Count; i++)
 		{
 			if(appearedUnits[i] || appearedUnitsInCurrentStage[i])
 			{	
