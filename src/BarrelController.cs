@@ -38,8 +38,8 @@ public class BarrelController : EntityController{
 		int multiHitCount = 0;
 		
 		foreach(UnitController enemyController in Global.enemyUnitControllerList){
-			foreach(Collider bodyCollider in enemyController.colliders){
-				if(damageCollider.bounds.Intersects(bodyCollider.bounds)){
+			foreach(Collider col in enemyController.colliders){
+				if(damageCollider.bounds.Intersects(col.bounds)){
 					multiHitCount++;
 					enemyController.OnHit(Global.barrelDamage, Global.DamageTypes.Burst, thisTransform.position, false);
 					// Counts each enemy once even if several of its colliders overlap.

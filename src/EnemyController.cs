@@ -102,7 +102,7 @@ public class EnemyController : UnitController
     /// </summary>
     public override bool OnHit(float damage, Global.DamageTypes damageType, Vector3 damageOriginPosition, bool isCritical)
     {
-        bool hasExploded = false;
+        bool isKilled = false;
 
         if (isDead)
             return false;
@@ -115,13 +115,13 @@ public class EnemyController : UnitController
 			Global.totalHeadShotCount++;
 			// Nested so a higher milestone is checked only after the lower one is reached. This
 			// relies on entries 13..15 of achievementToDoAmountList rising in order.
-			if (Global.totalHeadShotCount >= Global.achievementToDoAmountList[13])
+			if (Global.totalHeadShotCount >= Global.achievementToDoAmountList[(int)Global.AchievementTypes.TotalHeadShot100])
 			{
 				Global.sceneController.CheckAchievement(Global.AchievementTypes.TotalHeadShot100);
-				if (Global.totalHeadShotCount >= Global.achievementToDoAmountList[14])
+				if (Global.totalHeadShotCount >= Global.achievementToDoAmountList[(int)Global.AchievementTypes.TotalHeadShot1000])
 				{
 					Global.sceneController.CheckAchievement(Global.AchievementTypes.TotalHeadShot1000);
-					if (Global.totalHeadShotCount >= Global.achievementToDoAmountList[15])
+					if (Global.totalHeadShotCount >= Global.achievementToDoAmountList[(int)Global.AchievementTypes.TotalHeadShot5000])
 						Global.sceneController.CheckAchievement(Global.AchievementTypes.TotalHeadShot5000);
 				}
 			}
@@ -136,21 +136,21 @@ public class EnemyController : UnitController
         if (remainHp <= 0f)
         {
             isDead = true;
-            hasExploded = true;
+            isKilled = true;
 
             Global.sceneController.OnEnemyKilled(unitType, level);
             Global.totalKillsCount++;
             // Same nesting as the headshot checks, using entries 9..12.
-            if (Global.totalKillsCount >= Global.achievementToDoAmountList[9])
+            if (Global.totalKillsCount >= Global.achievementToDoAmountList[(int)Global.AchievementTypes.TotalKills5000])
             {
                 Global.sceneController.CheckAchievement(Global.AchievementTypes.TotalKills5000);
-                if (Global.totalKillsCount >= Global.achievementToDoAmountList[10])
+                if (Global.totalKillsCount >= Global.achievementToDoAmountList[(int)Global.AchievementTypes.TotalKills10000])
                 {
                     Global.sceneController.CheckAchievement(Global.AchievementTypes.TotalKills10000);
-                    if (Global.totalKillsCount >= Global.achievementToDoAmountList[11])
+                    if (Global.totalKillsCount >= Global.achievementToDoAmountList[(int)Global.AchievementTypes.TotalKills50000])
                     {
                         Global.sceneController.CheckAchievement(Global.AchievementTypes.TotalKills50000);
-                        if (Global.totalKillsCount >= Global.achievementToDoAmountList[12])
+                        if (Global.totalKillsCount >= Global.achievementToDoAmountList[(int)Global.AchievementTypes.TotalKills100000])
                             Global.sceneController.CheckAchievement(Global.AchievementTypes.TotalKills100000);
                     }
                 }
@@ -167,7 +167,7 @@ public class EnemyController : UnitController
 				// A nuke kill skips the hit flash and any headshot or burst death and removes the
 				// unit on the next frame.
 				StartCoroutine(NukeDieState());
-				return hasExploded;
+				return isKilled;
 			}
         }
 
@@ -303,7 +303,7 @@ public class EnemyController : UnitController
             }
         }
 
-        return hasExploded;
+        return isKilled;
     }
 
     /// <summary>
@@ -615,7 +615,7 @@ public class EnemyController : UnitController
     protected void EnableColliders(bool enable)
     {
         foreach (UnityEngine.Collider collider in colliders)
-            collider.enabled = enable ? true : false;
+            collider.enabled = enable;
     }
 
     protected virtual IEnumerator HeadShotDieState()
@@ -717,8 +717,8 @@ public class EnemyController : UnitController
 
         for (int i = 0; i < fleshCount; i++)
         {
-			// Range(0, 4) gives 0..3, so FleshTypes needs at least four values.
-			Global.FleshTypes fleshType = (Global.FleshTypes)UnityEngine.Random.Range(0, 4);
+			// Range(0, Count) gives any one of the FleshTypes.
+			Global.FleshTypes fleshType = (Global.FleshTypes)UnityEngine.Random.Range(0, (int)Global.FleshTypes.Count);
 
             // The direction always points up (Y 10..39) with a random horizontal spread. The
             // launch force is 5..34.

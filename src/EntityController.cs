@@ -38,7 +38,7 @@ public class EntityController : MonoBehaviour {
       else  {
         // Gravity is 50 units per second squared. For example, an upward speed of 90 falls to 0
         // after 1.8 seconds.
-        this.moveVect.y = this.moveVect.y - (50f * Time.deltaTime);
+        this.moveVect.y = this.moveVect.y - (Global.GravityForce * Time.deltaTime);
       }
     }
 

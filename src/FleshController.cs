@@ -46,7 +46,7 @@ public class FleshController : MonoBehaviour
         }
 
         // Gravity of 50 units per second squared.
-        moveVect.y -= 50f * Time.deltaTime;
+        moveVect.y -= Global.GravityForce * Time.deltaTime;
 
         thisTransform.Translate(moveVect * Time.deltaTime, Space.World);
         thisTransform.Rotate(rotationVect * Time.deltaTime);

@@ -50,7 +50,7 @@ public class FlyingTargetController : EntityController {
         // This gives a random spin axis at 100 to 399 degrees per second, since the upper bound of
         // the int Random.Range is excluded. If all three random components are 0, the vector
         // normalizes to zero and the target does not spin.
-        Vector3 rotationVect = new Vector3(Random.Range(-180, 180), Random.Range(-180, 180), Random.Range(-180, 180)).normalized * (float)Random.Range(100, 400);
+        Vector3 rotationVect = new Vector3(Random.Range(-180, 180), Random.Range(-180, 180), Random.Range(-180, 180)).normalized * Random.Range(100, 400);
         while(true)  {
             yield return null;
             MoveProcess();

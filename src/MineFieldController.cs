@@ -31,7 +31,7 @@ public class MineFieldController : MonoBehaviour{
 						if(detectCollider.bounds.Intersects(bodyCollider.bounds)){
 							isDetected = true;
 							// Always uses the mine damage at index 0 of trapDamages.
-							enemyController.OnHit(Global.trapDamages[0], Global.DamageTypes.Burst, enemyController.transform.position, false);
+							enemyController.OnHit(Global.trapDamages[(int)Global.TrapTypes.Mine], Global.DamageTypes.Burst, enemyController.transform.position, false);
 							
 							if(enemyController.isDead){
 								Global.totalTrapKillsCounts[(int)Global.TrapTypes.Mine]++;
@@ -61,7 +61,7 @@ public class MineFieldController : MonoBehaviour{
 					if(isDetected){
 						// Moves the detect zone to a random depth between the two marker points so
 						// the next mine is elsewhere.
-						detectCollider.transform.localPosition = new Vector3(detectCollider.transform.localPosition.x, detectCollider.transform.localPosition.y, Random.Range(minDetectPointTransform.transform.localPosition.z, maxDetectPointTransform.transform.localPosition.z));
+						detectCollider.transform.localPosition = new Vector3(detectCollider.transform.localPosition.x, detectCollider.transform.localPosition.y, Random.Range(minDetectPointTransform.localPosition.z, maxDetectPointTransform.localPosition.z));
 						// Yielding inside the foreach is fine only because the loop breaks right
 						// after; the list may change during the 3 s wait.
 						yield return new WaitForSeconds(3.0f);

@@ -73,8 +73,8 @@ public class TrapController : EntityController{
 		int multiHitCount = 0;
 			
 		foreach(UnitController enemyController in Global.enemyUnitControllerList){
-			foreach(Collider bodyCollider in enemyController.colliders){
-				if(damageCollider.bounds.Intersects(bodyCollider.bounds)){
+			foreach(Collider col in enemyController.colliders){
+				if(damageCollider.bounds.Intersects(col.bounds)){
 					multiHitCount++;
 					// Damage comes from trapDamages indexed by the trap type.
 					enemyController.OnHit(Global.trapDamages[(int)trapType], damageType, thisTransform.position, false);
