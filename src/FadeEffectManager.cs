@@ -38,7 +38,7 @@ public class FadeEffectManager : MonoBehaviour {
 			}
 			// While stopped, alpha is held at 0.5 and the earlier value is restored when stopping
 			// ends.
-			alpha = Mathf.Clamp01(0.5f);
+			alpha = 0.5f;
 
 		}
 		else
