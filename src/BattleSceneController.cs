@@ -13,8 +13,6 @@ public partial class BattleSceneController : SceneController
 	
 	private const float PanelMoveTime = 1.0f;
 	
-	private const float WeaponMenuMoveTime = 0.4f;
-	
 	private const int CoolTimeGaugeStep = 8; // 가스통이나 공습의 쿨타임 효과 애니메이션의 스텝수
 	
 	private const int ShootingRangeLineCount = 6; // 사격장 라인의 개수
